@@ -236,6 +236,18 @@ namespace Mob
             this.ImeMode = ImeMode.Disable;
         }
 
+        // The Select window's list, for Form3's Explorer drop.
+        public ListBox listBox1 => fs.ListBox1;
+
+        // Lists a song dropped into music/ in the Select window. A closed window rescans music/
+        // when it is opened again.
+        public void ls_add(string songName)
+        {
+            if (fs == null || fs.IsDisposed) return;
+            if (fs.ListBox1.Items.Contains(songName)) return;
+            fs.ListBox1.Items.Add(songName);
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && components != null)

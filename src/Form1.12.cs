@@ -1,7 +1,6 @@
 using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using System.Media;
-using System.Text.Json;
 using System.Threading;
 using System.Windows.Forms;
 using NAudio;
@@ -19,7 +18,7 @@ namespace Mob
 		/// Event-handler signature; the sender is ignored and each reported level goes straight to
 		/// the volume meter.
 		/// </summary>
-		void di(object s, float level)
+		void OnMaximumCalculated(object s, float level)
 		{
 			UpdateVolumeMeter(level);
 		}

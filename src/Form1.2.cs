@@ -83,7 +83,7 @@ namespace Mob
                             wasManuallyStopped = true;
                         }
                     }
-                    Stop(fromKeyboard: true);
+                    Stop(isManual: true);
                     return true;
 
                 case Keys.F6: // F6で戻す
@@ -279,7 +279,7 @@ namespace Mob
                                     // runs.
                                     lastStopReason = PlaybackStopReason.ManualStop;
                                     wasManuallyStopped = true;
-                                    Stop(fromKeyboard: true);
+                                    Stop(isManual: true);
                                 }
                             }
                             return true;

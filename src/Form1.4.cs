@@ -168,6 +168,15 @@ namespace Mob
 			// ListBox を確実にスクロールしておく
 			ListBox_PlayList.TopIndex = PlayIndex;
 
+			Arrow();
+		}
+
+		// Sets Label_Cul and Label_Next to point at the playing and next rows when they are off
+		// screen. It never scrolls: callers keep the view where it is.
+		public void Arrow()
+		{
+			if (ListBox_PlayList.Items.Count == 0) return;
+
 			// TopIndex is read back because the ListBox can clamp it near the end of the list, and
 			// the visible range must start where the list really shows.
 			int top = ListBox_PlayList.TopIndex;
@@ -178,35 +187,77 @@ namespace Mob
 			int bottomIndex = top + visibleCount - 1;
 
 			// ---------- label_cul（再生中） ----------
-			if (PlayIndex >= top && PlayIndex <= bottomIndex)
+			SetArrow(Label_Cul, (PlayIndex >= top && PlayIndex <= bottomIndex) ? "" : (top > PlayIndex) ? "⇧" : "⇩");
+
+			// ---------- label_next（次） ----------
+			// Only while playing, and only when the next row is not the playing row.
+			bool nextHidden = !isPlaying || NextIndex == PlayIndex || (NextIndex >= top && NextIndex <= bottomIndex);
+			SetArrow(Label_Next, nextHidden ? "" : (top > NextIndex) ? "⇧" : "⇩");
+		}
+
+		// Called from DrawItem once per painted row. Arrow only sets what changed, so this never
+		// repaints the list.
+		private void Arrow_SC()
+		{
+			Arrow();
+		}
+
+		// An empty text hides the label.
+		private static void SetArrow(Label label, string text)
+		{
+			if (label.Text != text) label.Text = text;
+			bool visible = text.Length > 0;
+			if (label.Visible != visible) label.Visible = visible;
+		}
+
+		// Shown positions are 1-based, so NextIndex 0 displays 1. While a different track is
+		// playing, only the Next label changes.
+		private void ListCount()
+		{
+			Label_Cnt.Text = ListBox_PlayList.Items.Count.ToString(); // 件数
+			if (ListBox_PlayList.Items.Count == 0)
 			{
-				// 見えている → 非表示
-				Label_Cul.Text = "";
-				Label_Cul.Visible = false;
+				Label_Sel.Text = "0";
+				Label_SelNxt.Text = "";
+				return;
+			}
+			int n = NextIndex + 1;
+			if (isPlaying)
+			{
+				if (PlayIndex == NextIndex)
+				{
+					Label_Sel.Text = n.ToString(); // 選択
+					Label_SelNxt.Text = "";
+				}
+				else
+				{
+					Label_SelNxt.Text = n.ToString(); // Next
+				}
 			}
 			else
 			{
-				// The arrow points toward the playing row: up when it is above the visible rows,
-				// down when it is below.
-				Label_Cul.Text = (top > PlayIndex) ? "⇧" : "⇩";
-				Label_Cul.Visible = true;
-
+				Label_Sel.Text = n.ToString(); // 選択
+				Label_SelNxt.Text = "";
 			}
+		}
 
-			// ---------- label_next（次） ----------
-			if (isPlaying)
+		// Selects the playing row and the next row, as Form1_Deactivate does.
+		private void UpdateListSelection()
+		{
+			SendMessage(ListBox_PlayList.Handle, WM_SETREDRAW, false, IntPtr.Zero);
+			ListBox_PlayList.ClearSelected();
+			if (PlayIndex >= 0 && PlayIndex < ListBox_PlayList.Items.Count)
 			{
-				// The next row gets no arrow when it is the playing row or is on screen. When
-				// nothing is playing, Label_Next keeps its previous text and visibility.
-				if (NextIndex == PlayIndex || (NextIndex >= top && NextIndex <= bottomIndex))
-				{
-					Label_Next.Text = "";
-					Label_Next.Visible = false;
-					return;
-				}
-				Label_Next.Text = (top > NextIndex) ? "⇧" : "⇩";
-				Label_Next.Visible = true;
+				ListBox_PlayList.SetSelected(PlayIndex, true);
 			}
+			if (NextIndex >= 0 && NextIndex < ListBox_PlayList.Items.Count && NextIndex != PlayIndex)
+			{
+				ListBox_PlayList.SetSelected(NextIndex, true);
+			}
+			SendMessage(ListBox_PlayList.Handle, WM_SETREDRAW, true, IntPtr.Zero);
+			ListBox_PlayList.Refresh();
+			selectionAnchor = NextIndex;
+			selectionCurrent = NextIndex;
 		}
 
 		// ===============================================================

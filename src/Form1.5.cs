@@ -1,23 +1,17 @@
 using System;
 using System.Drawing;
-using System.Formats.Asn1;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
-using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
 using NAudio.Wave;
-using static System.ComponentModel.Design.ObjectSelectorEditor;
-using static System.Formats.Asn1.AsnWriter;
 using static System.Net.Mime.MediaTypeNames;
-using static System.Runtime.InteropServices.JavaScript.JSType;
 using static System.Windows.Forms.LinkLabel;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement.Window;
-using static Mob.ColorThemeManager;
 using Timer = System.Windows.Forms.Timer;
 
 namespace Mob

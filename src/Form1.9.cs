@@ -9,19 +9,11 @@ using NAudio.Wave;
 using NAudio.Wave.SampleProviders;
 using System.Drawing;
 using System.Configuration;   // ApplicationSettingsBase のため
-using static Mob.ClassCommon;
 
 namespace Mob;
 
 public partial class Form1 : Form
 {
-    private enum SelectionDirection
-    {
-        None,
-        Up,
-        Down
-    }
-
     #region
 
     // ブラウン

@@ -122,6 +122,13 @@ namespace Mob
             }
         }
 
+        // A playlist item is a bare file name in the music folder. NAudio opens it for shared
+        // reading, so no copy is made.
+        private string Clonar(string itemText)
+        {
+            return Path.Combine(appBasePath, "music", itemText);
+        }
+
 
         public void Hakei_Reset()
         {
@@ -408,9 +415,9 @@ namespace Mob
             {
                 return configured;
             }
-            // A relative path here, or a relative configured path, resolves against the current
-            // working directory, not appBasePath.
-            return Path.Combine("config", "shortcuts.json");
+            // The default lies beside the exe, where config/ is created. A relative configured
+            // path still resolves against the current working directory.
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "config", "shortcuts.json");
         }
 
         private void Form1_Load(object sender, EventArgs e)

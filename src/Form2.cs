@@ -2034,7 +2034,7 @@ namespace Mob
                 Settings.Default.Save();
             }
 
-            string DPath = Path.Combine(Environment.CurrentDirectory, ""); // 目的地のディレクトリ
+            string DPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "music"); // 目的地のディレクトリ
 
             ListBox1.ClearSelected();
 
@@ -2270,10 +2270,10 @@ namespace Mob
 
                     foreach(var songName in targetSongs)
                     {
-                        string fullPath = Path.Combine(fm.appBasePath, "music", songName);
-                        if(File.Exists(fullPath))
+                        string deletePath = Path.Combine(fm.appBasePath, "music", songName);
+                        if(File.Exists(deletePath))
                         {
-                            File.Delete(fullPath);
+                            File.Delete(deletePath);
                         }
                     }
 

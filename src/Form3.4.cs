@@ -89,8 +89,9 @@ namespace Mob
                 {
                     uiActions.Add(() =>
                     {
-                        fm.listBox1.SetSelected(-1, true);
-                        fm.listBox1.SetSelected(fm.listBox1.Items.IndexOf(lastName), true);
+                        fm.listBox1.ClearSelected();
+                        int lastIndex = fm.listBox1.Items.IndexOf(lastName);
+                        if (lastIndex >= 0) fm.listBox1.SetSelected(lastIndex, true);
                     });
                 }
             });

@@ -693,7 +693,7 @@ namespace Mob
             }
 
             // Any result other than OnlyCurrent rewrites every matching line in the open playlist.
-            if (choice.Result == RewriteActionType.OnlyCurrent)
+            if (choice.Result == RewriteChoiceDialog.RewriteChoice.SelectOnly)
             {
                 // 選択項目のみ置換
                 RewriteSinglePlaylist(result);
@@ -1095,7 +1095,7 @@ namespace Mob
             }
 
             // As in Rewrite, any choice other than OnlyCurrent removes every line with this name.
-            if (choice.Result == RewriteActionType.OnlyCurrent)
+            if (choice.Result == RewriteChoiceDialog.RewriteChoice.SelectOnly)
             {
                 DeleteSingle(currentName);
             }

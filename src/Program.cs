@@ -20,8 +20,8 @@ namespace Mob
             IsInitializing = true;   // 起動開始
 
             // === メモリ情報取得 ===
-            long totalMemory = GC.GetGCMemoryInfo().TotalAvailableMemoryBytes;
-            // Compares this process's managed heap with the memory available to the GC. For
+            long totalMemory = (long)new Microsoft.VisualBasic.Devices.ComputerInfo().TotalPhysicalMemory;
+            // Compares this process's managed heap with the physical memory of the machine. For
             // example, 7 GB of 10 GB gives 0.7, which is enough to stop startup.
             long usedMemory = GC.GetTotalMemory(false);
             double usageRatio = (double)usedMemory / totalMemory;

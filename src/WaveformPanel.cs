@@ -1,0 +1,61 @@
+namespace Mob
+{
+    /// <summary>
+    /// Draws the waveform as vertical lines mirrored about the centre of the top
+    /// ClientSize.Height - 30 px; the bottom 30 px lie under TrackBar_Time.
+    /// </summary>
+    public class WaveformPanel : Panel
+    {
+        private float[] waveformData;
+        private Color waveformColor = Color.Blue;
+
+        /// <summary>Values 0..~1; null or empty draws nothing. Setting repaints.</summary>
+        public float[] WaveformData
+        {
+            get { return waveformData; }
+            set { waveformData = value; Invalidate(); }
+        }
+
+        /// <summary>Setting repaints.</summary>
+        public Color WaveformColor
+        {
+            get { return waveformColor; }
+            set { waveformColor = value; Invalidate(); }
+        }
+
+        public float VerticalScale { get; set; } = 4f;
+        public float PixelsPerSample { get; set; } = 1f;
+        public int SampleStep { get; set; } = 1;
+        public float OffsetX { get; set; } = 0f;
+
+        public WaveformPanel()
+        {
+            DoubleBuffered = true;
+            ResizeRedraw = true;
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+
+            float[] data = waveformData;
+            if (data == null || data.Length == 0) return;
+
+            float half = (ClientSize.Height - 30) / 2f; // 描画域の中心線 = 半分の高さ
+            int step = Math.Max(1, SampleStep);
+
+            using (Pen pen = new Pen(waveformColor))
+            {
+                for (int i = 0; i < data.Length; i += step)
+                {
+                    float x = OffsetX + i * PixelsPerSample;
+                    if (x > ClientSize.Width) break;
+
+                    // 倍率をかけても描画域を超えないよう 1 で頭打ち
+                    float h = Math.Min(1f, data[i] * VerticalScale) * half;
+                    e.Graphics.DrawLine(pen, x, half - h, x, half + h);
+                }
+            }
+        }
+    }
+}
