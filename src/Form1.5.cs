@@ -980,6 +980,7 @@ namespace Mob
                                         {
                                             Stop(true);
                                         }
+                                        return; // Stop has disposed the pair; no swap
                                     }
 
                                     // --- 通常モード -- 
@@ -1059,6 +1060,97 @@ namespace Mob
                 }
                 finally { monitorRunning = false; }
             });
+        }
+
+        //-----------------------
+        // ギャップレス切替（監視スレッドから呼ばれる）
+        // 出力はここで開始し、next* の入れ替えは監視ループが行う
+        //-----------------------
+        private void SwitchToNextTrack()
+        {
+            // Ready, Single without Repeat, or nothing pre-loaded: start nothing and let the
+            // track-end logic run on UI (the old output's event cannot after the swap).
+            if (CheckBox_Ready.Checked || (RadioButton_Single.Checked && !CheckBox_Repeat.Checked)
+                || nextWaveOut == null || nextAudioFileReader == null)
+            {
+                BeginInvoke(new Action(async () => await HandlePlaybackTransitionAsync()));
+                return;
+            }
+
+            PlayIndex = PrenextIndex;
+            NextIndex = PlayIndex;
+
+            PlaySwitchedTrack();
+        }
+
+        private void SwitchToSameTrack()
+        {
+            if (CheckBox_Ready.Checked || !CheckBox_Repeat.Checked)
+            {
+                BeginInvoke(new Action(async () => await HandlePlaybackTransitionAsync()));
+                return;
+            }
+
+            // 同じ曲を新しく読み込む（インデックスは変えない）
+            string fileName = ListBox_PlayList.Items[PlayIndex]?.ToString() ?? "";
+            var reader = new AudioFileReader(Path.Combine(appBasePath, "music", fileName));
+
+            // Meter
+            var aggregator = new SampleAggregator(reader);
+            aggregator.MaximumCalculated += (s, level) => UpdateVolumeMeter(level);
+
+            var output = new WaveOutEvent();
+            output.DesiredLatency = Latency;
+            output.Init(aggregator);
+
+            // 先読みした次の行は使わない
+            if (nextWaveOut != null && nextWaveOut != waveOut) { nextWaveOut.Dispose(); }
+            if (nextAudioFileReader != null && nextAudioFileReader != audioFileReader) { nextAudioFileReader.Dispose(); }
+
+            nextAudioFileReader = reader;
+            nextWaveOut = output;
+
+            PlaySwitchedTrack();
+        }
+
+        /// <summary>
+        /// Starts the pair in next* at the volume bar's level and refreshes the UI for PlayIndex.
+        /// </summary>
+        private void PlaySwitchedTrack()
+        {
+            try { nextWaveOut.Volume = TrackBar_Vol.Value / 100f; } catch { }
+            nextWaveOut.Play();
+            gaplessTriggered = false;
+
+            int index = PlayIndex;
+            string fileName = ListBox_PlayList.Items[index]?.ToString() ?? "";
+            int lengthMs = (int)nextAudioFileReader.TotalTime.TotalMilliseconds;
+
+            BeginInvoke(new Action(() =>
+            {
+                ListBox_PlayList.ClearSelected();
+                ListBox_PlayList.SetSelected(index, true);
+                selectionAnchor = index;
+                selectionCurrent = index;
+                oldCurrent = index;
+
+                Label_PlayMusic.Text = fileName;
+                Label_NextMusic.Text = "";
+
+                TrackBar_Time.Maximum = lengthMs + 1;
+                TrackBar_Time.Value = 0;
+                Label_PlayTime.Text = IntToTime(0);
+                Label_LengthTime.Text = IntToTime(lengthMs);
+                Label_TotalTime.Text = IntToTime(lengthMs);
+
+                Hakei_Hyoji();
+                Arrow();
+                ListCount();
+
+                // After a switch PlayIndex == NextIndex (Form1.9.cs CheckBox_Repeat rule).
+                CheckBox_Repeat.Text = RadioButton_Single.Checked ? "Repeat" : "Repeat All";
+                SetPlayPauseColors();
+            }));
         }
 
         private void AdjustListBoxScrollForNext()

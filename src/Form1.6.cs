@@ -282,6 +282,125 @@ namespace Mob
             lastStopReason = PlaybackStopReason.None;
         }
 
+        // 停止の理由（None は未設定フィールドの既定値）
+        private enum PlaybackStopReason
+        {
+            None = 0,
+            ManualStop,
+            FFwStop,
+            FOStop,
+        }
+
+        //-----------------------
+        // 再生停止イベント
+        //-----------------------
+        private async void OnPlaybackStopped(object sender, StoppedEventArgs e)
+        {
+            // An output built off the UI thread raises this on NAudio's thread.
+            if (InvokeRequired)
+            {
+                if (!IsDisposed && IsHandleCreated)
+                {
+                    try { BeginInvoke(new Action(() => OnPlaybackStopped(sender, e))); }
+                    catch { }
+                }
+                return;
+            }
+
+            try
+            {
+                // 曲の自然終了（理由より先に判定する）
+                if (sender == waveOut && isPlaying && !isPaused && !isStopping)
+                {
+                    if (e.Exception != null)
+                    {
+                        Error(ListBox_PlayList.Text, "PlaybackStopped", e.Exception.Message);
+                        Stop(true);
+                    }
+                    else
+                    {
+                        await HandlePlaybackTransitionAsync();
+                    }
+                }
+                else if (lastStopReason == PlaybackStopReason.FFwStop)
+                {
+                    // FFw selected the new row but started nothing; paused means already cued.
+                    if (!isPlaying && !isPaused)
+                    {
+                        Play();
+                    }
+                }
+                else if (lastStopReason == PlaybackStopReason.FOStop)
+                {
+                    if (RadioButton_Play.Checked)
+                    {
+                        await HandlePlaybackTransitionAsync();
+                    }
+                    else if (RadioButton_Stop.Checked)
+                    {
+                        Stop(true);
+                    }
+                }
+                // ManualStop and other outputs: Stop has done the UI work already.
+            }
+            finally
+            {
+                lastStopReason = PlaybackStopReason.None;
+                wasManuallyStopped = false;
+                if (sender is WaveOutEvent stopped)
+                {
+                    stopped.PlaybackStopped -= OnPlaybackStopped;
+                }
+            }
+        }
+
+        //-----------------------
+        // 次曲の表示準備（プレーヤーは作らない）
+        //-----------------------
+        private async Task LoadWaveformAndUpdateUIAsync(string filePath, string fileName)
+        {
+            // Play starts from the bar, which still holds the last track's end position.
+            TrackBar_Time.Value = 0;
+            Label_PlayTime.Text = IntToTime(0);
+
+            int panelWidth = (waveformPanel != null) ? waveformPanel.ClientSize.Width : 0;
+
+            var (lengthMs, waveform) = await Task.Run(() =>
+            {
+                int ms;
+                using (var reader = new AudioFileReader(filePath))
+                {
+                    ms = (int)reader.TotalTime.TotalMilliseconds;
+                }
+                return (ms, GetWaveformData(filePath, (int)(ms / 1000.0f * panelWidth)));
+            });
+
+            TrackBar_Time.Maximum = lengthMs + 1;
+            Label_LengthTime.Text = IntToTime(lengthMs);
+            Label_TotalTime.Text = IntToTime(lengthMs);
+            Label_PlayMusic.Text = fileName;
+            Label_NextMusic.Text = "";
+
+            if (waveformPanel != null)
+            {
+                waveformPanel.WaveformData = waveform;
+            }
+        }
+
+        //-----------------------
+        // 再生・一時停止ボタンの色を戻す
+        //-----------------------
+        private void ResetButtonColors()
+        {
+            // Button_Stop is left alone: StopToNext reads its SkyBlue as state.
+            Color fore = (colorThemeMode == 0) ? Color.FromArgb(64, 64, 64) : Color.White;
+
+            Button_Play.BackColor = Color.Transparent;
+            Button_Play.ForeColor = fore;
+            Button_Pause.BackColor = Color.Transparent;
+            Button_Pause.ForeColor = fore;
+        }
+
 
         //-------------
         // 削除した場合
@@ -1217,6 +1336,97 @@ namespace Mob
 
             REw();
             ListBox_PlayList.Focus();
+        }
+
+        //-----------------------
+        // 音量の適用（0-100 のバー → 出力と dB 表示）
+        //-----------------------
+        public void ApplyVolumeChange()
+        {
+            int value = TrackBar_Vol.Value;
+
+            try
+            {
+                if (waveOut != null)
+                {
+                    waveOut.Volume = Math.Max(0f, Math.Min(1f, value / 100f));
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("音量を設定できません: " + ex.Message);
+            }
+
+            // Attenuation in dB: 100 gives "0.0", 50 gives "6.0", 0 gives "∞".
+            Label_Vol.Text = (value <= 0)
+                ? "∞"
+                : (20 * Math.Log10(100.0 / value)).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture);
+
+            // ChangeMode の色分けと同じ
+            if (Label_Vol.Text == "0.0")
+            {
+                Label_Vol.ForeColor = (colorThemeMode == 0) ? Color.Blue : Color.Aqua;
+            }
+            else if (Label_Vol.Text == "∞")
+            {
+                Label_Vol.ForeColor = Color.Red;
+            }
+            else
+            {
+                Label_Vol.ForeColor = (colorThemeMode == 0) ? Color.Green : Color.SpringGreen;
+            }
+        }
+
+        //-----------------------
+        // 音量メーター描画
+        //-----------------------
+        public void UpdateVolumeMeter(float level = 0f)
+        {
+            if (InvokeRequired)
+            {
+                // BeginInvoke, never Invoke: the audio thread holds the stream lock in Read.
+                if (!IsDisposed && !Disposing && IsHandleCreated)
+                {
+                    try
+                    {
+                        BeginInvoke(new Action(() =>
+                        {
+                            // A level arriving after Stop or Pause is dropped.
+                            if (isPlaying && !isPaused)
+                            {
+                                UpdateVolumeMeter(level);
+                            }
+                        }));
+                    }
+                    catch (InvalidOperationException) { } // ObjectDisposedException included
+                }
+                return;
+            }
+
+            int w = PictureBox_Vol.Width;
+            int h = PictureBox_Vol.Height;
+            if (w == 0 || h == 0)
+            {
+                return;
+            }
+
+            float v = Math.Max(0f, Math.Min(1f, level));
+
+            // DrawInitialVolumeMeter と同じ見た目に、下から伸びるバーを加える
+            var bmp = new Bitmap(w, h);
+            using (var g = Graphics.FromImage(bmp))
+            {
+                g.Clear(Color.DimGray);
+
+                int barHeight = (int)(h * v);
+                g.FillRectangle(Brushes.LimeGreen, 0, h - barHeight, w, barHeight);
+
+                g.FillRectangle(Brushes.DarkSlateGray, 0, h - 5, w, 5);
+                g.DrawRectangle(Pens.Gray, 0, 0, w - 1, h - 1);
+            }
+
+            PictureBox_Vol.Image?.Dispose();
+            PictureBox_Vol.Image = bmp;
         }
 
 
