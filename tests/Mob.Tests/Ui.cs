@@ -25,8 +25,19 @@ public static class Ui
     public static Action<Form> OnDialog;
 
     private static Control marshal;
+    private static readonly object gate = new();
 
-    static Ui()
+    // Started on first use, not in a static constructor: the UI thread reads this class too.
+    private static Control Marshal()
+    {
+        lock (gate)
+        {
+            if (marshal == null) StartThread();
+            return marshal;
+        }
+    }
+
+    private static void StartThread()
     {
         // Settings (user.config) go to a folder of this run only.
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "mob-tests-" + Guid.NewGuid().ToString("N")));
@@ -35,8 +46,9 @@ public static class Ui
         {
             Application.ThreadException += (s, e) => { lock (Errors) Errors.Add(e.Exception); };
             Application.EnableVisualStyles();
-            marshal = new Control();
-            marshal.CreateControl();
+            var control = new Control();
+            control.CreateControl();
+            marshal = control;
             var timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (s, e) => AnswerDialogs();
             timer.Start();
@@ -49,9 +61,9 @@ public static class Ui
         ready.Wait();
     }
 
-    public static void Run(Action action) => marshal.Invoke(action);
+    public static void Run(Action action) => Marshal().Invoke(action);
 
-    public static T Run<T>(Func<T> func) => (T)marshal.Invoke(func);
+    public static T Run<T>(Func<T> func) => (T)Marshal().Invoke(func);
 
     /// <summary>Waits, with the UI loop running, until the condition (read on the UI thread) holds.</summary>
     public static void WaitUntil(Func<bool> condition, int timeoutMs = 10000)
@@ -88,9 +100,10 @@ public static class Ui
                 {
                     string text = (string)Field(form, "msgbox_text");
                     lock (Messages) Messages.Add(text);
-                    var buttons = (Button[])Field(form, "buttons");
-                    var first = buttons.FirstOrDefault(b => b != null);
-                    form.DialogResult = Answers.TryDequeue(out var answer) ? answer : first?.DialogResult ?? DialogResult.OK;
+                    if (Answers.TryDequeue(out var answer))
+                        form.DialogResult = answer;
+                    else
+                        ((Button[])Field(form, "buttons")).First(b => b != null).PerformClick();
                 }
                 else if (type == "DialogForm")
                 {
