@@ -1166,6 +1166,7 @@ public partial class Form1 : Form
         }
         else
         {
+            RenameRToolStripMenuItem.Enabled = true;
             if (ListBox_PlayList.Items.Count == 1)
             {
                 InsertIToolStripMenuItem1.Enabled = insertEnabled;

@@ -146,19 +146,9 @@ namespace Mob
 
                     else if (keyData == (Keys.Control | Keys.L))
                     {
-                        // Only one edit window exists at a time. While it is open, Ctrl+L does
-                        // nothing and does not bring it forward.
-                        if (fs2 == null || fs2.IsDisposed)
-                        {
-                            fs2 = new Form3(this); // 親（this）を渡してフォームを生成
-                            // Owner keeps the edit window above this form and minimizes it
-                            // together with it.
-                            fs2.Owner = this;
-                            fs2.Text = "Edit";
-                            fs2.Show(); // モードレスで開いてもOK
-
-                            fs2.ListBox1.Focus();  // 編集モードでフォーカスをFlistに
-                        }
+                        // Only one edit window exists at a time: the hidden one made at start
+                        // is shown, a disposed one is made again.
+                        Form3Open();
                         return true;
                     }
                     else if (keyData == (Keys.Control | Keys.O))

@@ -118,6 +118,7 @@ namespace Mob
                 }
 
                 PlayIndex = ListBox_PlayList.SelectedIndex;
+                NextIndex = PlayIndex;
                 selectionAnchor = PlayIndex; // 範囲選択の基点
                 selectionCurrent = PlayIndex; // 範囲選択の現在位置
                 oldCurrent = PlayIndex; // 範囲選択の古い位置
@@ -222,6 +223,7 @@ namespace Mob
                 }
 
                 PlayIndex = ListBox_PlayList.SelectedIndex;
+                NextIndex = PlayIndex;
 
                 if (single)
                 {

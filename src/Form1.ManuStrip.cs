@@ -226,10 +226,10 @@ namespace Mob
             //クリアとクリアオール
             if (ListBox_PlayList.Items.Count > 0)
             {
-                // Clear and Clear All need at least one track. Above, Insert always follows
-                // insertEnabled, Copy and Cut need one track and Sort needs two. Rename is only
-                // ever disabled here, for an empty list; other counts leave it as it was.
+                // Clear, Clear All and Rename need at least one track. Above, Insert always
+                // follows insertEnabled, Copy and Cut need one track and Sort needs two.
                 ClearDToolStripMenuItem.Enabled = true;
+                RenameRToolStripMenuItem1.Enabled = true;
                 ClearAllAToolStripMenuItem.Enabled = true;
             }
             else
