@@ -34,6 +34,21 @@ namespace Mob
             ResizeRedraw = true;
         }
 
+        // Mono stacks a control added after its siblings above them, whatever its z-order, once
+        // it is shown. Raising the siblings, back to front, restores the form's order: the panel
+        // at the back.
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            BeginInvoke(new Action(() =>
+            {
+                foreach (Control c in Parent.Controls.Cast<Control>().Where(c => c != this).Reverse().ToArray())
+                {
+                    c.BringToFront();
+                }
+            }));
+        }
+
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
