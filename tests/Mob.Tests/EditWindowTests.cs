@@ -393,9 +393,31 @@ public class EditWindowTests : AppTest
         Assert.Empty(Ui.Errors);
     }
 
+    // J55: the selected staged songs are copied into the chosen folder; one already there is
+    // skipped and counted.
+    [Fact]
+    public void J55_ExportsTheSelectedStagedSongs()
+    {
+        Song("a.wav");
+        Song("b.wav");
+        PlaylistFile("list.txt", "a.wav", "b.wav");
+        string target = Path.Combine(Path.GetTempPath(), "mob-export-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(target);
+        File.WriteAllText(Path.Combine(target, "b.wav"), "old");
+        OpenEdit();
+        Stage(0, 1);
+        Select(ed.ListBox3, 0, 1);
+
+        Ui.Files.Enqueue(target);
+        Menu(ed, "ExportEToolStripMenuItem1");
+        Assert.True(File.Exists(Path.Combine(target, "a.wav")));
+        Assert.Equal("old", File.ReadAllText(Path.Combine(target, "b.wav")));
+        Assert.Contains("重複スキップ：1 件", Assert.Single(Ui.Messages));
+        Assert.Empty(Ui.Errors);
+    }
+
     // J51–J53, J55, J58 checks: with nothing selected, Delete (playlist), Rewrite, Delete (entry)
-    // and Form4's Add do nothing; Export says nothing is selected. (Mono's folder dialog for a
-    // real export cannot be answered by the test harness.)
+    // and Form4's Add do nothing; Export says nothing is selected.
     [Fact]
     public void NothingSelectedDoesNothing()
     {

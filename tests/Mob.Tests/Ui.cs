@@ -19,7 +19,7 @@ public static class Ui
     public static readonly List<Exception> Errors = new();
     /// <summary>Answers for the next message boxes; OK (or the first button) when empty.</summary>
     public static readonly ConcurrentQueue<DialogResult> Answers = new();
-    /// <summary>Paths typed into the next file dialogs; Cancel when empty.</summary>
+    /// <summary>Paths typed into the next file or folder dialogs; Cancel when empty.</summary>
     public static readonly ConcurrentQueue<string> Files = new();
     /// <summary>Other modal forms (the app's own dialogs) are handed to this, then closed if still open.</summary>
     public static Action<Form> OnDialog;
@@ -113,6 +113,11 @@ public static class Ui
                         ((ComboBox)Field(owner, "fileNameComboBox")).Text = path;
                         ((Button)Field(owner, "openSaveButton")).PerformClick();
                     }
+                    else if (owner is FolderBrowserDialog && Files.TryDequeue(out var folder))
+                    {
+                        SetField(owner, "selectedPath", folder);
+                        ((Button)Field(owner, "okButton")).PerformClick();
+                    }
                     else
                     {
                         form.DialogResult = DialogResult.Cancel;
@@ -132,6 +137,9 @@ public static class Ui
             answering = false;
         }
     }
+
+    private static void SetField(object target, string name, object value) =>
+        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 
     private static object Field(object target, string name)
     {
