@@ -19,29 +19,35 @@ namespace Mob
 
             if (!preventClear)
             {
-                // Painting is suspended while the selection is cleared and rebuilt, so the list
-                // does not flicker through an empty state. It must be re-enabled below, or the
-                // list stops repainting.
-                SendMessage(ListBox_PlayList.Handle, WM_SETREDRAW, false, IntPtr.Zero);
-                ListBox_PlayList.ClearSelected();
-                if (PlayIndex >= 0 && PlayIndex < ListBox_PlayList.Items.Count)
-                {
-                    ListBox_PlayList.SetSelected(PlayIndex, true);
-                }
-                // The next track is selected too, unless it is the playing row.
-                if (NextIndex >= 0 && NextIndex < ListBox_PlayList.Items.Count && NextIndex != PlayIndex)
-                {
-                    ListBox_PlayList.SetSelected(NextIndex, true);
-                }
-                // Redraw stays off until here; the Refresh forces one repaint of the final
-                // selection.
-                SendMessage(ListBox_PlayList.Handle, WM_SETREDRAW, true, IntPtr.Zero);
-                ListBox_PlayList.Refresh();
-                // Later range selections start from the next track, not from whatever was clicked
-                // last.
-                selectionAnchor = NextIndex;
-                selectionCurrent = NextIndex;
+                UpdateListSelection();
             }
+        }
+
+        // Selects the playing row and the next row. Play while already playing does only this.
+        private void UpdateListSelection()
+        {
+            // Painting is suspended while the selection is cleared and rebuilt, so the list
+            // does not flicker through an empty state. It must be re-enabled below, or the
+            // list stops repainting.
+            SendMessage(ListBox_PlayList.Handle, WM_SETREDRAW, false, IntPtr.Zero);
+            ListBox_PlayList.ClearSelected();
+            if (PlayIndex >= 0 && PlayIndex < ListBox_PlayList.Items.Count)
+            {
+                ListBox_PlayList.SetSelected(PlayIndex, true);
+            }
+            // The next track is selected too, unless it is the playing row.
+            if (NextIndex >= 0 && NextIndex < ListBox_PlayList.Items.Count && NextIndex != PlayIndex)
+            {
+                ListBox_PlayList.SetSelected(NextIndex, true);
+            }
+            // Redraw stays off until here; the Refresh forces one repaint of the final
+            // selection.
+            SendMessage(ListBox_PlayList.Handle, WM_SETREDRAW, true, IntPtr.Zero);
+            ListBox_PlayList.Refresh();
+            // Later range selections start from the next track, not from whatever was clicked
+            // last.
+            selectionAnchor = NextIndex;
+            selectionCurrent = NextIndex;
         }
 
         private void RenameRToolStripMenuItem_Click(object sender, EventArgs e)

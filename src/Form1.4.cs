@@ -241,25 +241,6 @@ namespace Mob
 			}
 		}
 
-		// Selects the playing row and the next row, as Form1_Deactivate does.
-		private void UpdateListSelection()
-		{
-			SendMessage(ListBox_PlayList.Handle, WM_SETREDRAW, false, IntPtr.Zero);
-			ListBox_PlayList.ClearSelected();
-			if (PlayIndex >= 0 && PlayIndex < ListBox_PlayList.Items.Count)
-			{
-				ListBox_PlayList.SetSelected(PlayIndex, true);
-			}
-			if (NextIndex >= 0 && NextIndex < ListBox_PlayList.Items.Count && NextIndex != PlayIndex)
-			{
-				ListBox_PlayList.SetSelected(NextIndex, true);
-			}
-			SendMessage(ListBox_PlayList.Handle, WM_SETREDRAW, true, IntPtr.Zero);
-			ListBox_PlayList.Refresh();
-			selectionAnchor = NextIndex;
-			selectionCurrent = NextIndex;
-		}
-
 		// ===============================================================
 		// Small サイズ専用レイアウト（607×463）
 		// ===============================================================

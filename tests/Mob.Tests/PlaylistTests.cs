@@ -376,6 +376,34 @@ public class PlaylistTests : AppTest
         Assert.Empty(Ui.Errors);
     }
 
+    // Counts and arrows: ⇧/⇩ point at the playing and Next rows only while they are scrolled
+    // out of view, and the count labels follow the list.
+    [Fact]
+    public void ArrowsPointAtRowsOutOfViewAndCountsFollow()
+    {
+        var names = Enumerable.Range(0, 40).Select(i => $"s{i:00}.wav").ToArray();
+        foreach (var name in names) Song(name, 5.0);
+        Start();
+        Open("long.txt", names);
+        Play();
+        ClickRow(1);
+        Assert.Equal(("40", "2"), Ui.Run(() => (fm.Label_Cnt.Text, Get<Label>(fm, "Label_SelNxt").Text)));
+
+        Ui.Run(() => fm.ListBox_PlayList.TopIndex = 39);
+        Ui.Pump(200);
+        Assert.Equal(("⇧", "⇧"), Ui.Run(() => (Get<Label>(fm, "Label_Cul").Text, Get<Label>(fm, "Label_Next").Text)));
+        Ui.Run(() => fm.ListBox_PlayList.TopIndex = 0);
+        Ui.Pump(200);
+        Assert.False(Ui.Run(() => Get<Label>(fm, "Label_Cul").Visible || Get<Label>(fm, "Label_Next").Visible));
+
+        Click(fm, "Button_Stop");
+        Ui.Run(() => fm.ListBox_PlayList.TopIndex = 39);
+        Ui.Pump(200);
+        Assert.Equal("⇧", Ui.Run(() => Get<Label>(fm, "Label_Cul").Text));
+        Assert.False(Ui.Run(() => Get<Label>(fm, "Label_Next").Visible));
+        Assert.Empty(Ui.Errors);
+    }
+
     private void Open(string name, params string[] songs)
     {
         Ui.Files.Enqueue(PlaylistFile(name, songs));
