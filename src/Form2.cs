@@ -496,11 +496,11 @@ namespace Mob
                     // is selected.
                     int oldAnchor = ListBox1.SelectedIndex;
 
-                    // 無効なものはリストに戻す
-                    RestoreInvalidItems(invalidPaths);
-
                     // 成功したものだけ削除
                     RemoveSelectedItems();
+
+                    // 無効なものはリストに戻す
+                    RestoreInvalidItems(invalidPaths.Select(Path.GetFileName).ToList());
 
                     // 有効なアイテムを再選択
                     if(oldAnchor >= 0 && oldAnchor < ListBox1.Items.Count)
