@@ -56,7 +56,7 @@ namespace Mob
             CancelButton = Button_Cancel;
             Controls.AddRange(new Control[] { TextBox_Search, ListBox_Files, Button_OK, Button_Cancel });
 
-            ApplyTheme(fm.colorThemeMode);
+            DialogTheme.Apply(this, fm.colorThemeMode);
             FillList();
             ListBox_Files.SelectedItem = currentName; // 今の曲があれば選択しておく
         }
@@ -77,30 +77,6 @@ namespace Mob
 
             Tag = new RewriteResult { OldName = _currentName, NewName = ListBox_Files.SelectedItem.ToString() };
             DialogResult = DialogResult.OK;
-        }
-
-        // Same colours as Form4.ApplyTheme: modes 1-4 differ only in the form background.
-        private void ApplyTheme(int mode)
-        {
-            bool dark = mode >= 1 && mode <= 4;
-            BackColor = mode == 1 ? Color.Black
-                      : mode == 2 ? Color.SaddleBrown
-                      : mode == 3 ? Color.MidnightBlue
-                      : mode == 4 ? Color.DarkSlateGray
-                      : SystemColors.Control;
-
-            Color listBg = dark ? Color.FromArgb(0, 0, 64) : SystemColors.Window;
-            Color listFg = dark ? Color.White : SystemColors.WindowText;
-            ListBox_Files.BackColor = listBg;
-            ListBox_Files.ForeColor = listFg;
-            TextBox_Search.BackColor = listBg;
-            TextBox_Search.ForeColor = listFg;
-
-            foreach (Button b in new[] { Button_OK, Button_Cancel })
-            {
-                b.ForeColor = dark ? Color.White : SystemColors.ControlText;
-                b.FlatStyle = dark ? FlatStyle.Flat : FlatStyle.Standard;
-            }
         }
 
         // 親の Button_Open はこのダイアログがアクティブな間だけ点灯（RenameDialog と同じ）

@@ -68,7 +68,7 @@ namespace Mob
             Controls.AddRange(new Control[] { ListView_Actions, Label_Key, TextBox_Key, Button_OK, Button_Cancel });
 
             ListView_Actions.Items[0].Selected = true;
-            ApplyTheme(owner.colorThemeMode);
+            DialogTheme.Apply(this, owner.colorThemeMode);
         }
 
         public Dictionary<ShortcutAction, Keys> GetUpdatedShortcuts()
@@ -116,33 +116,6 @@ namespace Mob
             item.SubItems[1].Text = keyData.ToString();
             TextBox_Key.Text = keyData.ToString();
             return true;
-        }
-
-        // 配色テーマ (Form4.ApplyTheme と同じ色)
-        private void ApplyTheme(int mode)
-        {
-            Color bg;
-            switch (mode)
-            {
-                case 1: bg = Color.Black; break;
-                case 2: bg = Color.SaddleBrown; break;
-                case 3: bg = Color.MidnightBlue; break;
-                case 4: bg = Color.DarkSlateGray; break;
-                default: return; // 0 と不明なモードはシステム色のまま
-            }
-            Color listBg = Color.FromArgb(0, 0, 64);
-
-            BackColor = bg;
-            ListView_Actions.BackColor = listBg;
-            ListView_Actions.ForeColor = Color.White;
-            TextBox_Key.BackColor = listBg;
-            TextBox_Key.ForeColor = Color.White;
-            Label_Key.ForeColor = Color.White;
-            foreach (Button b in new[] { Button_OK, Button_Cancel })
-            {
-                b.ForeColor = Color.White;
-                b.FlatStyle = FlatStyle.Flat;
-            }
         }
     }
 }
