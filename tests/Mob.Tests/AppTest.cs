@@ -28,7 +28,14 @@ public abstract class AppTest : IDisposable
         while (Ui.Answers.TryDequeue(out _)) { }
         while (Ui.Files.TryDequeue(out _)) { }
         Ui.OnDialog = null;
+        // user.config (under Ui's XDG_DATA_HOME) is shared by the whole run: each test starts
+        // from the defaults.
+        Ui.Run(() => Settings.Reset());
     }
+
+    // Mob.Properties.Settings is internal: Settings.Default through reflection.
+    protected static System.Configuration.ApplicationSettingsBase Settings =>
+        (System.Configuration.ApplicationSettingsBase)typeof(Form1).Assembly.GetType("Mob.Properties.Settings").GetProperty("Default").GetValue(null);
 
     /// <summary>Starts the player as Program does (after its splash).</summary>
     protected void Start()

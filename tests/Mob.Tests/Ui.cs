@@ -85,6 +85,7 @@ public static class Ui
     }
 
     private static bool answering;
+    private static readonly HashSet<Form> handed = new();
 
     private static void AnswerDialogs()
     {
@@ -123,12 +124,16 @@ public static class Ui
                         form.DialogResult = DialogResult.Cancel;
                     }
                 }
-                else if (OnDialog != null)
+                else if (OnDialog != null && handed.Add(form))
                 {
+                    // Run after this tick, so that message boxes the handler opens are answered too.
                     var handler = OnDialog;
                     OnDialog = null;
-                    handler(form);
-                    if (form.Visible && form.DialogResult == DialogResult.None) form.DialogResult = DialogResult.Cancel;
+                    form.BeginInvoke(new Action(() =>
+                    {
+                        handler(form);
+                        if (form.Visible && form.DialogResult == DialogResult.None) form.DialogResult = DialogResult.Cancel;
+                    }));
                 }
             }
         }
