@@ -1,7 +1,7 @@
 namespace Mob
 {
     /// <summary>
-    /// 起動時に一瞬だけ出す画面。メッセージループ前なので Refresh だけで描けるよう Label のみ。
+    /// 起動時に一瞬だけ出す画面。メッセージループ前に Refresh で描く。
     /// </summary>
     public class SplashForm : Form
     {
@@ -20,6 +20,14 @@ namespace Mob
                 Font = new Font(Font.FontFamily, 28F, FontStyle.Bold),
                 ForeColor = Color.White
             });
+        }
+
+        // Program calls this before any message loop runs. Under Mono the window is mapped only
+        // when its pending events are handled, so they are handled first.
+        public override void Refresh()
+        {
+            Application.DoEvents();
+            base.Refresh();
         }
     }
 }
