@@ -102,7 +102,8 @@ public class PlaybackTests : AppTest
 
         Click(fm, "Button_Play");
         Assert.Equal("playing", State());
-        Assert.Equal(Ui.Run(() => fm.IntToTime(held)), Text(() => fm.Label_PlayTime));
+        // Resumed from the held position, not from 0 (the position moves on at once).
+        Assert.InRange(Ui.Run(() => fm.TrackBar_Time.Value), held, held + 1000);
         Assert.Empty(Ui.Errors);
     }
 
@@ -315,7 +316,7 @@ public class PlaybackTests : AppTest
     [Fact]
     public void ClickingARowChoosesCurrentOrNext()
     {
-        Song("a.wav", 1.0);
+        Song("a.wav", 3.0);
         Song("b.wav", 1.5);
         Song("c.wav", 1.0);
         Open("a.wav", "b.wav", "c.wav");
