@@ -687,7 +687,8 @@ public partial class Form1 : Form
             // まず現在のリスト項目をList<string>に変換
             List<string> allItems = ListBox_PlayList.Items.Cast<string>().ToList();
 
-            // Listを逆順にする
+            // 昇順ソートして逆順にする
+            allItems.Sort();
             allItems.Reverse();
 
             // ListBoxをクリアして、逆順に並べ替えたListを追加
@@ -1223,7 +1224,7 @@ public partial class Form1 : Form
     private void KeysSettingKToolStripMenuItem1_Click(object sender, EventArgs e)
     {
         // ここに現在のショートカット設定を渡す
-        var dlg = new ShortcutSettingDialog(this, currentShortcutMap);
+        using var dlg = new ShortcutSettingDialog(this, currentShortcutMap);
         // Only OK replaces and saves the shortcut map; Cancel keeps the current one.
         if (dlg.ShowDialog(this) == DialogResult.OK)
         {

@@ -141,6 +141,7 @@ namespace Mob
                 // This runs on cancel, early return or exception, so the deactivate handler never
                 // sees a stale flag.
                 isModalDialogOpen = false;
+                renameDialog.Dispose();
                 renameDialog = null;
             }
         }

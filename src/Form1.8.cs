@@ -597,11 +597,10 @@ namespace Mob
                         }
                     }
 
-                    // Rejected names go back at the top as full paths under the music folder. The
-                    // reverse loop keeps their order.
+                    // Rejected names go back at the top. The reverse loop keeps their order.
                     for (int i = (NgAry.Length - 1); i >= 0; i--)
                     {
-                        fs.ListBox1.Items.Insert(0, Path.Combine(appBasePath, "music", NgAry[i]));
+                        fs.ListBox1.Items.Insert(0, NgAry[i]);
                     }
 
                     if (fs.ListBox1.Items.Count == 0)
@@ -616,6 +615,7 @@ namespace Mob
                     dropSource = 0;
                     isDraggingOutsideList = false;
                     ListBox_PlayList.Focus();
+                    if (movedFiles.Length == 0) return;
                     isChangeList = true;
 
                     //停止中で　ドロップ後のNextIndexを、PlayIndexと合わせて演奏準備状態にする
@@ -672,8 +672,7 @@ namespace Mob
                     if (isPlaying)
                     {
                         // While playing, slot 0 holds PlayIndex and the accepted entries follow
-                        // from NextIndex. Reading [1] needs at least one accepted file. With none,
-                        // the exception goes to the catch below.
+                        // from NextIndex. Reading [1] needs at least one accepted file.
                         selectedIndices.Add(PlayIndex);
                         for (int i = 0; i < movedFiles.Length; i++)
                         {

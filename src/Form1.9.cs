@@ -925,8 +925,6 @@ public partial class Form1 : Form
                 TrackBar_Time.Maximum = length + 1;
             }
 
-            ListCount();
-
             Label_Cnt.Text = (ListBox_PlayList.Items.Count).ToString();
 
             // フォーカスを絞ってFocus
@@ -940,6 +938,8 @@ public partial class Form1 : Form
 
             PlayIndex = 0;
             NextIndex = 0;
+            ListCount();
+            PrepareNextTrack();
 
             isChangeList = false;
 

@@ -768,6 +768,7 @@ namespace Mob
                     waveOut?.Play(); // ★ 再開処理
                 }
                 TrackBar_Time.Value = target;
+                Label_PlayTime.Text = IntToTime(target);
 
                 Label_LengthTime.Text = IntToTime(fileMs - target);
                 return;
@@ -781,6 +782,7 @@ namespace Mob
                 waveOut?.Play(); // ★ 再開処理
             }
             TrackBar_Time.Value = target;
+            Label_PlayTime.Text = IntToTime(target);
             // 残り時間は実際にシークした位置から再計算
             Label_LengthTime.Text = IntToTime(fileMs - target);
         }

@@ -636,7 +636,7 @@ namespace Mob
 
             string[] files = LoadMusicFiles(fm);
 
-            RewriteTrackDialog dialog =
+            using RewriteTrackDialog dialog =
                 new RewriteTrackDialog(
                     currentName,
                     ListBox2.Width,
@@ -680,7 +680,7 @@ namespace Mob
             }
 
             // 同名アイテムが複数ある場合は選択
-            RewriteChoiceDialog choice =
+            using RewriteChoiceDialog choice =
                 new RewriteChoiceDialog(
                     result.OldName,
                     result.NewName,
@@ -1083,7 +1083,7 @@ namespace Mob
             }
 
             // 複数件ある場合は確認
-            RewriteChoiceDialog choice =
+            using RewriteChoiceDialog choice =
                 new RewriteChoiceDialog(
                     currentName,
                     matchCount

@@ -35,12 +35,29 @@ namespace Mob
         }
 
         // Mono stacks a control added after its siblings above them, whatever its z-order, once
-        // it is shown. Raising the siblings, back to front, restores the form's order: the panel
-        // at the back.
+        // it is shown, and restacks the form's children again whenever a window it owns is added
+        // or removed, leaving the panel above some of them. Raising the siblings, back to front,
+        // restores the form's order: the panel at the back. This runs once the handle exists and
+        // after each activation or deactivation of the form, when other windows open or close.
         protected override void OnHandleCreated(EventArgs e)
         {
             base.OnHandleCreated(e);
-            BeginInvoke(new Action(() =>
+            RaiseSiblings();
+        }
+
+        protected override void OnParentChanged(EventArgs e)
+        {
+            base.OnParentChanged(e);
+            if (Parent is Form form)
+            {
+                form.Activated += (s, a) => RaiseSiblings();
+                form.Deactivate += (s, a) => RaiseSiblings();
+            }
+        }
+
+        private void RaiseSiblings()
+        {
+            Parent.BeginInvoke(new Action(() =>
             {
                 foreach (Control c in Parent.Controls.Cast<Control>().Where(c => c != this).Reverse().ToArray())
                 {

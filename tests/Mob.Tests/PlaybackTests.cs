@@ -287,7 +287,8 @@ public class PlaybackTests : AppTest
         Assert.Empty(Ui.Errors);
     }
 
-    // J12: dragging the time bar while playing pauses there; "," seeks back 1 s; Play resumes from the bar.
+    // J12: dragging the time bar while playing pauses there; "," seeks back 1 s and the times follow;
+    // Play resumes from the bar.
     [Fact]
     public void SeekMovesThePosition()
     {
@@ -303,6 +304,7 @@ public class PlaybackTests : AppTest
         Ui.Run(() => Call(fm.ListBox_PlayList, "OnKeyDown", new KeyEventArgs(Keys.Oemcomma)));
         Ui.Run(() => Call(fm.ListBox_PlayList, "OnKeyUp", new KeyEventArgs(Keys.Oemcomma)));
         Assert.Equal(500, Ui.Run(() => fm.TrackBar_Time.Value));
+        Assert.Equal("0:00:500", Text(() => fm.Label_PlayTime));
         Assert.Equal("0:01:500", Text(() => fm.Label_LengthTime));
 
         Click(fm, "Button_Play");

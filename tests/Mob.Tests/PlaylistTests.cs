@@ -2,21 +2,30 @@ namespace Mob.Tests;
 
 public class PlaylistTests : AppTest
 {
-    // J17: Open replaces the list, shows the playlist name and loads row 0.
+    // J17: Open replaces the list, shows the playlist name and loads row 0; the counter and the
+    // song cued after row 0 are the new list's.
     [Fact]
     public void OpenReplacesTheListAndLoadsTheFirstSong()
     {
         Song("a.wav");
         Song("b.wav", 2.0);
         Song("c.wav");
+        Song("d.wav", 3.0);
         Start();
-        Open("first.txt", "c.wav");
+        Open("first.txt", "c.wav", "d.wav");
+        Play();
+        Click(fm, "Button_Stop");
+        ClickRow(1);
         Open("second.txt", "b.wav", "a.wav");
 
         Assert.Equal(new[] { "b.wav", "a.wav" }, Items());
         Assert.Equal("second", Ui.Run(() => Get<Label>(fm, "Label_PlayListName").Text));
         Assert.Equal("b.wav", Ui.Run(() => fm.Label_PlayMusic.Text));
         Assert.Equal("0:02:000", Ui.Run(() => fm.Label_LengthTime.Text));
+        Assert.Equal("1", Ui.Run(() => Get<Label>(fm, "Label_Sel").Text));
+
+        Click(fm, "Button_Ffw");
+        Assert.Equal(("a.wav", "0:01:000"), Ui.Run(() => (fm.Label_PlayMusic.Text, fm.Label_LengthTime.Text)));
         Assert.Empty(Ui.Messages);
         Assert.Empty(Ui.Errors);
     }
@@ -140,6 +149,8 @@ public class PlaylistTests : AppTest
         foreach (var name in new[] { "a.wav", "b.wav", "c.wav", "d.wav", "e.wav" }) Song(name, 5.0);
         Start();
         Open("list.txt", "c.wav", "e.wav", "a.wav", "d.wav", "b.wav");
+        Menu(fm, "DescendingDToolStripMenuItem");
+        Assert.Equal(new[] { "e.wav", "d.wav", "c.wav", "b.wav", "a.wav" }, Items());
         Menu(fm, "AscendingAToolStripMenuItem");
         Assert.Equal(new[] { "a.wav", "b.wav", "c.wav", "d.wav", "e.wav" }, Items());
         Menu(fm, "DescendingDToolStripMenuItem");
@@ -216,7 +227,8 @@ public class PlaylistTests : AppTest
     }
 
     // J25: Rename copies the file to the new name and renames the row; a name already in the
-    // playlist is refused.
+    // playlist is refused. The dialog is disposed after use: left to the finalizer, it leaves its
+    // owner on the finalizer thread, which can end the program.
     [Fact]
     public void RenameCopiesTheFileAndRenamesTheRow()
     {
@@ -234,7 +246,7 @@ public class PlaylistTests : AppTest
 
         // b.wav is still listed but gone from music/, so only the playlist check stops it.
         File.Delete(Path.Combine(Music, "b.wav"));
-        Rename("b");
+        Assert.True(Rename("b").IsDisposed);
         Assert.Equal(new[] { "プレイリスト内に b.wav が既に存在します。" }, Ui.Messages);
         Assert.Equal(new[] { "x.wav", "b.wav" }, Items());
         Assert.False(File.Exists(Path.Combine(Music, "b.wav")));
@@ -242,11 +254,13 @@ public class PlaylistTests : AppTest
     }
 
     // J26: names dragged from Form2 are inserted at the drop row and leave Form2's list; a drop
-    // without the Mob.Ddn marker is refused.
+    // without the Mob.Ddn marker is refused, and a drop of refused songs only adds nothing and
+    // gives them back to Form2 by name.
     [Fact]
     public void DropFromSelectWindowInsertsAtTheDropRow()
     {
         foreach (var name in new[] { "a.wav", "b.wav", "c.wav" }) Song(name);
+        Song("tiny.wav", 0.2);
         Start();
         Open("list.txt", "a.wav");
         Click(fm, "Button_Open");
@@ -279,6 +293,18 @@ public class PlaylistTests : AppTest
         Assert.DoesNotContain("b.wav", Ui.Run(() => fs.ListBox1.Items.Cast<string>().ToArray()));
         Assert.DoesNotContain("c.wav", Ui.Run(() => fs.ListBox1.Items.Cast<string>().ToArray()));
         Assert.Equal("b.wav", Ui.Run(() => fm.Label_PlayMusic.Text));
+
+        Ui.Run(() =>
+        {
+            fm.dropSource = 2;
+            var refused = new DataObject();
+            refused.SetData(DataFormats.Text, "tiny.wav");
+            refused.SetData("Mob.Ddn", 2);
+            Drop(refused);
+        });
+        Assert.Equal(new[] { "外部からのドロップは許可されていません", "tiny.wav は壊れている可能性があります" }, Ui.Messages);
+        Assert.Equal(new[] { "b.wav", "c.wav", "a.wav" }, Items());
+        Assert.Equal("tiny.wav", Ui.Run(() => fs.ListBox1.Items[0]));
         Assert.Empty(Ui.Errors);
     }
 
@@ -451,13 +477,16 @@ public class PlaylistTests : AppTest
     }
 
     /// <summary>List ▸ Rename, typing the new base name into RenameDialog and pressing Rename.</summary>
-    private void Rename(string name)
+    private RenameDialog Rename(string name)
     {
+        RenameDialog shown = null;
         Ui.OnDialog = f =>
         {
+            shown = (RenameDialog)f;
             Get<TextBox>(f, "TextBox_NewName").Text = name;
-            ((RenameDialog)f).Button_Rename.PerformClick();
+            shown.Button_Rename.PerformClick();
         };
         Menu(fm, "RenameRToolStripMenuItem1");
+        return shown;
     }
 }
