@@ -931,7 +931,7 @@ namespace Mob
                     }
                     MessageBox.Show("保存しました");
                     // The reload selects the first playlist. The saved file is reselected by name
-                    // below.
+                    // below and its songs are shown.
                     RefreshUIAfterSave();
 
                     // 保存したファイル名（パス無し）
@@ -945,6 +945,7 @@ namespace Mob
                     if (index >= 0)
                     {
                         ListBox1.SetSelected(index, true);
+                        LoadPlaylistToListBox2(playlistPaths[index]);
                     }
                 }
             }

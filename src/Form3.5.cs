@@ -68,6 +68,7 @@ namespace Mob
                     if (playlistIndex >= 0)
                     {
                         ListBox1.SetSelected(playlistIndex, true);
+                        LoadPlaylistToListBox2(playlistPaths[playlistIndex]);
                     }
                 }
             }
@@ -127,6 +128,7 @@ namespace Mob
                     if (playlistIndex >= 0)
                     {
                         ListBox1.SetSelected(playlistIndex, true);
+                        LoadPlaylistToListBox2(playlistPaths[playlistIndex]);
                     }
                 }
             }
@@ -385,6 +387,7 @@ namespace Mob
             else
             {
                 SaveSToolStripMenuItem.Enabled = true;
+                ExportEToolStripMenuItem1.Enabled = true;
             }
 
             if (form.colorThemeMode == 1 || form.colorThemeMode == 2 || form.colorThemeMode == 3 || form.colorThemeMode == 4)

@@ -721,7 +721,6 @@ namespace Mob
                         fm1.selectedIndices.Add(0);
                         fm1.PlayIndex = 0;
                         fm1.NextIndex = 0;
-                        fm1.Ddp();
                     }
                     else
                     {
@@ -733,7 +732,6 @@ namespace Mob
                         // PlayIndex / NextIndex は昇順の先頭
                         fm1.PlayIndex = fm1.selectedIndices[0];
                         fm1.NextIndex = fm1.PlayIndex;
-                        fm1.Ddp();
                     }
                 }
 
@@ -762,6 +760,8 @@ namespace Mob
                     fm1.NextIndex = first;
                     fm1.isShiftDown = false;
                     fm1.isFirstUpAfterAdd = true;
+                    // Loaded once its row is selected, so the waveform is that row's.
+                    fm1.Ddp();
                 }
                 else
                 {

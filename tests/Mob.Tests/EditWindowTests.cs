@@ -278,25 +278,27 @@ public class EditWindowTests : AppTest
     }
 
     // J50: File ▸ Playlist ▸ Save writes the staging list as UTF-8 with BOM, says so, and the
-    // saved file is listed and selected.
+    // saved file is listed and selected with its songs shown.
     [Fact]
     public void J50_SavesTheStagingList()
     {
         Song("a.wav");
         Song("b.wav");
         PlaylistFile("list.txt", "a.wav", "b.wav");
+        Directory.CreateDirectory(Path.Combine(Playlists, "sub"));
         OpenEdit();
-        Stage(0, 1);
+        Stage(1);
 
-        string saved = Path.Combine(Playlists, "saved.txt");
+        string saved = Path.Combine(Playlists, "sub", "saved.txt");
         Ui.Files.Enqueue(saved);
         Menu(ed, "SaveSToolStripMenuItem");
         Ui.WaitUntil(() => Ui.Messages.Contains("保存しました"));
 
         byte[] bytes = File.ReadAllBytes(saved);
         Assert.Equal(new byte[] { 0xEF, 0xBB, 0xBF }, bytes.Take(3));
-        Assert.Equal(new[] { "a.wav", "b.wav" }, File.ReadAllLines(saved));
-        Assert.Equal("[playlist] saved.txt", Ui.Run(() => ed.ListBox1.SelectedItem));
+        Assert.Equal(new[] { "b.wav" }, File.ReadAllLines(saved));
+        Assert.Equal("[sub] saved.txt", Ui.Run(() => ed.ListBox1.SelectedItem));
+        Assert.Equal(new[] { "b.wav" }, Items(ed.ListBox2));
         Assert.Empty(Ui.Errors);
     }
 
@@ -374,8 +376,8 @@ public class EditWindowTests : AppTest
         Assert.Empty(Ui.Errors);
     }
 
-    // J54: Add appends the playable staged songs to the player's list and clears the staging
-    // list; a video is refused with a message.
+    // J54: Add appends the playable staged songs to the player's list, loads the first one with
+    // its waveform and clears the staging list; a video is refused with a message.
     [Fact]
     public void J54_SendsTheStagingListToThePlayer()
     {
@@ -390,11 +392,13 @@ public class EditWindowTests : AppTest
         Assert.Equal(new object[] { "a.wav" }, Ui.Run(() => fm.ListBox_PlayList.Items.Cast<object>().ToArray()));
         Assert.Empty(Items(ed.ListBox3));
         Assert.Equal("1", Ui.Run(() => fm.Label_Cnt.Text));
+        Ui.WaitUntil(() => Get<WaveformPanel>(fm, "waveformPanel").WaveformData != null);
+        Assert.False(File.Exists(Path.Combine(Ui.Base, "log", "error.txt")));
         Assert.Empty(Ui.Errors);
     }
 
-    // J55: the selected staged songs are copied into the chosen folder; one already there is
-    // skipped and counted.
+    // J55: the selected staged songs are copied into the chosen folder (File ▸ Music ▸ Export,
+    // enabled once songs are staged); one already there is skipped and counted.
     [Fact]
     public void J55_ExportsTheSelectedStagedSongs()
     {
@@ -405,8 +409,12 @@ public class EditWindowTests : AppTest
         Directory.CreateDirectory(target);
         File.WriteAllText(Path.Combine(target, "b.wav"), "old");
         OpenEdit();
+        var file = Ui.Run(() => Get<ToolStripMenuItem>(ed, "FileFToolStripMenuItem"));
+        Ui.Run(() => { file.ShowDropDown(); file.HideDropDown(); });
         Stage(0, 1);
         Select(ed.ListBox3, 0, 1);
+        Ui.Run(() => { file.ShowDropDown(); file.HideDropDown(); });
+        Assert.True(Ui.Run(() => Get<ToolStripMenuItem>(ed, "ExportEToolStripMenuItem1").Enabled));
 
         Ui.Files.Enqueue(target);
         Menu(ed, "ExportEToolStripMenuItem1");
