@@ -493,6 +493,10 @@ namespace Mob
                     }
                 }
 
+                // The press is cleared before DoDragDrop: Mono's drag loop handles the pending
+                // mouse moves, and a press still set there would start a second, nested drag.
+                mouseDownPoint = Point.Empty;
+
                 // クリック位置はアイテムの上か？判定してドラッグ開始を避ける
                 if (GetClickedIndex(ListBox_PlayList, me2) != -1)
                 {
@@ -522,10 +526,6 @@ namespace Mob
                     // ListBoxからドラッグを開始
                     ListBox_PlayList.DoDragDrop(data, DragDropEffects.Move);
                 }
-
-                // DoDragDrop returns only when the drag ends. Clearing the press here means one
-                // press starts at most one drag.
-                mouseDownPoint = Point.Empty;
             }
         }
 
