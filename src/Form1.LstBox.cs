@@ -38,7 +38,7 @@ namespace Mob
             if ((dropSource == 2) & hasText)
             {
                 // dropSource 2 also needs text; without text it falls through to the checks below,
-                // and anything unmatched ends as Move.
+                // and anything unmatched ends as Move, or Copy for dropSource 3.
                 e.Effect = DragDropEffects.Move;
                 return;
             }
@@ -51,7 +51,9 @@ namespace Mob
             }
 
             // 他から自分へ
-            e.Effect = DragDropEffects.Move;
+            // ListBox3 of the Edit window (dropSource 3) offers its drags as Copy only, and an
+            // effect the source does not allow means no drop.
+            e.Effect = dropSource == 3 ? DragDropEffects.Copy : DragDropEffects.Move;
         }
 
         private void ListBox_PlayList_DrawItem(object sender, DrawItemEventArgs e)

@@ -531,13 +531,12 @@ namespace Mob
             if (dragRect.Contains(e.X, e.Y)) return;
 
             dragStarted3 = true;
-            // DoDragDrop does not return until the drop ends, so mouseDownPoint3 is cleared only
-            // after the whole drag.
+            // The press is cleared before the drag: Mono's drag loop handles the pending mouse
+            // moves, and a press still set there would start a second, nested drag.
+            mouseDownPoint3 = Point.Empty;
             StartExternalDragFromListBox3();
 
             if (ListBox3.Focused) focusMode = 3;
-
-            mouseDownPoint3 = Point.Empty;
         }
         private void ListBox3_MouseUp(object sender, MouseEventArgs e)
         {
