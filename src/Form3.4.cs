@@ -105,6 +105,10 @@ namespace Mob
         }
         private void HandleInternalReorder()
         {
+            // Under Mono the list's own drag-select has grown the selection from the pressed row
+            // to the drop row by now, so it is set back to the rows the drag carried.
+            ListBox3.ClearSelected();
+            foreach (int i in selectedIndices3) ListBox3.SetSelected(i, true);
             // Reordering by drag handles exactly one selected row; with more, nothing moves.
             if (ListBox3.SelectedItems.Count == 1)
             {
@@ -170,6 +174,9 @@ namespace Mob
                         ListBox3.Items.RemoveAt(oldIndex);
                     }
                 }
+                // Mono's Insert and RemoveAt leave the selection on the old row numbers, so the
+                // moved row, now at the drop row or last, is selected again.
+                ResetListBox3Selection(dropIndex == -1 ? ListBox3.Items.Count - 1 : dropIndex);
             }
         }
         private void HandleListBox2Drop()
@@ -624,7 +631,14 @@ namespace Mob
             if (filePaths.Length > 0)
                 data.SetData("Mob.SourcePaths", filePaths);
 
-            DoDragDrop(data, DragDropEffects.Copy);
+            // Under Mono the list's own drag-select has cut the selection down to the pressed
+            // row by now; the playlist's drop reads it, so it is set back to the rows dragged.
+            ListBox3.ClearSelected();
+            foreach (int i in selectedIndices3) ListBox3.SetSelected(i, true);
+
+            // Started from ListBox3 itself: Mono ends the drag-select of the control that starts
+            // the drag, and ListBox3_QueryContinueDrag is raised only on that control.
+            ListBox3.DoDragDrop(data, DragDropEffects.Copy);
         }
         private void RadioButton_Resume_Click(object sender, EventArgs e)
         {
