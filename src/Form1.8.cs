@@ -287,9 +287,11 @@ namespace Mob
                         isChangeList = true;
                     }
                 }
-                else if (ListBox_PlayList.SelectedIndex != mouseDownIndex)
+                else if (NextIndex != mouseDownIndex)
                 {
-                    if (ListBox_PlayList.SelectedIndex > mouseDownIndex)
+                    // NextIndex is the dragged row (FixSelectionBeforeDrag). The list's selection
+                    // is not used: under Mono it has grown to the drop row by the time of the drop.
+                    if (NextIndex > mouseDownIndex)
                     {
                         if (dragCurrentIndex == -1)
                         {
@@ -317,7 +319,7 @@ namespace Mob
                             selectedIndices.Add(PlayIndex);
                         }
                     }
-                    else if (ListBox_PlayList.SelectedIndex < mouseDownIndex)
+                    else if (NextIndex < mouseDownIndex)
                     {
                         var newMusic = files[0];
                         int oldCount = ListBox_PlayList.Items.Count;
