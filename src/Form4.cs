@@ -1025,6 +1025,11 @@ namespace Mob
                 // Only that one name is sent, as a string, even when several rows are selected.
                 int index = lb.IndexFromPoint(mouseDownPoint);
 
+                // 状態リセット
+                // Before DoDragDrop: Mono's drag loop handles the pending mouse moves, and a press
+                // still set there would start a second, nested drag.
+                mouseDownPoint = Point.Empty;
+
                 if (index >= 0)
                 {
                     if (lb.Items[index] is string filename &&
@@ -1034,9 +1039,6 @@ namespace Mob
                         lb.DoDragDrop(filename, DragDropEffects.Copy | DragDropEffects.Move | DragDropEffects.Scroll);
                     }
                 }
-
-                // 状態リセット
-                mouseDownPoint = Point.Empty;
             }
         }
 
