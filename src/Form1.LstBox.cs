@@ -38,7 +38,7 @@ namespace Mob
             if ((dropSource == 2) & hasText)
             {
                 // dropSource 2 also needs text; without text it falls through to the checks below,
-                // and anything unmatched ends as Move.
+                // and anything unmatched ends as Move, or Copy for dropSource 3.
                 e.Effect = DragDropEffects.Move;
                 return;
             }
@@ -51,7 +51,9 @@ namespace Mob
             }
 
             // 他から自分へ
-            e.Effect = DragDropEffects.Move;
+            // ListBox3 of the Edit window (dropSource 3) offers its drags as Copy only, and an
+            // effect the source does not allow means no drop.
+            e.Effect = dropSource == 3 ? DragDropEffects.Copy : DragDropEffects.Move;
         }
 
         private void ListBox_PlayList_DrawItem(object sender, DrawItemEventArgs e)
@@ -493,6 +495,10 @@ namespace Mob
                     }
                 }
 
+                // The press is cleared before DoDragDrop: Mono's drag loop handles the pending
+                // mouse moves, and a press still set there would start a second, nested drag.
+                mouseDownPoint = Point.Empty;
+
                 // クリック位置はアイテムの上か？判定してドラッグ開始を避ける
                 if (GetClickedIndex(ListBox_PlayList, me2) != -1)
                 {
@@ -522,10 +528,6 @@ namespace Mob
                     // ListBoxからドラッグを開始
                     ListBox_PlayList.DoDragDrop(data, DragDropEffects.Move);
                 }
-
-                // DoDragDrop returns only when the drag ends. Clearing the press here means one
-                // press starts at most one drag.
-                mouseDownPoint = Point.Empty;
             }
         }
 
