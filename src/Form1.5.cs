@@ -742,11 +742,18 @@ namespace Mob
         {
             // A NextIndex that differs from PlayIndex is a next row the user chose. Otherwise
             // repeat wraps around: with 5 rows and PlayIndex 4, PrenextIndex is 0. On the last row
-            // without repeat, the method returns and leaves any existing preload as it is.
+            // without repeat there is no next track, so an older preload is dropped.
             if (PlayIndex != NextIndex) { PrenextIndex = NextIndex; }
             else if (CheckBox_Repeat.Checked) { PrenextIndex = (PlayIndex + 1) % ListBox_PlayList.Items.Count; }
             else if (PlayIndex < ListBox_PlayList.Items.Count - 1) { PrenextIndex = PlayIndex + 1; }
-            else { return; }
+            else
+            {
+                if (nextWaveOut != waveOut) { nextWaveOut?.Dispose(); }
+                if (nextAudioFileReader != audioFileReader) { nextAudioFileReader?.Dispose(); }
+                nextAudioFileReader = null;
+                nextWaveOut = null;
+                return;
+            }
 
 
             //範囲外チェック

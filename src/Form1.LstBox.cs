@@ -584,8 +584,8 @@ namespace Mob
 
                 NextIndex = sel;
                 PlayIndex = sel;
-                Label_PlayMusic.Text = ListBox_PlayList.Items[PlayIndex].ToString() ?? "";
-                Hakei_Hyoji();
+                // As a stopped click does, Stop shows the row's name, length and waveform.
+                Stop(false);
             }
         }
 

@@ -537,7 +537,6 @@ namespace Mob
                         // 再生準備も最初の曲をセット
                         fm.PlayIndex = fm.selectedIndices[0];
                         fm.NextIndex = fm.selectedIndices[0];
-                        fm.Ddp();
                     }
 
                     fm.ListBox_PlayList.ClearSelected();
@@ -577,6 +576,8 @@ namespace Mob
                             fm.isShiftDown = false;
 
                         }
+                        // Loaded once its row is selected, so the waveform is that row's.
+                        fm.Ddp();
                         fm.Stop(false);
                     }
                     else

@@ -13,6 +13,8 @@ public abstract class AppTest : IDisposable
 
     protected static string Music => Path.Combine(Ui.Base, "music");
     protected static string Playlists => Path.Combine(Ui.Base, "playlist");
+    /// <summary>Program.Error's log, under Application.StartupPath (the test host's folder here).</summary>
+    protected static string ErrorLog => Path.Combine(Application.StartupPath, "log", "error.txt");
 
     protected AppTest()
     {
@@ -23,6 +25,7 @@ public abstract class AppTest : IDisposable
         }
         Directory.CreateDirectory(Music);
         Directory.CreateDirectory(Playlists);
+        if (File.Exists(ErrorLog)) File.Delete(ErrorLog);
         lock (Ui.Messages) Ui.Messages.Clear();
         lock (Ui.Errors) Ui.Errors.Clear();
         while (Ui.Answers.TryDequeue(out _)) { }

@@ -393,7 +393,7 @@ public class EditWindowTests : AppTest
         Assert.Empty(Items(ed.ListBox3));
         Assert.Equal("1", Ui.Run(() => fm.Label_Cnt.Text));
         Ui.WaitUntil(() => Get<WaveformPanel>(fm, "waveformPanel").WaveformData != null);
-        Assert.False(File.Exists(Path.Combine(Ui.Base, "log", "error.txt")));
+        Assert.False(File.Exists(ErrorLog));
         Assert.Empty(Ui.Errors);
     }
 

@@ -173,19 +173,26 @@ public class PlaybackTests : AppTest
         Assert.Empty(Ui.Errors);
     }
 
-    // J6: Ffw while playing goes on to the next row, which starts playing.
+    // J6: Ffw while playing goes on to the next row, which starts playing. Stopped on the last
+    // row, Ffw wraps to row 0 with that song's own length, not the pre-loaded song's.
     [Fact]
     public void SkipPlaysTheNextTrack()
     {
         Song("a.wav", 2.0);
         Song("b.wav", 2.0);
-        Open("a.wav", "b.wav");
+        Song("c.wav", 1.0);
+        Open("a.wav", "b.wav", "c.wav");
         PlayUntil(200);
 
         Click(fm, "Button_Ffw");
         Ui.WaitUntil(() => fm.Label_PlayMusic.Text == "b.wav" && fm.isPlaying, 3000);
         Assert.Equal("playing", State());
         Assert.Equal(1, Ui.Run(() => fm.ListBox_PlayList.SelectedIndex));
+
+        Click(fm, "Button_Stop");
+        ClickRow(2);
+        Click(fm, "Button_Ffw");
+        Assert.Equal(("a.wav", "0:02:000"), Ui.Run(() => (fm.Label_PlayMusic.Text, fm.Label_TotalTime.Text)));
         Assert.Empty(Ui.Errors);
     }
 

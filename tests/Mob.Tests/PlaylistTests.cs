@@ -197,19 +197,22 @@ public class PlaylistTests : AppTest
         Assert.Empty(Ui.Errors);
     }
 
-    // J24: a row dragged inside the list moves to the drop row; the right button cancels a drag.
+    // J24: a row dragged inside the list moves to the drop row, and the stopped player shows its
+    // length; the right button cancels a drag.
     [Fact]
     public void DragMovesARowInsideTheList()
     {
-        foreach (var name in new[] { "a.wav", "b.wav", "c.wav" }) Song(name);
+        foreach (var name in new[] { "a.wav", "b.wav" }) Song(name);
+        Song("c.wav", 2.0);
         Start();
         Open("list.txt", "a.wav", "b.wav", "c.wav");
 
-        ClickRow(2);
+        ClickRow(0);
         Ui.Run(() =>
         {
             var list = fm.ListBox_PlayList;
-            // What ListBox_PlayList_MouseMove does before DoDragDrop(string[], Move).
+            // A press on row 2, then what ListBox_PlayList_MouseMove does before DoDragDrop(string[], Move).
+            Call(list, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, RowPoint(2).X, RowPoint(2).Y, 0));
             Call(fm, "FixSelectionBeforeDrag");
             var data = new DataObject(new[] { "c.wav" });
             Cursor.Position = list.PointToScreen(RowPoint(0));
@@ -222,6 +225,7 @@ public class PlaylistTests : AppTest
 
         Assert.Equal(new[] { "c.wav", "a.wav", "b.wav" }, Items());
         Assert.Equal(0, Ui.Run(() => fm.ListBox_PlayList.SelectedIndex));
+        Assert.Equal("0:02:000", Ui.Run(() => fm.Label_TotalTime.Text));
         Assert.Empty(Ui.Messages);
         Assert.Empty(Ui.Errors);
     }

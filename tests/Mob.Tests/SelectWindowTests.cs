@@ -93,6 +93,8 @@ public class SelectWindowTests : AppTest
         Assert.Equal(new[] { "b.wav" }, Items(fs.ListBox1));
         Assert.Equal(expected[0], Ui.Run(() => fm.Label_PlayMusic.Text));
         Assert.Empty(Ui.Messages);
+        Ui.WaitUntil(() => Get<WaveformPanel>(fm, "waveformPanel").WaveformData != null);
+        Assert.False(File.Exists(ErrorLog));
         Assert.Empty(Ui.Errors);
     }
 
