@@ -309,7 +309,8 @@ public class PlaylistTests : AppTest
     }
 
     // J27: the selected ListBox3 items of the Edit window are appended and leave ListBox3;
-    // with nothing selected the drop does nothing.
+    // with nothing selected the drop does nothing. The drop takes the rows ListBox3's handlers
+    // selected, not the rows Mono's list drag-select has moved the selection to.
     [Fact]
     public void DropFromEditWindowAppendsTheSelectedItems()
     {
@@ -322,7 +323,7 @@ public class PlaylistTests : AppTest
 
         Ui.Run(() =>
         {
-            fs2.ListBox3.Items.AddRange(new object[] { "b.wav", "c.wav" });
+            fs2.ListBox3.Items.AddRange(new object[] { "b.wav", "c.wav", "d.wav" });
             var data = new DataObject();
             data.SetData(DataFormats.Text, "b.wav" + Environment.NewLine + "c.wav");
             data.SetData("Mob.Ddn", 3);
@@ -332,14 +333,20 @@ public class PlaylistTests : AppTest
             Drop(data);
             Assert.Equal(new[] { "a.wav" }, Items());
 
+            // A press on c.wav, then Shift+Down, selects c.wav and d.wav; Mono's drag-select
+            // then moves the selection to the pressed row and the one level with the pointer.
+            var row = fs2.ListBox3.GetItemRectangle(1);
+            Call(fs2, "ListBox3_MouseDown", fs2.ListBox3, new MouseEventArgs(MouseButtons.Left, 1, row.X + 5, row.Y + 5, 0));
+            Call(fs2, "ListBox3_KeyDown", fs2.ListBox3, new KeyEventArgs(Keys.Shift | Keys.Down));
+            fs2.ListBox3.ClearSelected();
             fs2.ListBox3.SetSelected(0, true);
             fs2.ListBox3.SetSelected(1, true);
             fm.dropSource = 3;
             Drop(data);
         });
 
-        Assert.Equal(new[] { "a.wav", "b.wav", "c.wav" }, Items());
-        Assert.Equal(0, Ui.Run(() => fs2.ListBox3.Items.Count));
+        Assert.Equal(new[] { "a.wav", "c.wav", "d.wav" }, Items());
+        Assert.Equal(new[] { "b.wav" }, Ui.Run(() => fs2.ListBox3.Items.Cast<string>().ToArray()));
         Assert.Empty(Ui.Messages);
         Assert.Empty(Ui.Errors);
     }
