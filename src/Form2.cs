@@ -1579,7 +1579,9 @@ namespace Mob
                             // includes a drag cancelled with the right button in
                             // ListBox1_QueryContinueDrag, discards the drag state and the mirrored
                             // selection.
-                            if(DoDragDrop(obj, DragDropEffects.Move) == DragDropEffects.None)
+                            // Started from ListBox1 itself: Mono ends the drag-select of the control
+                            // that starts the drag.
+                            if(ListBox1.DoDragDrop(obj, DragDropEffects.Move) == DragDropEffects.None)
                             {
                                 draggedFilePaths = null; // 念のためクリア
                                 selectedIndices.Clear();

@@ -136,11 +136,13 @@ public class SelectWindowTests : AppTest
     // J38: pressing on a row and moving past the drag box starts a drag whose DataObject carries the
     // full music/ paths (FileDrop), the names (Text), Mob.Ddn = 2 and Mob.SourcePaths. There is no
     // Explorer: the data is read by a DragEnter of the test on Form2's own list, then Esc cancels the
-    // drag (Mono's drag loop ends on Esc), which leaves everything in place.
+    // drag (Mono's drag loop ends on Esc), which leaves everything in place. The drag ends the
+    // list's own drag-select, so a move over another row afterwards selects nothing (J26, J37).
     [Fact]
     public void DragOutCarriesPathsNamesAndTheFormMarker()
     {
         Song("a.wav");
+        Song("b.wav");
         Start();
         var fs = OpenSelect();
         IDataObject data = null;
@@ -148,7 +150,7 @@ public class SelectWindowTests : AppTest
         Ui.Run(() =>
         {
             fs.ListBox1.DragEnter += (s, e) => data ??= e.Data;
-            var row = fs.ListBox1.GetItemRectangle(0);
+            var row = fs.ListBox1.GetItemRectangle(fs.ListBox1.Items.IndexOf("a.wav"));
             var p = new Point(row.X + 5, row.Y + 5);
             Cursor.Position = fs.ListBox1.PointToScreen(p);
             Call(fs.ListBox1, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
@@ -162,13 +164,19 @@ public class SelectWindowTests : AppTest
         Ui.WaitUntil(() => data != null);
         Ui.Run(() => PostEscape(fs.ListBox1));
         Ui.WaitUntil(() => moveReturned);
+        Ui.Run(() =>
+        {
+            var row = fs.ListBox1.GetItemRectangle(fs.ListBox1.Items.IndexOf("b.wav"));
+            Call(fs.ListBox1, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, row.X + 5, row.Y + 5, 0));
+        });
+        Assert.Equal(new[] { "a.wav" }, Ui.Run(() => fs.ListBox1.SelectedItems.Cast<string>().ToArray()));
 
         string path = Path.Combine(Music, "a.wav");
         Assert.Equal(new[] { path }, (string[])data.GetData(DataFormats.FileDrop));
         Assert.Equal("a.wav", data.GetData(DataFormats.Text));
         Assert.Equal(2, data.GetData("Mob.Ddn"));
         Assert.Equal(new[] { path }, (string[])data.GetData("Mob.SourcePaths"));
-        Assert.Equal(new[] { "a.wav" }, Items(fs.ListBox1));
+        Assert.Equal(new[] { "a.wav", "b.wav" }, Items(fs.ListBox1).OrderBy(n => n, StringComparer.Ordinal));
         Assert.True(File.Exists(path));
         Assert.Empty(Ui.Errors);
     }
