@@ -589,6 +589,9 @@ namespace Mob
                     }
 
 
+                    // Under Mono, Form2's own drag-select has grown its selection to the row level
+                    // with the pointer; the rows dragged, all it should hold, leave below.
+                    fs.ListBox1.ClearSelected();
                     // Every dropped name leaves fs.ListBox1, rejected ones included.
                     foreach (string file in droppedFiles)
                     {

@@ -253,13 +253,13 @@ public class PlaylistTests : AppTest
         Assert.Empty(Ui.Errors);
     }
 
-    // J26: names dragged from Form2 are inserted at the drop row and leave Form2's list; a drop
-    // without the Mob.Ddn marker is refused, and a drop of refused songs only adds nothing and
-    // gives them back to Form2 by name.
+    // J26: names dragged from Form2 are inserted at the drop row and leave Form2's list, with no
+    // row left selected there; a drop without the Mob.Ddn marker is refused, and a drop of
+    // refused songs only adds nothing and gives them back to Form2 by name.
     [Fact]
     public void DropFromSelectWindowInsertsAtTheDropRow()
     {
-        foreach (var name in new[] { "a.wav", "b.wav", "c.wav" }) Song(name);
+        foreach (var name in new[] { "a.wav", "b.wav", "c.wav", "d.wav" }) Song(name);
         Song("tiny.wav", 0.2);
         Start();
         Open("list.txt", "a.wav");
@@ -279,6 +279,8 @@ public class PlaylistTests : AppTest
             foreign.SetData(DataFormats.Text, text);
             Drop(foreign);
 
+            // Mono's drag-select has grown Form2's selection over every row.
+            for (int i = 0; i < fs.ListBox1.Items.Count; i++) fs.ListBox1.SetSelected(i, true);
             fm.dropSource = 2;
             var data = new DataObject();
             data.SetData(DataFormats.FileDrop, paths);
@@ -293,6 +295,7 @@ public class PlaylistTests : AppTest
         Assert.DoesNotContain("b.wav", Ui.Run(() => fs.ListBox1.Items.Cast<string>().ToArray()));
         Assert.DoesNotContain("c.wav", Ui.Run(() => fs.ListBox1.Items.Cast<string>().ToArray()));
         Assert.Equal("b.wav", Ui.Run(() => fm.Label_PlayMusic.Text));
+        Assert.Empty(Ui.Run(() => fs.ListBox1.SelectedItems.Cast<string>().ToArray()));
 
         Ui.Run(() =>
         {
