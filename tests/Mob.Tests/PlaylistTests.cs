@@ -257,13 +257,13 @@ public class PlaylistTests : AppTest
         Assert.Empty(Ui.Errors);
     }
 
-    // J26: names dragged from Form2 are inserted at the drop row and leave Form2's list; a drop
-    // without the Mob.Ddn marker is refused, and a drop of refused songs only adds nothing and
-    // gives them back to Form2 by name.
+    // J26: names dragged from Form2 are inserted at the drop row and leave Form2's list, with no
+    // row left selected there; a drop without the Mob.Ddn marker is refused, and a drop of
+    // refused songs only adds nothing and gives them back to Form2 by name.
     [Fact]
     public void DropFromSelectWindowInsertsAtTheDropRow()
     {
-        foreach (var name in new[] { "a.wav", "b.wav", "c.wav" }) Song(name);
+        foreach (var name in new[] { "a.wav", "b.wav", "c.wav", "d.wav" }) Song(name);
         Song("tiny.wav", 0.2);
         Start();
         Open("list.txt", "a.wav");
@@ -283,6 +283,8 @@ public class PlaylistTests : AppTest
             foreign.SetData(DataFormats.Text, text);
             Drop(foreign);
 
+            // Mono's drag-select has grown Form2's selection over every row.
+            for (int i = 0; i < fs.ListBox1.Items.Count; i++) fs.ListBox1.SetSelected(i, true);
             fm.dropSource = 2;
             var data = new DataObject();
             data.SetData(DataFormats.FileDrop, paths);
@@ -297,6 +299,7 @@ public class PlaylistTests : AppTest
         Assert.DoesNotContain("b.wav", Ui.Run(() => fs.ListBox1.Items.Cast<string>().ToArray()));
         Assert.DoesNotContain("c.wav", Ui.Run(() => fs.ListBox1.Items.Cast<string>().ToArray()));
         Assert.Equal("b.wav", Ui.Run(() => fm.Label_PlayMusic.Text));
+        Assert.Empty(Ui.Run(() => fs.ListBox1.SelectedItems.Cast<string>().ToArray()));
 
         Ui.Run(() =>
         {
@@ -313,7 +316,8 @@ public class PlaylistTests : AppTest
     }
 
     // J27: the selected ListBox3 items of the Edit window are appended and leave ListBox3;
-    // with nothing selected the drop does nothing.
+    // with nothing selected the drop does nothing. The drop takes the rows ListBox3's handlers
+    // selected, not the rows Mono's list drag-select has moved the selection to.
     [Fact]
     public void DropFromEditWindowAppendsTheSelectedItems()
     {
@@ -326,7 +330,7 @@ public class PlaylistTests : AppTest
 
         Ui.Run(() =>
         {
-            fs2.ListBox3.Items.AddRange(new object[] { "b.wav", "c.wav" });
+            fs2.ListBox3.Items.AddRange(new object[] { "b.wav", "c.wav", "d.wav" });
             var data = new DataObject();
             data.SetData(DataFormats.Text, "b.wav" + Environment.NewLine + "c.wav");
             data.SetData("Mob.Ddn", 3);
@@ -336,14 +340,20 @@ public class PlaylistTests : AppTest
             Drop(data);
             Assert.Equal(new[] { "a.wav" }, Items());
 
+            // A press on c.wav, then Shift+Down, selects c.wav and d.wav; Mono's drag-select
+            // then moves the selection to the pressed row and the one level with the pointer.
+            var row = fs2.ListBox3.GetItemRectangle(1);
+            Call(fs2, "ListBox3_MouseDown", fs2.ListBox3, new MouseEventArgs(MouseButtons.Left, 1, row.X + 5, row.Y + 5, 0));
+            Call(fs2, "ListBox3_KeyDown", fs2.ListBox3, new KeyEventArgs(Keys.Shift | Keys.Down));
+            fs2.ListBox3.ClearSelected();
             fs2.ListBox3.SetSelected(0, true);
             fs2.ListBox3.SetSelected(1, true);
             fm.dropSource = 3;
             Drop(data);
         });
 
-        Assert.Equal(new[] { "a.wav", "b.wav", "c.wav" }, Items());
-        Assert.Equal(0, Ui.Run(() => fs2.ListBox3.Items.Count));
+        Assert.Equal(new[] { "a.wav", "c.wav", "d.wav" }, Items());
+        Assert.Equal(new[] { "b.wav" }, Ui.Run(() => fs2.ListBox3.Items.Cast<string>().ToArray()));
         Assert.Empty(Ui.Messages);
         Assert.Empty(Ui.Errors);
     }
