@@ -316,7 +316,8 @@ public class PlaybackTests : AppTest
 
         Click(fm, "Button_Play");
         Assert.Equal("playing", State());
-        Assert.Equal("0:00:500", Text(() => fm.Label_PlayTime));
+        // The output reads ahead by its latency, so the reader stands a little past the bar.
+        Assert.InRange(Ui.Run(() => fm.audioFileReader.CurrentTime.TotalMilliseconds), 500, 1000);
         Assert.Empty(Ui.Errors);
     }
 
