@@ -327,14 +327,14 @@ public class PlaybackTests : AppTest
     public void ClickingARowChoosesCurrentOrNext()
     {
         Song("a.wav", 3.0);
-        Song("b.wav", 1.5);
+        Song("b.wav", 2.5);
         Song("c.wav", 1.0);
         Open("a.wav", "b.wav", "c.wav");
         Ui.Run(() => fm.waveformPanel.WaveformData = null);
 
         ClickRow(1);
         Assert.Equal("b.wav", Text(() => fm.Label_PlayMusic));
-        Assert.Equal("0:01:500", Text(() => fm.Label_TotalTime));
+        Assert.Equal("0:02:500", Text(() => fm.Label_TotalTime));
         Assert.NotNull(Ui.Run(() => fm.waveformPanel.WaveformData));
 
         PlayUntil(100);
@@ -342,7 +342,7 @@ public class PlaybackTests : AppTest
         ClickRow(0);
         Assert.Equal("a.wav", Text(() => fm.Label_NextMusic));
         Assert.Equal("b.wav", Text(() => fm.Label_PlayMusic));
-        Ui.WaitUntil(() => fm.Label_PlayMusic.Text == "a.wav", 3000); // not c.wav
+        Ui.WaitUntil(() => fm.Label_PlayMusic.Text == "a.wav", 4000); // not c.wav
         Ui.WaitUntil(() => State() == "playing", 2000);
         Assert.Empty(Ui.Errors);
     }
