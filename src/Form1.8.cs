@@ -786,10 +786,7 @@ namespace Mob
                         return;
                     }
 
-                    // Under Mono the list's own drag-select has moved the selection to the rows
-                    // from the pressed row to the pointer, so it is set back to the rows dragged.
-                    fs2.ListBox3.ClearSelected();
-                    foreach (int i in fs2.selectedIndices3) fs2.ListBox3.SetSelected(i, true);
+                    fs2.RestoreDraggedSelection3();
                     foreach (object item in fs2.ListBox3.SelectedItems)
                     {
                         string str = item as string;

@@ -103,12 +103,17 @@ namespace Mob
             // MouseDown sets it again.
             fm.dropSource = 0;
         }
-        private void HandleInternalReorder()
+        // Under Mono the list's own drag-select has moved the selection to the rows from the
+        // pressed row to the pointer by the time of a drop, so each drop that reads it first sets
+        // it back to the rows the drag carried.
+        internal void RestoreDraggedSelection3()
         {
-            // Under Mono the list's own drag-select has grown the selection from the pressed row
-            // to the drop row by now, so it is set back to the rows the drag carried.
             ListBox3.ClearSelected();
             foreach (int i in selectedIndices3) ListBox3.SetSelected(i, true);
+        }
+        private void HandleInternalReorder()
+        {
+            RestoreDraggedSelection3();
             // Reordering by drag handles exactly one selected row; with more, nothing moves.
             if (ListBox3.SelectedItems.Count == 1)
             {
@@ -630,11 +635,6 @@ namespace Mob
 
             if (filePaths.Length > 0)
                 data.SetData("Mob.SourcePaths", filePaths);
-
-            // Under Mono the list's own drag-select has cut the selection down to the pressed
-            // row by now; the playlist's drop reads it, so it is set back to the rows dragged.
-            ListBox3.ClearSelected();
-            foreach (int i in selectedIndices3) ListBox3.SetSelected(i, true);
 
             // Started from ListBox3 itself: Mono ends the drag-select of the control that starts
             // the drag, and ListBox3_QueryContinueDrag is raised only on that control.
