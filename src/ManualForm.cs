@@ -188,9 +188,16 @@ namespace Mob
             Point scrollPos = Panel1.AutoScrollPosition;
 
             float oldZoom = zoom;
+            // Where Panel1_Paint draws the image: centred in the fitted view, otherwise at the
+            // scroll position.
+            if (Math.Abs(oldZoom - baseZoom) < 0.001f)
+            {
+                scrollPos = new Point((Panel1.ClientSize.Width - (int)(currentImage.Width * oldZoom)) / 2,
+                    (Panel1.ClientSize.Height - (int)(currentImage.Height * oldZoom)) / 2);
+            }
             // Image coordinate now under the panel centre. Subtracting the negative scroll
             // position adds the scrolled distance: with scroll (-100, 0) and zoom 0.5, a 600-wide
-            // panel gives originX (300 + 100) / 0.5 = 800.
+            // panel gives originX (300 + 100) / 0.5 = 800. A centred image's offset is subtracted.
             float originX = (Panel1.ClientSize.Width / 2f - scrollPos.X) / oldZoom;
             float originY = (Panel1.ClientSize.Height / 2f - scrollPos.Y) / oldZoom;
 

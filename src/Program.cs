@@ -20,10 +20,11 @@ namespace Mob
             IsInitializing = true;   // 起動開始
 
             // === メモリ情報取得 ===
-            long totalMemory = (long)new Microsoft.VisualBasic.Devices.ComputerInfo().TotalPhysicalMemory;
-            // Compares this process's managed heap with the physical memory of the machine. For
-            // example, 7 GB of 10 GB gives 0.7, which is enough to stop startup.
-            long usedMemory = GC.GetTotalMemory(false);
+            var computerInfo = new Microsoft.VisualBasic.Devices.ComputerInfo();
+            long totalMemory = (long)computerInfo.TotalPhysicalMemory;
+            // Compares the machine's used physical memory with its total, as Form1's
+            // CheckMemoryUsage does. For example, 7 GB of 10 GB gives 0.7, which is enough to stop startup.
+            long usedMemory = totalMemory - (long)computerInfo.AvailablePhysicalMemory;
             double usageRatio = (double)usedMemory / totalMemory;
 
             // 使用率が 70% を超えている場合
