@@ -2249,13 +2249,14 @@ namespace Mob
                     {
                         // Every occurrence is removed, so a name listed several times in the
                         // playlist disappears entirely. removedIndices gets each position as it
-                        // was at the moment of its removal.
+                        // was before any removal, as PlayIndex still counts: each earlier removal
+                        // at or above it had moved it up by one.
                         while(true)
                         {
                             int P_index = fm.ListBox_PlayList.Items.IndexOf(selectedSong);
                             if(P_index == -1) break;
 
-                            removedIndices.Add(P_index);
+                            removedIndices.Add(removedIndices.OrderBy(r => r).Aggregate(P_index, (pos, r) => r <= pos ? pos + 1 : pos));
                             fm.ListBox_PlayList.Items.RemoveAt(P_index);
                         }
                     }
@@ -2398,6 +2399,7 @@ namespace Mob
                     fm.ApplyVolumeChange();
                     fm.UpdateVolumeMeter(0);   // ← これで音量バーも復元
                     fm.Arrow();
+                    ListCount(); //件数表示更新
                 }
                 catch(Exception ex)
                 {

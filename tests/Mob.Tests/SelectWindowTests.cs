@@ -256,7 +256,8 @@ public class SelectWindowTests : AppTest
     }
 
     // J42: Edit ▸ Delete, confirmed, deletes the file and removes it from both lists; Form1 loads
-    // the song that is left.
+    // the song that is left, keeps its own song when only rows above and below it go, and counts
+    // the rows left.
     [Fact]
     public void DeleteRemovesTheSongFromDiskAndBothLists()
     {
@@ -275,6 +276,21 @@ public class SelectWindowTests : AppTest
         Assert.Equal(new[] { "b.wav" }, Items(fm.ListBox_PlayList));
         Assert.Equal(new[] { "b.wav" }, Items(fs.ListBox1));
         Assert.Equal("b.wav", Ui.Run(() => fm.Label_PlayMusic.Text));
+
+        foreach (var name in new[] { "c.wav", "d.wav", "e.wav", "f.wav" }) Song(name);
+        Esc(fs);
+        fs = OpenSelect();
+        var order = Items(fs.ListBox1);              // Delete takes the selected songs in this order
+        LoadPlaylist(order);
+        ClickRow(3);
+        SelectOnly(fs.ListBox1, order[1], order[4]);
+        Ui.Answers.Enqueue(DialogResult.OK);
+
+        Menu(fs, "DeleteDToolStripMenuItem");
+
+        Assert.Equal(new[] { order[0], order[2], order[3] }, Items(fm.ListBox_PlayList));
+        Assert.Equal(order[3], Ui.Run(() => fm.Label_PlayMusic.Text));
+        Assert.Equal("3", Ui.Run(() => fm.Label_Cnt.Text));
         Assert.Empty(Ui.Errors);
     }
 
@@ -330,6 +346,15 @@ public class SelectWindowTests : AppTest
     {
         Assert.Equal(expected, SearchNormalizer.IsFuzzyMatch(text, keyword));
     }
+
+    /// <summary>A left click on a row of the player's list, through the list's mouse handlers.</summary>
+    private void ClickRow(int row) => Ui.Run(() =>
+    {
+        var list = fm.ListBox_PlayList;
+        var e = new MouseEventArgs(MouseButtons.Left, 1, 5, (row - list.TopIndex) * list.ItemHeight + list.ItemHeight / 2, 0);
+        Call(list, "OnMouseDown", e);
+        Call(list, "OnMouseUp", e);
+    });
 
     private void Esc(Form2 fs) => Ui.Run(() =>
     {
