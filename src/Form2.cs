@@ -1266,6 +1266,7 @@ namespace Mob
                                 uiActions.Add(() =>
                                 {
                                     ListBox1.Items.Add(SfileName);
+                                    allTrackNames = allTrackNames.Append(SfileName).ToArray();
                                     ListBox1.SetSelected(ListBox1.Items.Count - 1, true);
                                 });
                             }
@@ -1940,7 +1941,8 @@ namespace Mob
             string keyword = TextBox1.Text.Trim();
 
             // The list is always rebuilt from the allTrackNames snapshot taken in Form2_Shown, not
-            // from the current rows. An empty or whitespace-only keyword shows every name.
+            // from the current rows; Delete, Import and the Explorer drop update the snapshot. An
+            // empty or whitespace-only keyword shows every name.
             ListBox1.Items.Clear();
 
             if(string.IsNullOrEmpty(keyword))
@@ -2099,6 +2101,7 @@ namespace Mob
                     {
                         File.Copy(filePath, destName, overwrite: true);
                         ListBox1.Items.Add(name);
+                        allTrackNames = allTrackNames.Append(name).ToArray();
                         ListBox1.SetSelected(ListBox1.Items.Count - 1, true);
                     }
                 }
@@ -2271,6 +2274,7 @@ namespace Mob
                             ListBox1.Items.RemoveAt(L_index);
                         }
                     }
+                    allTrackNames = allTrackNames.Where(n => !targetSongs.Contains(n)).ToArray();
 
                     foreach(var songName in targetSongs)
                     {

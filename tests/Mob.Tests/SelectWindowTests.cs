@@ -183,7 +183,7 @@ public class SelectWindowTests : AppTest
         Assert.Empty(Ui.Errors);
     }
 
-    // J39: a .wav dropped from outside music/ is copied in, listed and selected.
+    // J39: a .wav dropped from outside music/ is copied in, listed and selected; a search finds it.
     [Fact]
     public void DroppedFileIsCopiedIntoMusicAndSelected()
     {
@@ -200,11 +200,13 @@ public class SelectWindowTests : AppTest
         Assert.True(File.Exists(source));
         Assert.Equal(new[] { "a.wav", "d.wav" }, Items(fs.ListBox1));
         Assert.Equal(new[] { "d.wav" }, Ui.Run(() => fs.ListBox1.SelectedItems.Cast<string>().ToArray()));
+        Ui.Run(() => fs.TextBox1.Text = "d");
+        Assert.Equal(new[] { "d.wav" }, Items(fs.ListBox1));
         Assert.Empty(Ui.Errors);
     }
 
     // J40: Edit ▸ Import copies the chosen file into music/ beside the exe (not the working
-    // directory), lists and selects it.
+    // directory), lists and selects it; a search finds it.
     [Fact]
     public void ImportCopiesTheChosenFileIntoMusic()
     {
@@ -228,6 +230,8 @@ public class SelectWindowTests : AppTest
         Assert.Equal(new[] { "e.wav" }, Items(fs.ListBox1));
         Assert.Equal("e.wav", Ui.Run(() => fs.ListBox1.SelectedItem));
         Assert.Equal(new[] { "e.wav" }, Directory.GetFiles(elsewhere).Select(Path.GetFileName));
+        Ui.Run(() => fs.TextBox1.Text = "e");
+        Assert.Equal(new[] { "e.wav" }, Items(fs.ListBox1));
         Assert.Empty(Ui.Errors);
     }
 
@@ -255,9 +259,9 @@ public class SelectWindowTests : AppTest
         Assert.Empty(Ui.Errors);
     }
 
-    // J42: Edit ▸ Delete, confirmed, deletes the file and removes it from both lists; Form1 loads
-    // the song that is left, keeps its own song when only rows above and below it go, and counts
-    // the rows left.
+    // J42: Edit ▸ Delete, confirmed, deletes the file and removes it from both lists, also from
+    // later searches; Form1 loads the song that is left, keeps its own song when only rows above
+    // and below it go, and counts the rows left.
     [Fact]
     public void DeleteRemovesTheSongFromDiskAndBothLists()
     {
@@ -276,6 +280,8 @@ public class SelectWindowTests : AppTest
         Assert.Equal(new[] { "b.wav" }, Items(fm.ListBox_PlayList));
         Assert.Equal(new[] { "b.wav" }, Items(fs.ListBox1));
         Assert.Equal("b.wav", Ui.Run(() => fm.Label_PlayMusic.Text));
+        Ui.Run(() => fs.TextBox1.Text = "wav");
+        Assert.Equal(new[] { "b.wav" }, Items(fs.ListBox1));
 
         foreach (var name in new[] { "c.wav", "d.wav", "e.wav", "f.wav" }) Song(name);
         Esc(fs);
