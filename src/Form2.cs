@@ -156,6 +156,8 @@ namespace Mob
             var brushText = isSelected ? Brushes.White : new SolidBrush(ListBox1.ForeColor);
             var font = e.Font ?? ListBox1.Font;
             e.Graphics.DrawString(text, font, brushText, e.Bounds);
+            if(!isSelected)
+                brushText.Dispose();
 
             // 選択枠
             e.DrawFocusRectangle();
@@ -1679,7 +1681,8 @@ namespace Mob
                 return;
             }
             // The key is marked handled so the TextBox does not move the caret itself. Left and
-            // Right are therefore applied by hand below, and Back is released again at the end.
+            // Right are therefore applied by hand below, Delete, Home and End are released there,
+            // and Back is released again at the end.
             e.Handled = true; // キーイベントは処理済みとしてマーク
 
             switch(e.KeyCode)
@@ -1691,6 +1694,11 @@ namespace Mob
                 case Keys.Right:
                     if(TextBox1.SelectionStart < TextBox1.Text.Length)
                         TextBox1.SelectionStart++;
+                    break;
+                case Keys.Delete:
+                case Keys.Home:
+                case Keys.End:
+                    e.Handled = false;
                     break;
             }
 
@@ -1813,8 +1821,9 @@ namespace Mob
                     break;
 
                 case Keys.A:
-                    if(shift && !ctrlAHandled)
+                    if(ctrl && !ctrlAHandled)
                     {
+                        ctrlAHandled = true;
                         ListBox1.ClearSelected();
                         for(int i = 0; i < ListBox1.Items.Count; i++)
                         {
@@ -1985,6 +1994,7 @@ namespace Mob
             if(this.Owner is not Form1 fm)
                 return;
 
+            ExportEToolStripMenuItem.Enabled = true;
             if(fm.isPlaying)
             {
                 DeleteDToolStripMenuItem.Enabled = false;
@@ -2470,7 +2480,8 @@ namespace Mob
 
         private void ListBox1_DragOver(object sender, DragEventArgs e)
         {
-            e.Effect = DragDropEffects.Move;
+            // The same filter as DragEnter, so data it refuses stays refused over the list.
+            ListBox1_DragEnter(sender, e);
         }
 
         private void TextBox1_Enter(object sender, EventArgs e)
