@@ -156,6 +156,8 @@ namespace Mob
             var brushText = isSelected ? Brushes.White : new SolidBrush(ListBox1.ForeColor);
             var font = e.Font ?? ListBox1.Font;
             e.Graphics.DrawString(text, font, brushText, e.Bounds);
+            if(!isSelected)
+                brushText.Dispose();
 
             // 選択枠
             e.DrawFocusRectangle();
@@ -1266,6 +1268,7 @@ namespace Mob
                                 uiActions.Add(() =>
                                 {
                                     ListBox1.Items.Add(SfileName);
+                                    allTrackNames = allTrackNames.Append(SfileName).ToArray();
                                     ListBox1.SetSelected(ListBox1.Items.Count - 1, true);
                                 });
                             }
@@ -1678,7 +1681,8 @@ namespace Mob
                 return;
             }
             // The key is marked handled so the TextBox does not move the caret itself. Left and
-            // Right are therefore applied by hand below, and Back is released again at the end.
+            // Right are therefore applied by hand below, Delete, Home and End are released there,
+            // and Back is released again at the end.
             e.Handled = true; // キーイベントは処理済みとしてマーク
 
             switch(e.KeyCode)
@@ -1690,6 +1694,11 @@ namespace Mob
                 case Keys.Right:
                     if(TextBox1.SelectionStart < TextBox1.Text.Length)
                         TextBox1.SelectionStart++;
+                    break;
+                case Keys.Delete:
+                case Keys.Home:
+                case Keys.End:
+                    e.Handled = false;
                     break;
             }
 
@@ -1812,8 +1821,9 @@ namespace Mob
                     break;
 
                 case Keys.A:
-                    if(shift && !ctrlAHandled)
+                    if(ctrl && !ctrlAHandled)
                     {
+                        ctrlAHandled = true;
                         ListBox1.ClearSelected();
                         for(int i = 0; i < ListBox1.Items.Count; i++)
                         {
@@ -1940,7 +1950,8 @@ namespace Mob
             string keyword = TextBox1.Text.Trim();
 
             // The list is always rebuilt from the allTrackNames snapshot taken in Form2_Shown, not
-            // from the current rows. An empty or whitespace-only keyword shows every name.
+            // from the current rows; Delete, Import and the Explorer drop update the snapshot. An
+            // empty or whitespace-only keyword shows every name.
             ListBox1.Items.Clear();
 
             if(string.IsNullOrEmpty(keyword))
@@ -1983,6 +1994,7 @@ namespace Mob
             if(this.Owner is not Form1 fm)
                 return;
 
+            ExportEToolStripMenuItem.Enabled = true;
             if(fm.isPlaying)
             {
                 DeleteDToolStripMenuItem.Enabled = false;
@@ -2099,6 +2111,7 @@ namespace Mob
                     {
                         File.Copy(filePath, destName, overwrite: true);
                         ListBox1.Items.Add(name);
+                        allTrackNames = allTrackNames.Append(name).ToArray();
                         ListBox1.SetSelected(ListBox1.Items.Count - 1, true);
                     }
                 }
@@ -2249,13 +2262,14 @@ namespace Mob
                     {
                         // Every occurrence is removed, so a name listed several times in the
                         // playlist disappears entirely. removedIndices gets each position as it
-                        // was at the moment of its removal.
+                        // was before any removal, as PlayIndex still counts: each earlier removal
+                        // at or above it had moved it up by one.
                         while(true)
                         {
                             int P_index = fm.ListBox_PlayList.Items.IndexOf(selectedSong);
                             if(P_index == -1) break;
 
-                            removedIndices.Add(P_index);
+                            removedIndices.Add(removedIndices.OrderBy(r => r).Aggregate(P_index, (pos, r) => r <= pos ? pos + 1 : pos));
                             fm.ListBox_PlayList.Items.RemoveAt(P_index);
                         }
                     }
@@ -2270,6 +2284,7 @@ namespace Mob
                             ListBox1.Items.RemoveAt(L_index);
                         }
                     }
+                    allTrackNames = allTrackNames.Where(n => !targetSongs.Contains(n)).ToArray();
 
                     foreach(var songName in targetSongs)
                     {
@@ -2398,6 +2413,7 @@ namespace Mob
                     fm.ApplyVolumeChange();
                     fm.UpdateVolumeMeter(0);   // ← これで音量バーも復元
                     fm.Arrow();
+                    ListCount(); //件数表示更新
                 }
                 catch(Exception ex)
                 {
@@ -2464,7 +2480,8 @@ namespace Mob
 
         private void ListBox1_DragOver(object sender, DragEventArgs e)
         {
-            e.Effect = DragDropEffects.Move;
+            // The same filter as DragEnter, so data it refuses stays refused over the list.
+            ListBox1_DragEnter(sender, e);
         }
 
         private void TextBox1_Enter(object sender, EventArgs e)

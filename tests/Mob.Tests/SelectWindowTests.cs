@@ -183,7 +183,7 @@ public class SelectWindowTests : AppTest
         Assert.Empty(Ui.Errors);
     }
 
-    // J39: a .wav dropped from outside music/ is copied in, listed and selected.
+    // J39: a .wav dropped from outside music/ is copied in, listed and selected; a search finds it.
     [Fact]
     public void DroppedFileIsCopiedIntoMusicAndSelected()
     {
@@ -200,11 +200,13 @@ public class SelectWindowTests : AppTest
         Assert.True(File.Exists(source));
         Assert.Equal(new[] { "a.wav", "d.wav" }, Items(fs.ListBox1));
         Assert.Equal(new[] { "d.wav" }, Ui.Run(() => fs.ListBox1.SelectedItems.Cast<string>().ToArray()));
+        Ui.Run(() => fs.TextBox1.Text = "d");
+        Assert.Equal(new[] { "d.wav" }, Items(fs.ListBox1));
         Assert.Empty(Ui.Errors);
     }
 
     // J40: Edit ▸ Import copies the chosen file into music/ beside the exe (not the working
-    // directory), lists and selects it.
+    // directory), lists and selects it; a search finds it.
     [Fact]
     public void ImportCopiesTheChosenFileIntoMusic()
     {
@@ -228,6 +230,8 @@ public class SelectWindowTests : AppTest
         Assert.Equal(new[] { "e.wav" }, Items(fs.ListBox1));
         Assert.Equal("e.wav", Ui.Run(() => fs.ListBox1.SelectedItem));
         Assert.Equal(new[] { "e.wav" }, Directory.GetFiles(elsewhere).Select(Path.GetFileName));
+        Ui.Run(() => fs.TextBox1.Text = "e");
+        Assert.Equal(new[] { "e.wav" }, Items(fs.ListBox1));
         Assert.Empty(Ui.Errors);
     }
 
@@ -255,8 +259,9 @@ public class SelectWindowTests : AppTest
         Assert.Empty(Ui.Errors);
     }
 
-    // J42: Edit ▸ Delete, confirmed, deletes the file and removes it from both lists; Form1 loads
-    // the song that is left.
+    // J42: Edit ▸ Delete, confirmed, deletes the file and removes it from both lists, also from
+    // later searches; Form1 loads the song that is left, keeps its own song when only rows above
+    // and below it go, and counts the rows left.
     [Fact]
     public void DeleteRemovesTheSongFromDiskAndBothLists()
     {
@@ -275,6 +280,23 @@ public class SelectWindowTests : AppTest
         Assert.Equal(new[] { "b.wav" }, Items(fm.ListBox_PlayList));
         Assert.Equal(new[] { "b.wav" }, Items(fs.ListBox1));
         Assert.Equal("b.wav", Ui.Run(() => fm.Label_PlayMusic.Text));
+        Ui.Run(() => fs.TextBox1.Text = "wav");
+        Assert.Equal(new[] { "b.wav" }, Items(fs.ListBox1));
+
+        foreach (var name in new[] { "c.wav", "d.wav", "e.wav", "f.wav" }) Song(name);
+        Esc(fs);
+        fs = OpenSelect();
+        var order = Items(fs.ListBox1);              // Delete takes the selected songs in this order
+        LoadPlaylist(order);
+        ClickRow(3);
+        SelectOnly(fs.ListBox1, order[1], order[4]);
+        Ui.Answers.Enqueue(DialogResult.OK);
+
+        Menu(fs, "DeleteDToolStripMenuItem");
+
+        Assert.Equal(new[] { order[0], order[2], order[3] }, Items(fm.ListBox_PlayList));
+        Assert.Equal(order[3], Ui.Run(() => fm.Label_PlayMusic.Text));
+        Assert.Equal("3", Ui.Run(() => fm.Label_Cnt.Text));
         Assert.Empty(Ui.Errors);
     }
 
@@ -330,6 +352,15 @@ public class SelectWindowTests : AppTest
     {
         Assert.Equal(expected, SearchNormalizer.IsFuzzyMatch(text, keyword));
     }
+
+    /// <summary>A left click on a row of the player's list, through the list's mouse handlers.</summary>
+    private void ClickRow(int row) => Ui.Run(() =>
+    {
+        var list = fm.ListBox_PlayList;
+        var e = new MouseEventArgs(MouseButtons.Left, 1, 5, (row - list.TopIndex) * list.ItemHeight + list.ItemHeight / 2, 0);
+        Call(list, "OnMouseDown", e);
+        Call(list, "OnMouseUp", e);
+    });
 
     private void Esc(Form2 fs) => Ui.Run(() =>
     {
