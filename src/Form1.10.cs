@@ -12,16 +12,18 @@ public partial class Form1 : Form
         // The name is read before removal, because the row is gone afterwards.
         string DelName = ListBox_PlayList.Items[PlayIndex]?.ToString() ?? "";
 
-        // Ascending order here, walked from the back below, so each removal leaves the lower
-        // indices valid.
+        // Only the track at PlayIndex, the one that failed to load, is taken out; the other
+        // selected rows stay. Ascending order here, walked from the back below, so each removal
+        // leaves the lower indices valid.
         List<int> deleteIndices = ListBox_PlayList.SelectedIndices
                                         .Cast<int>()
+                                        .Where(i => i == PlayIndex)
                                         .OrderBy(i => i)
                                         .ToList();
 
         if (deleteIndices.Count == 0)
         {
-            // With nothing selected, the track at PlayIndex is the one taken out.
+            // When that row is not selected, it is taken out all the same.
             deleteIndices.Add(PlayIndex);
         }
 

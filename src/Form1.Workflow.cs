@@ -1241,10 +1241,10 @@ namespace Mob
             }
             catch (Exception ex)
             {
-                // Any failure before or inside the background load ends here, with the selected
-                // item's text in the report.
-                DUp();
-                Error(this.ListBox_PlayList.Text, "UpKeyUp", ex.Message); return;
+                // Any failure before or inside the background load ends here. The report is
+                // written first, while the selected item is still the row that failed.
+                Error(this.ListBox_PlayList.Text, "UpKeyUp", ex.Message);
+                DUp(); return;
             }
         }
     }
