@@ -298,8 +298,7 @@ namespace Mob
             bool ctrl = (ModifierKeys & Keys.Control) == Keys.Control;
             bool shift = (ModifierKeys & Keys.Shift) == Keys.Shift;
             // The lock is decided once, at press time. Ctrl or Shift held, or more than two
-            // tracked rows, make MouseMove drop the pending press instead of dragging. A right
-            // press also records the point and the lock before it returns.
+            // tracked rows, make MouseMove drop the pending press instead of dragging.
             if (ctrl || shift || selectedIndices.Count > 2)
                 dragLocked = true;
             else
@@ -307,8 +306,12 @@ namespace Mob
 
             //---------------マウスダウン処理　ここから
             // 右クリックでは何もしない（選択変更もしない）
+            // The press is cleared, so moving with the right button held starts no drag.
             if (e.Button == MouseButtons.Right)
+            {
+                mouseDownPoint = Point.Empty;
                 return;
+            }
 
             // 再生中であるか？
             if (isPlaying)

@@ -198,7 +198,7 @@ public class PlaylistTests : AppTest
     }
 
     // J24: a row dragged inside the list moves to the drop row, and the stopped player shows its
-    // length; the right button cancels a drag.
+    // length; the right button cancels a drag, and a right press starts none.
     [Fact]
     public void DragMovesARowInsideTheList()
     {
@@ -226,6 +226,18 @@ public class PlaylistTests : AppTest
         Assert.Equal(new[] { "c.wav", "a.wav", "b.wav" }, Items());
         Assert.Equal(0, Ui.Run(() => fm.ListBox_PlayList.SelectedIndex));
         Assert.Equal("0:02:000", Ui.Run(() => fm.Label_TotalTime.Text));
+
+        Ui.Run(() =>
+        {
+            var list = fm.ListBox_PlayList;
+            // As a Ctrl+click adds b.wav; the pointer then ends below the rows, where no drag
+            // could start.
+            list.SetSelected(2, true);
+            Cursor.Position = list.PointToScreen(RowPoint(6));
+            Call(fm, "ListBox_PlayList_MouseDown", list, new MouseEventArgs(MouseButtons.Right, 1, RowPoint(1).X, RowPoint(1).Y, 0));
+            Call(fm, "ListBox_PlayList_MouseMove", list, new MouseEventArgs(MouseButtons.Right, 0, RowPoint(3).X, RowPoint(3).Y, 0));
+        });
+        Assert.Equal(new[] { 0, 2 }, Ui.Run(() => fm.ListBox_PlayList.SelectedIndices.Cast<int>().ToArray()));
         Assert.Empty(Ui.Messages);
         Assert.Empty(Ui.Errors);
     }
