@@ -200,11 +200,10 @@ namespace Mob
                                 //  newMusic と 再生中の曲の位置を入れ替え
                                 var newMusic = files[0];
                                 // The dropped name goes under the drop row and the playing entry
-                                // above it is removed. Its final row is then looked up with
-                                // IndexOf, which returns the first equal entry in the list.
+                                // above it is removed, so the moved entry ends on the drop row.
                                 ListBox_PlayList.Items.Insert(dragCurrentIndex + 1, newMusic);
                                 ListBox_PlayList.Items.RemoveAt(PlayIndex);
-                                PlayIndex = ListBox_PlayList.Items.IndexOf(newMusic);
+                                PlayIndex = dragCurrentIndex;
                                 NextIndex = PlayIndex;
                                 selectedIndices.Clear();
                                 selectedIndices.Add(PlayIndex);

@@ -198,14 +198,15 @@ public class PlaylistTests : AppTest
     }
 
     // J24: a row dragged inside the list moves to the drop row, and the stopped player shows its
-    // length; the right button cancels a drag, and a right press starts none.
+    // length; the right button cancels a drag, and a right press starts none. The playing row
+    // dragged below itself stays the playing row, though an equal name is listed above it.
     [Fact]
     public void DragMovesARowInsideTheList()
     {
-        foreach (var name in new[] { "a.wav", "b.wav" }) Song(name);
+        foreach (var name in new[] { "a.wav", "b.wav" }) Song(name, 5.0);
         Song("c.wav", 2.0);
         Start();
-        Open("list.txt", "a.wav", "b.wav", "c.wav");
+        Open("list.txt", "a.wav", "b.wav", "c.wav", "a.wav", "b.wav");
 
         ClickRow(0);
         Ui.Run(() =>
@@ -223,7 +224,7 @@ public class PlaylistTests : AppTest
             Drop(data);
         });
 
-        Assert.Equal(new[] { "c.wav", "a.wav", "b.wav" }, Items());
+        Assert.Equal(new[] { "c.wav", "a.wav", "b.wav", "a.wav", "b.wav" }, Items());
         Assert.Equal(0, Ui.Run(() => fm.ListBox_PlayList.SelectedIndex));
         Assert.Equal("0:02:000", Ui.Run(() => fm.Label_TotalTime.Text));
 
@@ -238,6 +239,20 @@ public class PlaylistTests : AppTest
             Call(fm, "ListBox_PlayList_MouseMove", list, new MouseEventArgs(MouseButtons.Right, 0, RowPoint(3).X, RowPoint(3).Y, 0));
         });
         Assert.Equal(new[] { 0, 2 }, Ui.Run(() => fm.ListBox_PlayList.SelectedIndices.Cast<int>().ToArray()));
+
+        ClickRow(3);
+        Play();
+        Ui.Run(() =>
+        {
+            var list = fm.ListBox_PlayList;
+            Call(list, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, RowPoint(3).X, RowPoint(3).Y, 0));
+            Call(fm, "FixSelectionBeforeDrag");
+            Cursor.Position = list.PointToScreen(RowPoint(4));
+            Call(fm, "ListBox_PlayList_QueryContinueDrag", list, new QueryContinueDragEventArgs(1, false, DragAction.Continue));
+            Drop(new DataObject(new[] { "a.wav" }));
+        });
+        Assert.Equal(new[] { "c.wav", "a.wav", "b.wav", "b.wav", "a.wav" }, Items());
+        Assert.Equal((4, 4), Ui.Run(() => (Get<int>(fm, "PlayIndex"), fm.ListBox_PlayList.SelectedIndex)));
         Assert.Empty(Ui.Messages);
         Assert.Empty(Ui.Errors);
     }
