@@ -199,6 +199,11 @@ namespace Mob
                     ListBox_PlayList.Refresh();
                     string playingMusicFileName = ListBox_PlayList.Items[PlayIndex]?.ToString() ?? "";
                     string playingMusicFilePath = Path.Combine(appBasePath, "music", playingMusicFileName);
+                    // The paused track's reader and output are released first. The handler is
+                    // removed before disposal, so stopping the old output is not a track end.
+                    audioFileReader?.Dispose();
+                    if (waveOut != null) { waveOut.PlaybackStopped -= OnPlaybackStopped; }
+                    waveOut?.Dispose();
                     audioFileReader = new AudioFileReader(playingMusicFilePath);
                     var sampleAggregator = new SampleAggregator(audioFileReader);
                     sampleAggregator.MaximumCalculated += (s, level) =>
