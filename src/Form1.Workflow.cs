@@ -642,9 +642,8 @@ namespace Mob
             {
                 int firstSelected = ListBox_PlayList.SelectedIndices[0];
                 int selectedLength = ListBox_PlayList.SelectedIndices.Count;
-                // The selection is treated as one contiguous run. For example, 3 items selected
-                // from 5 gives a last index of 7, whatever the actual indices are.
-                int lastSelected = firstSelected + selectedLength - 1;
+                // The last selected index, so rows 0 and 3 selected with Ctrl collapse to 3.
+                int lastSelected = ListBox_PlayList.SelectedIndices[selectedLength - 1];
 
                 ListBox_PlayList.ClearSelected();
                 ListBox_PlayList.SetSelected(lastSelected, true);
