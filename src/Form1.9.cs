@@ -198,7 +198,7 @@ public partial class Form1 : Form
         isModalDialogOpen = true;
 
         // ★ 現在のショートカットマップを渡す
-        var dlg = new ShortcutSettingDialog(
+        using var dlg = new ShortcutSettingDialog(
             this,
             currentShortcutMap   // ★ Form1 の現在のマップを渡す
         );
