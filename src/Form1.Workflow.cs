@@ -642,9 +642,8 @@ namespace Mob
             {
                 int firstSelected = ListBox_PlayList.SelectedIndices[0];
                 int selectedLength = ListBox_PlayList.SelectedIndices.Count;
-                // The selection is treated as one contiguous run. For example, 3 items selected
-                // from 5 gives a last index of 7, whatever the actual indices are.
-                int lastSelected = firstSelected + selectedLength - 1;
+                // The last selected index, so rows 0 and 3 selected with Ctrl collapse to 3.
+                int lastSelected = ListBox_PlayList.SelectedIndices[selectedLength - 1];
 
                 ListBox_PlayList.ClearSelected();
                 ListBox_PlayList.SetSelected(lastSelected, true);
@@ -1241,10 +1240,10 @@ namespace Mob
             }
             catch (Exception ex)
             {
-                // Any failure before or inside the background load ends here, with the selected
-                // item's text in the report.
-                DUp();
-                Error(this.ListBox_PlayList.Text, "UpKeyUp", ex.Message); return;
+                // Any failure before or inside the background load ends here. The report is
+                // written first, while the selected item is still the row that failed.
+                Error(this.ListBox_PlayList.Text, "UpKeyUp", ex.Message);
+                DUp(); return;
             }
         }
     }
