@@ -517,6 +517,8 @@ namespace Mob
                     }
                     MessageBox.Show($"再生できない曲が {unplayableFiles.Count} 曲含まれています。");
                 }
+                // With nothing selected in ListBox2 there is nothing to stage.
+                if (playableFiles.Count == 0) return;
                 // The ListBox3 count before adding is the index of the first newly staged track,
                 // which is selected below.
                 int beforeAdd = ListBox3.Items.Count;
@@ -684,6 +686,14 @@ namespace Mob
                         continue;
                     }
                     playableFiles.Add(fileName);
+                }
+
+                // When every staged song was skipped nothing is appended: the player keeps its
+                // rows, selection and next track, and the staging list is cleared as below.
+                if (playableFiles.Count == 0)
+                {
+                    ListBox3.Items.Clear();
+                    return;
                 }
 
                 // プレイリスト行へ追加（挿入はしない）

@@ -156,7 +156,8 @@ public class EditWindowTests : AppTest
     }
 
     // J47: ">>" stages the playable songs; Clear mode hides them from ListBox2 (not from the
-    // file) and keeps the missing one there, with a message.
+    // file) and keeps the missing one there, with a message; with nothing selected it does
+    // nothing.
     [Fact]
     public void J47_StagesSongsAndClearModeHidesThem()
     {
@@ -170,6 +171,11 @@ public class EditWindowTests : AppTest
         Assert.Equal(new[] { "a.wav", "b.wav" }, Items(ed.ListBox3));
         Assert.Equal(new[] { "gone.wav" }, Items(ed.ListBox2));
         Assert.Equal(new[] { "a.wav", "gone.wav", "b.wav" }, File.ReadAllLines(list));
+
+        // ">>" with nothing selected stages nothing.
+        Stage();
+        Assert.Equal(new[] { "a.wav", "b.wav" }, Items(ed.ListBox3));
+        Assert.Single(Ui.Messages);
         Assert.Empty(Ui.Errors);
     }
 
@@ -377,13 +383,14 @@ public class EditWindowTests : AppTest
     }
 
     // J54: Add appends the playable staged songs to the player's list, loads the first one with
-    // its waveform and clears the staging list; a video is refused with a message.
+    // its waveform and clears the staging list; a video is refused with a message. When only
+    // refused songs are staged, stopped or playing, the player is left as it was.
     [Fact]
     public void J54_SendsTheStagingListToThePlayer()
     {
-        Song("a.wav");
+        Song("a.wav", 5);
         File.WriteAllBytes(Path.Combine(Music, "v.mp4"), new byte[16]);
-        PlaylistFile("list.txt", "a.wav", "v.mp4");
+        PlaylistFile("list.txt", "a.wav", "v.mp4", "v.mp4", "v.mp4");
         OpenEdit();
         Stage(0, 1);
 
@@ -394,6 +401,15 @@ public class EditWindowTests : AppTest
         Assert.Equal("1", Ui.Run(() => fm.Label_Cnt.Text));
         Ui.WaitUntil(() => Get<WaveformPanel>(fm, "waveformPanel").WaveformData != null);
         Assert.False(File.Exists(ErrorLog));
+
+        Stage(0);
+        Click(ed, "Button_Open");
+        Ui.Run(() => fm.Button_Play.PerformClick());
+        Stage(0);
+        Click(ed, "Button_Open");
+        Assert.Equal(Enumerable.Repeat("v.mp4 は再生できません", 3), Ui.Messages);
+        Assert.Equal(new object[] { "a.wav" }, Ui.Run(() => fm.ListBox_PlayList.Items.Cast<object>().ToArray()));
+        Assert.Empty(Items(ed.ListBox3));
         Assert.Empty(Ui.Errors);
     }
 
