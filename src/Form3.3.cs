@@ -1062,8 +1062,9 @@ namespace Mob
                 focusMode = 3;
             }
 
-            // Clears the auto-repeat guard so the next Ctrl+A press acts again.
-            if (e.Control && e.KeyCode == Keys.A)
+            // Clears the auto-repeat guard so the next Ctrl+A press acts again, also when Ctrl
+            // was released before A.
+            if (e.KeyCode == Keys.A)
             {
                 ctrlAHandled = false;   // ← Ctrl+A押すたびにリセット
             }

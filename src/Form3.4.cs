@@ -703,6 +703,9 @@ namespace Mob
                     else if (oldIndex >= 0)
                         ListBox3.SetSelected(oldIndex, true);
                 }
+                // The mirror list, anchor and current follow the one reselected row, so a later
+                // press does not restore the cut rows.
+                ResetListBox3Selection(ListBox3.SelectedIndex);
 
                 canPaste = true;
             }
@@ -878,6 +881,8 @@ namespace Mob
                     else
                         ListBox3.SetSelected(oldIndex, true);
                 }
+                // As after a cut, the mirror list follows the one reselected row.
+                ResetListBox3Selection(ListBox3.SelectedIndex);
             }
             catch (Exception ex)
             {
@@ -894,6 +899,7 @@ namespace Mob
                 if (result == System.Windows.Forms.DialogResult.OK)
                 {
                     ListBox3.Items.Clear();
+                    ResetListBox3Selection(-1);
                 }
                 else return;
             }

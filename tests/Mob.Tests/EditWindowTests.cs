@@ -227,6 +227,15 @@ public class EditWindowTests : AppTest
         Assert.Empty(Ui.Errors);
     }
 
+    private void Key3(Keys keys) => Ui.Run(() => Call(ed, "ListBox3_KeyDown", ed.ListBox3, new KeyEventArgs(keys)));
+
+    /// <summary>A left press on a ListBox3 row, through the form's MouseDown handler.</summary>
+    private void Press3(int row) => Ui.Run(() =>
+    {
+        var r = ed.ListBox3.GetItemRectangle(row);
+        Call(ed, "ListBox3_MouseDown", ed.ListBox3, new MouseEventArgs(MouseButtons.Left, 1, r.X + 5, r.Y + r.Height / 2, 0));
+    });
+
     // J49: copy, cut, insert ↑/↓, Clear and Clear All (each asking first) on the staging list;
     // pasting with nothing copied does nothing.
     [Fact]
@@ -251,6 +260,23 @@ public class EditWindowTests : AppTest
         Select(ed.ListBox3, 0);
         Menu(ed, "UToolStripMenuItem");
         Assert.Equal(new[] { "b.wav", "a.wav", "c.wav", "a.wav" }, Items(ed.ListBox3));
+
+        // After a cut of a Shift range, a press on a row of that range selects that row alone.
+        Select(ed.ListBox3, 1);
+        Press3(1);
+        Key3(Keys.Shift | Keys.Down);
+        Menu(ed, "CutXToolStripMenuItem");
+        Press3(1);
+        Assert.Equal(new[] { 1 }, Ui.Run(() => ed.ListBox3.SelectedIndices.Cast<int>().ToArray()));
+        Menu(ed, "UToolStripMenuItem");
+        Assert.Equal(new[] { "b.wav", "a.wav", "c.wav", "a.wav" }, Items(ed.ListBox3));
+
+        // Ctrl+A selects every row again after a press whose Ctrl was released before A.
+        Key3(Keys.Control | Keys.A);
+        Ui.Run(() => Call(ed, "ListBox3_KeyUp", ed.ListBox3, new KeyEventArgs(Keys.A)));
+        Select(ed.ListBox3, 0);
+        Key3(Keys.Control | Keys.A);
+        Assert.Equal(4, Ui.Run(() => ed.ListBox3.SelectedIndices.Count));
 
         Select(ed.ListBox3, 2);
         Ui.Answers.Enqueue(DialogResult.Cancel);
