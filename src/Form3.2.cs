@@ -44,7 +44,7 @@ namespace Mob
                             ListBox1.ClearSelected();
                             ListBox1.SetSelected(newIndex, true);
                             ListBox1.TopIndex = newIndex;
-                            // The tracks of the playlist being left are dropped here. Up and Down
+                            // The tracks of the playlist being left are dropped here. The keys
                             // reload them in ListBox1_KeyUp.
                             ListBox2.Items.Clear();
                             selectedIndices2.Clear();
@@ -122,7 +122,8 @@ namespace Mob
 
         /// <summary>
         /// Holding Up or Down repeats KeyDown but raises KeyUp only once, so the selected playlist
-        /// file is read only when the key is released. Only Up and Down load tracks here.
+        /// file is read only when the key is released. Up, Down, PageUp and PageDown load tracks
+        /// here; the page keys pressed in the search box arrive here too, as focus has moved.
         /// </summary>
         private void ListBox1_KeyUp(object? sender, KeyEventArgs e)
         {
@@ -146,6 +147,10 @@ namespace Mob
                 case Keys.Up:
                     ButtonUP();
                     TextBox_search.Focus();
+                    break;
+                case Keys.PageUp:
+                case Keys.PageDown:
+                    ButtonDown();
                     break;
             }
         }

@@ -64,8 +64,8 @@ public class EditWindowTests : AppTest
         return f4;
     }
 
-    // J44: the playlists (subfolders as "[folder] file") are listed; a click loads the songs;
-    // a song missing from music/ is drawn red.
+    // J44: the playlists (subfolders as "[folder] file") are listed; a click or PageDown loads
+    // the songs; a song missing from music/ is drawn red.
     [Fact]
     public void J44_BrowsesPlaylistsAndShowsMissingSongsRed()
     {
@@ -88,6 +88,16 @@ public class EditWindowTests : AppTest
         Assert.Equal(new[] { "a.wav", "gone.wav" }, Items(ed.ListBox2));
         Assert.False(DrawsRed(0));
         Assert.True(DrawsRed(1));
+
+        // PageDown (pressed in the list, or in the search box, whose release reaches the list
+        // that has the focus then) loads the playlist it moves to.
+        Select(ed.ListBox1, 0);
+        Ui.Run(() =>
+        {
+            Call(ed, "ListBox1_KeyDown", ed.ListBox1, new KeyEventArgs(Keys.PageDown));
+            Call(ed, "ListBox1_KeyUp", ed.ListBox1, new KeyEventArgs(Keys.PageDown));
+        });
+        Assert.Equal(lists[1] == "[Sub] b.txt" ? new[] { "b.wav" } : new[] { "a.wav", "gone.wav" }, Items(ed.ListBox2));
         Assert.Empty(Ui.Errors);
     }
 
