@@ -1020,15 +1020,22 @@ namespace Mob
                         {
                             // Listing has a side effect: any file name not in Unicode composed
                             // form is renamed on disk to its composed form. The list then carries
-                            // the new name.
+                            // the new name; a file that cannot be renamed (its composed twin
+                            // exists, or the folder cannot be written) keeps its own.
                             if (!name.IsNormalized())
                             {
                                 // 合成済みファイル名に書き換える
                                 string newName = name.Normalize();
 
-                                File.Move(Path.Combine(basePath, name), Path.Combine(basePath, newName));
+                                try
+                                {
+                                    File.Move(Path.Combine(basePath, name), Path.Combine(basePath, newName));
 
-                                name = newName;
+                                    name = newName;
+                                }
+                                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                                {
+                                }
                             }
 
                             list.Add(name);

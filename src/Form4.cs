@@ -126,13 +126,19 @@ namespace Mob
                         {
                             // Normalize() with no argument gives Form C. The file is renamed on
                             // disk so the listed name matches the file it names. If a file with
-                            // the composed name already exists, File.Move throws IOException and
-                            // the rest of Shown is skipped.
+                            // the composed name already exists, or the folder cannot be written,
+                            // the file keeps its name and is listed under it.
                             string normalized = name.Normalize();
-                            File.Move(Path.Combine(musicPath, name), Path.Combine(musicPath, normalized));
+                            try
+                            {
+                                File.Move(Path.Combine(musicPath, name), Path.Combine(musicPath, normalized));
 
-                            // リネーム後に差し替え
-                            name = normalized;
+                                // リネーム後に差し替え
+                                name = normalized;
+                            }
+                            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                            {
+                            }
                         }
 
                         // AllFiles and the list hold bare file names without the folder, and these
@@ -290,6 +296,9 @@ namespace Mob
             {
                 ListBox1.SelectedIndex = 0;
             }
+            // The Shift anchor, current end and mirror list restart from that row (or from none),
+            // as the rows they named are gone.
+            ResetRangeState();
             // When nothing matches, the label reads 0 / 0 and Add is disabled.
             Label_Count.Text = $"{ListBox1.SelectedIndex + 1} / {ListBox1.Items.Count}";
 
@@ -1085,9 +1094,8 @@ namespace Mob
         //ドラッグ時に抜けた時の出力ファイルを切替えるのに必要不可欠
         private void ListBox1_MouseLeave(object sender, EventArgs e)
         {
-            // This only goes on when Owner is itself a Form1, whereas Form4_Shown expects a Form3
-            // owner.
-            Form1 fm1 = base.Owner as Form1;
+            // The Form1 is reached through the Form3 owner, as in Form4_Shown.
+            Form1 fm1 = base.Owner?.Owner as Form1;
             if (fm1 == null) return;
 
             // 自分のフォーム内部から戻ったらリストに戻す

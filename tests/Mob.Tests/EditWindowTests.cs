@@ -1,3 +1,4 @@
+using System.Reflection;
 using Mob;
 
 namespace Mob.Tests;
@@ -566,6 +567,9 @@ public class EditWindowTests : AppTest
     }
 
     // J58: Form4's search is fuzzy; no match empties the list, shows "0 / 0" and disables Add.
+    // A song dragged onto the staging list is added, also after a press in the player's list;
+    // Shift+PageUp after a search selects within the rows left; a name not in composed form is
+    // listed under its own name when its composed twin exists.
     [Fact]
     public void J58_Form4SearchIsFuzzy()
     {
@@ -573,18 +577,58 @@ public class EditWindowTests : AppTest
         Song("cd.wav");
         OpenEdit();
         var f4 = OpenForm4();
+        var lb = Ui.Run(() => Get<ListBox>(f4, "ListBox1"));
+        var search = Ui.Run(() => Get<TextBox>(f4, "TextBox_Search"));
         Assert.Equal("1 / 2", Ui.Run(() => Get<Label>(f4, "Label_Count").Text));
 
-        Ui.Run(() => Get<TextBox>(f4, "TextBox_Search").Text = "ＡＢ");
-        Assert.Equal(new[] { "ab.wav" }, Items(Ui.Run(() => Get<ListBox>(f4, "ListBox1"))));
+        Ui.Run(() =>
+        {
+            fm.dropSource = 0; // as a press in the player's list leaves it
+            var r = lb.GetItemRectangle(0);
+            Call(f4, "ListBox1_MouseDown", lb, new MouseEventArgs(MouseButtons.Left, 1, r.X + 5, r.Y + r.Height / 2, 0));
+            Call(f4, "ListBox1_MouseLeave", lb, EventArgs.Empty);
+            var e = new DragEventArgs(new DataObject(DataFormats.Text, lb.Items[0]), 0, 0, 0, DragDropEffects.All, DragDropEffects.None);
+            Call(ed, "ListBox3_DragEnter", ed.ListBox3, e);
+            if (e.Effect != DragDropEffects.None) Call(ed, "ListBox3_DragDrop", ed.ListBox3, e);
+        });
+        Assert.Equal(new[] { Items(lb)[0] }, Items(ed.ListBox3));
+
+        Ui.Run(() => Call(f4, "TextBox_Search_KeyDown", search, new KeyEventArgs(Keys.Down)));
+        Ui.Run(() => search.Text = "ＡＢ");
+        Assert.Equal(new[] { "ab.wav" }, Items(lb));
         Assert.Equal("1 / 1", Ui.Run(() => Get<Label>(f4, "Label_Count").Text));
+        HoldShift(true);
+        try
+        {
+            Ui.Run(() => Call(f4, "TextBox_Search_KeyDown", search, new KeyEventArgs(Keys.Shift | Keys.PageUp)));
+        }
+        finally
+        {
+            HoldShift(false);
+        }
+        Assert.Equal(new[] { 0 }, Ui.Run(() => lb.SelectedIndices.Cast<int>().ToArray()));
 
         Ui.Run(() => Get<TextBox>(f4, "TextBox_Search").Text = "xyz");
         Assert.Empty(Items(Ui.Run(() => Get<ListBox>(f4, "ListBox1"))));
         Assert.Equal("0 / 0", Ui.Run(() => Get<Label>(f4, "Label_Count").Text));
         Assert.False(Ui.Run(() => Get<Button>(f4, "Button_Add").Enabled));
+
+        Song("\u304C.wav");
+        Song("\u304B\u3099.wav");
+        f4 = OpenForm4();
+        Assert.Equal(new[] { "ab.wav", "cd.wav", "\u304B\u3099.wav", "\u304C.wav" },
+            Items(Ui.Run(() => Get<ListBox>(f4, "ListBox1"))).OrderBy(n => n, StringComparer.Ordinal));
         Assert.Empty(Ui.Errors);
     }
+
+    /// <summary>Holds Shift down or lets it go, for Control.ModifierKeys as Mono's X11 keyboard keeps it.</summary>
+    private static void HoldShift(bool down) => Ui.Run(() =>
+    {
+        var x11 = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUIX11");
+        var keyboard = x11.GetField("Keyboard", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        var keys = (byte[])keyboard.GetType().GetField("key_state_table", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(keyboard);
+        keys[(int)Keys.ShiftKey] = (byte)(down ? 0x80 : 0);
+    });
 
     // J59: the manual pages through its six pages; Prev on the first and Next on the last do
     // nothing.
