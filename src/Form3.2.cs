@@ -703,6 +703,8 @@ namespace Mob
                             {
                                 ListBox2.SetSelected(i, true);
                             }
+                            selectedIndices2.Clear();
+                            selectedIndices2.AddRange(Enumerable.Range(0, ListBox2.Items.Count));
                             // After select-all, the anchor is the first track and the current end
                             // is the last.
                             selectionAnchor2 = 0;
@@ -891,8 +893,9 @@ namespace Mob
                 {
                     return;
                 }
-                // A single selection wraps: Up from 0 goes to the last track, index 9 of 10.
-                int newIndex = (oldIndex == 0) ? itemCount - 1 : oldIndex - 1;
+                // A single selection wraps: Up from 0, or with nothing selected, goes to the last
+                // track, index 9 of 10.
+                int newIndex = (oldIndex <= 0) ? itemCount - 1 : oldIndex - 1;
                 ListBox2.ClearSelected();
                 ListBox2.SetSelected(newIndex, true);
                 ListBox2.SelectedIndex = newIndex;

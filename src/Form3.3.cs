@@ -552,6 +552,8 @@ namespace Mob
 
                             for (int i = 0; i < ListBox2.Items.Count; i++)
                                 ListBox2.SetSelected(i, true);
+                            selectedIndices2.Clear();
+                            selectedIndices2.AddRange(Enumerable.Range(0, ListBox2.Items.Count));
 
                             selectionAnchor2 = 0;
                             selectionCurrent2 = ListBox2.Items.Count - 1;
@@ -980,9 +982,9 @@ namespace Mob
 
                     int totalItems = ListBox3.Items.Count;
 
-                    // Wraps around: in a 5-row list, Up from row 0 goes to row 4. A single-row
-                    // list stays on 0.
-                    int shiftedIndex = totalItems == 1 ? 0 : (currentIndex == 0 ? totalItems - 1 : currentIndex - 1);
+                    // Wraps around: in a 5-row list, Up from row 0, or with no row selected, goes
+                    // to row 4. A single-row list stays on 0.
+                    int shiftedIndex = totalItems == 1 ? 0 : (currentIndex <= 0 ? totalItems - 1 : currentIndex - 1);
 
                     ListBox3.ClearSelected();
                     ListBox3.SetSelected(shiftedIndex, true);
@@ -1148,11 +1150,14 @@ namespace Mob
         }
 
         /// <summary>
-        /// This method has no row-count guard, unlike the single-step versions. From anchor 10 with
-        /// a 12-row page, current goes to 0 and rows 0 to 10 are selected.
+        /// From anchor 10 with a 12-row page, current goes to 0 and rows 0 to 10 are selected. An
+        /// empty list has no rows to select.
         /// </summary>
         private void AddSelectionPageUp3()
         {
+            if (ListBox3.Items.Count == 0)
+                return;
+
             int page = Math.Max(1, ListBox3.Height / ListBox3.ItemHeight);
 
             // 起点・現在位置が未設定なら現在の選択から初期化
@@ -1184,6 +1189,9 @@ namespace Mob
 
         private void AddSelectionPageDown3()
         {
+            if (ListBox3.Items.Count == 0)
+                return;
+
             int page = Math.Max(1, ListBox3.Height / ListBox3.ItemHeight);
 
             // 起点・現在位置が未設定なら現在の選択から初期化

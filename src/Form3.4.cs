@@ -279,6 +279,8 @@ namespace Mob
                 if (!RadioButton_Resume.Checked)
                 {
                     ListBox2.BeginUpdate();
+                    // The row above the first moved song is selected afterwards, as ">>" does.
+                    int prvIndex = ListBox2.SelectedIndex;
 
                     // Indices are removed highest first so the lower ones still point at the right
                     // rows.
@@ -303,7 +305,7 @@ namespace Mob
                             ListBox2.SetSelected(0, true); // 落ちた曲が先頭にある場合
                         else
                             ListBox2.SetSelected(
-                                Math.Max(0, ListBox2.SelectedIndex - 1),
+                                Math.Max(0, prvIndex - 1),
                                 true);
                     }
 
@@ -730,6 +732,8 @@ namespace Mob
                 }
                 else
                 {
+                    // With no row selected the block goes in at the top, as the paste below does.
+                    if (oldIndex < 0) oldIndex = 0;
                     // Reverse insertion at one index puts the pasted block above the selected row
                     // in clipboard order.
                     for (int i = clipboardItems.Count - 1; i >= 0; i--)
