@@ -567,7 +567,8 @@ public class EditWindowTests : AppTest
     }
 
     // J58: Form4's search is fuzzy; no match empties the list, shows "0 / 0" and disables Add.
-    // A song dragged onto the staging list is added, also after a press in the player's list;
+    // A song dragged onto the staging list once the pointer has left Form4's list is added, also
+    // after a press in the player's list;
     // Shift+PageUp after a search selects within the rows left; a name not in composed form is
     // listed under its own name when its composed twin exists.
     [Fact]
