@@ -1,3 +1,4 @@
+using System.Reflection;
 using Mob;
 
 namespace Mob.Tests;
@@ -64,8 +65,8 @@ public class EditWindowTests : AppTest
         return f4;
     }
 
-    // J44: the playlists (subfolders as "[folder] file") are listed; a click loads the songs;
-    // a song missing from music/ is drawn red.
+    // J44: the playlists (subfolders as "[folder] file") are listed; a click or PageDown loads
+    // the songs; a song missing from music/ is drawn red.
     [Fact]
     public void J44_BrowsesPlaylistsAndShowsMissingSongsRed()
     {
@@ -88,6 +89,16 @@ public class EditWindowTests : AppTest
         Assert.Equal(new[] { "a.wav", "gone.wav" }, Items(ed.ListBox2));
         Assert.False(DrawsRed(0));
         Assert.True(DrawsRed(1));
+
+        // PageDown (pressed in the list, or in the search box, whose release reaches the list
+        // that has the focus then) loads the playlist it moves to.
+        Select(ed.ListBox1, 0);
+        Ui.Run(() =>
+        {
+            Call(ed, "ListBox1_KeyDown", ed.ListBox1, new KeyEventArgs(Keys.PageDown));
+            Call(ed, "ListBox1_KeyUp", ed.ListBox1, new KeyEventArgs(Keys.PageDown));
+        });
+        Assert.Equal(lists[1] == "[Sub] b.txt" ? new[] { "b.wav" } : new[] { "a.wav", "gone.wav" }, Items(ed.ListBox2));
         Assert.Empty(Ui.Errors);
     }
 
@@ -156,7 +167,8 @@ public class EditWindowTests : AppTest
     }
 
     // J47: ">>" stages the playable songs; Clear mode hides them from ListBox2 (not from the
-    // file) and keeps the missing one there, with a message.
+    // file) and keeps the missing one there, with a message; with nothing selected it does
+    // nothing.
     [Fact]
     public void J47_StagesSongsAndClearModeHidesThem()
     {
@@ -170,6 +182,11 @@ public class EditWindowTests : AppTest
         Assert.Equal(new[] { "a.wav", "b.wav" }, Items(ed.ListBox3));
         Assert.Equal(new[] { "gone.wav" }, Items(ed.ListBox2));
         Assert.Equal(new[] { "a.wav", "gone.wav", "b.wav" }, File.ReadAllLines(list));
+
+        // ">>" with nothing selected stages nothing.
+        Stage();
+        Assert.Equal(new[] { "a.wav", "b.wav" }, Items(ed.ListBox3));
+        Assert.Single(Ui.Messages);
         Assert.Empty(Ui.Errors);
     }
 
@@ -221,6 +238,15 @@ public class EditWindowTests : AppTest
         Assert.Empty(Ui.Errors);
     }
 
+    private void Key3(Keys keys) => Ui.Run(() => Call(ed, "ListBox3_KeyDown", ed.ListBox3, new KeyEventArgs(keys)));
+
+    /// <summary>A left press on a ListBox3 row, through the form's MouseDown handler.</summary>
+    private void Press3(int row) => Ui.Run(() =>
+    {
+        var r = ed.ListBox3.GetItemRectangle(row);
+        Call(ed, "ListBox3_MouseDown", ed.ListBox3, new MouseEventArgs(MouseButtons.Left, 1, r.X + 5, r.Y + r.Height / 2, 0));
+    });
+
     // J49: copy, cut, insert ↑/↓, Clear and Clear All (each asking first) on the staging list;
     // pasting with nothing copied does nothing.
     [Fact]
@@ -245,6 +271,23 @@ public class EditWindowTests : AppTest
         Select(ed.ListBox3, 0);
         Menu(ed, "UToolStripMenuItem");
         Assert.Equal(new[] { "b.wav", "a.wav", "c.wav", "a.wav" }, Items(ed.ListBox3));
+
+        // After a cut of a Shift range, a press on a row of that range selects that row alone.
+        Select(ed.ListBox3, 1);
+        Press3(1);
+        Key3(Keys.Shift | Keys.Down);
+        Menu(ed, "CutXToolStripMenuItem");
+        Press3(1);
+        Assert.Equal(new[] { 1 }, Ui.Run(() => ed.ListBox3.SelectedIndices.Cast<int>().ToArray()));
+        Menu(ed, "UToolStripMenuItem");
+        Assert.Equal(new[] { "b.wav", "a.wav", "c.wav", "a.wav" }, Items(ed.ListBox3));
+
+        // Ctrl+A selects every row again after a press whose Ctrl was released before A.
+        Key3(Keys.Control | Keys.A);
+        Ui.Run(() => Call(ed, "ListBox3_KeyUp", ed.ListBox3, new KeyEventArgs(Keys.A)));
+        Select(ed.ListBox3, 0);
+        Key3(Keys.Control | Keys.A);
+        Assert.Equal(4, Ui.Run(() => ed.ListBox3.SelectedIndices.Count));
 
         Select(ed.ListBox3, 2);
         Ui.Answers.Enqueue(DialogResult.Cancel);
@@ -377,13 +420,14 @@ public class EditWindowTests : AppTest
     }
 
     // J54: Add appends the playable staged songs to the player's list, loads the first one with
-    // its waveform and clears the staging list; a video is refused with a message.
+    // its waveform and clears the staging list; a video is refused with a message. When only
+    // refused songs are staged, stopped or playing, the player is left as it was.
     [Fact]
     public void J54_SendsTheStagingListToThePlayer()
     {
-        Song("a.wav");
+        Song("a.wav", 5);
         File.WriteAllBytes(Path.Combine(Music, "v.mp4"), new byte[16]);
-        PlaylistFile("list.txt", "a.wav", "v.mp4");
+        PlaylistFile("list.txt", "a.wav", "v.mp4", "v.mp4", "v.mp4");
         OpenEdit();
         Stage(0, 1);
 
@@ -394,6 +438,15 @@ public class EditWindowTests : AppTest
         Assert.Equal("1", Ui.Run(() => fm.Label_Cnt.Text));
         Ui.WaitUntil(() => Get<WaveformPanel>(fm, "waveformPanel").WaveformData != null);
         Assert.False(File.Exists(ErrorLog));
+
+        Stage(0);
+        Click(ed, "Button_Open");
+        Ui.Run(() => fm.Button_Play.PerformClick());
+        Stage(0);
+        Click(ed, "Button_Open");
+        Assert.Equal(Enumerable.Repeat("v.mp4 は再生できません", 3), Ui.Messages);
+        Assert.Equal(new object[] { "a.wav" }, Ui.Run(() => fm.ListBox_PlayList.Items.Cast<object>().ToArray()));
+        Assert.Empty(Items(ed.ListBox3));
         Assert.Empty(Ui.Errors);
     }
 
@@ -514,6 +567,10 @@ public class EditWindowTests : AppTest
     }
 
     // J58: Form4's search is fuzzy; no match empties the list, shows "0 / 0" and disables Add.
+    // A song dragged onto the staging list once the pointer has left Form4's list is added, also
+    // after a press in the player's list;
+    // Shift+PageUp after a search selects within the rows left; a name not in composed form is
+    // listed under its own name when its composed twin exists.
     [Fact]
     public void J58_Form4SearchIsFuzzy()
     {
@@ -521,18 +578,58 @@ public class EditWindowTests : AppTest
         Song("cd.wav");
         OpenEdit();
         var f4 = OpenForm4();
+        var lb = Ui.Run(() => Get<ListBox>(f4, "ListBox1"));
+        var search = Ui.Run(() => Get<TextBox>(f4, "TextBox_Search"));
         Assert.Equal("1 / 2", Ui.Run(() => Get<Label>(f4, "Label_Count").Text));
 
-        Ui.Run(() => Get<TextBox>(f4, "TextBox_Search").Text = "ＡＢ");
-        Assert.Equal(new[] { "ab.wav" }, Items(Ui.Run(() => Get<ListBox>(f4, "ListBox1"))));
+        Ui.Run(() =>
+        {
+            fm.dropSource = 0; // as a press in the player's list leaves it
+            var r = lb.GetItemRectangle(0);
+            Call(f4, "ListBox1_MouseDown", lb, new MouseEventArgs(MouseButtons.Left, 1, r.X + 5, r.Y + r.Height / 2, 0));
+            Call(f4, "ListBox1_MouseLeave", lb, EventArgs.Empty);
+            var e = new DragEventArgs(new DataObject(DataFormats.Text, lb.Items[0]), 0, 0, 0, DragDropEffects.All, DragDropEffects.None);
+            Call(ed, "ListBox3_DragEnter", ed.ListBox3, e);
+            if (e.Effect != DragDropEffects.None) Call(ed, "ListBox3_DragDrop", ed.ListBox3, e);
+        });
+        Assert.Equal(new[] { Items(lb)[0] }, Items(ed.ListBox3));
+
+        Ui.Run(() => Call(f4, "TextBox_Search_KeyDown", search, new KeyEventArgs(Keys.Down)));
+        Ui.Run(() => search.Text = "ＡＢ");
+        Assert.Equal(new[] { "ab.wav" }, Items(lb));
         Assert.Equal("1 / 1", Ui.Run(() => Get<Label>(f4, "Label_Count").Text));
+        HoldShift(true);
+        try
+        {
+            Ui.Run(() => Call(f4, "TextBox_Search_KeyDown", search, new KeyEventArgs(Keys.Shift | Keys.PageUp)));
+        }
+        finally
+        {
+            HoldShift(false);
+        }
+        Assert.Equal(new[] { 0 }, Ui.Run(() => lb.SelectedIndices.Cast<int>().ToArray()));
 
         Ui.Run(() => Get<TextBox>(f4, "TextBox_Search").Text = "xyz");
         Assert.Empty(Items(Ui.Run(() => Get<ListBox>(f4, "ListBox1"))));
         Assert.Equal("0 / 0", Ui.Run(() => Get<Label>(f4, "Label_Count").Text));
         Assert.False(Ui.Run(() => Get<Button>(f4, "Button_Add").Enabled));
+
+        Song("\u304C.wav");
+        Song("\u304B\u3099.wav");
+        f4 = OpenForm4();
+        Assert.Equal(new[] { "ab.wav", "cd.wav", "\u304B\u3099.wav", "\u304C.wav" },
+            Items(Ui.Run(() => Get<ListBox>(f4, "ListBox1"))).OrderBy(n => n, StringComparer.Ordinal));
         Assert.Empty(Ui.Errors);
     }
+
+    /// <summary>Holds Shift down or lets it go, for Control.ModifierKeys as Mono's X11 keyboard keeps it.</summary>
+    private static void HoldShift(bool down) => Ui.Run(() =>
+    {
+        var x11 = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUIX11");
+        var keyboard = x11.GetField("Keyboard", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        var keys = (byte[])keyboard.GetType().GetField("key_state_table", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(keyboard);
+        keys[(int)Keys.ShiftKey] = (byte)(down ? 0x80 : 0);
+    });
 
     // J59: the manual pages through its six pages; Prev on the first and Next on the last do
     // nothing.
