@@ -256,6 +256,8 @@ namespace Mob
         public void ls_add(string songName)
         {
             if (fs == null || fs.IsDisposed) return;
+            // Select's search rebuilds its list from allTrackNames, so the song joins it there too.
+            if (!fs.allTrackNames.Contains(songName)) fs.allTrackNames = fs.allTrackNames.Append(songName).ToArray();
             if (fs.ListBox1.Items.Contains(songName)) return;
             fs.ListBox1.Items.Add(songName);
         }

@@ -545,6 +545,9 @@ public class EditWindowTests : AppTest
         Assert.True(File.Exists(Path.Combine(Music, "drop.wav")));
         Assert.True(Ui.Run(() => fs.ListBox1.Items.Contains("drop.wav")));
         Assert.Equal("drop.wav", Ui.Run(() => fs.ListBox1.SelectedItem));
+        // Select's search, which rebuilds its list, still finds the song.
+        Ui.Run(() => fs.TextBox1.Text = "drop");
+        Assert.Equal(new[] { "drop.wav" }, Items(Ui.Run(() => fs.ListBox1)));
         Directory.Delete(outside, true);
         Assert.Empty(Ui.Errors);
     }
