@@ -1009,6 +1009,9 @@ namespace Mob
                                         }
                                     }
 
+                                    // Nothing was started (gaplessTriggered is still set): the
+                                    // track-end logic on UI takes over, so no swap to the preload.
+                                    if (gaplessTriggered) { return; }
 
                             }
 
@@ -1023,6 +1026,9 @@ namespace Mob
                                     // SeekkeyHeld.
                                     if (keySDown) { SeekkeyHeld = true; }
                                     // 切替
+                                    // The old output's handler goes first, so its stop is not
+                                    // taken as the end of the track just started.
+                                    if (waveOut != null) { waveOut.PlaybackStopped -= OnPlaybackStopped; }
                                     waveOut?.Stop();
                                     waveOut?.Dispose();
                                     audioFileReader?.Dispose();
@@ -1076,7 +1082,8 @@ namespace Mob
         private void SwitchToNextTrack()
         {
             // Ready, Single without Repeat, or nothing pre-loaded: start nothing and let the
-            // track-end logic run on UI (the old output's event cannot after the swap).
+            // track-end logic run on UI (the old output's own stop event comes later, when that
+            // logic has cleared isPlaying or replaced the output).
             if (CheckBox_Ready.Checked || (RadioButton_Single.Checked && !CheckBox_Repeat.Checked)
                 || nextWaveOut == null || nextAudioFileReader == null)
             {

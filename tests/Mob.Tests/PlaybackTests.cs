@@ -465,6 +465,12 @@ public class PlaybackTests : AppTest
         Ui.Pump(200);
         Assert.Equal(state, State());
         Assert.Equal(name, Text(() => fm.Label_PlayMusic));
+        if (state == "stopped")
+        {
+            // Pause then cues the track shown, not the next row's pre-loaded one.
+            Click(fm, "Button_Pause");
+            Assert.Equal(Text(() => fm.Label_TotalTime), Ui.Run(() => fm.IntToTime((int)fm.audioFileReader.TotalTime.TotalMilliseconds)));
+        }
         Assert.Empty(Ui.Errors);
     }
 
