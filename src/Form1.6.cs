@@ -1201,6 +1201,9 @@ namespace Mob
             }
             catch (Exception ex)
             {
+                // The try's SuspendLayout is resumed here; the nested Stop in DStop resumes only
+                // its own.
+                this.ResumeLayout();
                 // 停止中にエラーが発生した場合も強制停止
                 DStop();
                 Error(ListBox_PlayList.Text, "Stop", $"予期しないエラー: {ex.Message}");

@@ -127,6 +127,15 @@ public class PlaybackTests : AppTest
         Assert.NotNull(Ui.Run(() => fm.waveformPanel.WaveformData));
         Ui.Pump(300);
         Assert.Equal("a.wav", Text(() => fm.Label_PlayMusic)); // the stop does not advance
+
+        // A stop whose cued file has gone removes the row, and the window still lays out after it.
+        PlayUntil(300);
+        File.Delete(Path.Combine(Music, "a.wav"));
+        Click(fm, "Button_Stop");
+        Assert.Equal(new[] { "a.wav" + Missing }, Ui.Messages);
+        Assert.Equal("b.wav", Text(() => fm.Label_PlayMusic));
+        Ui.Run(() => fm.Width += 100);
+        Assert.Equal(Ui.Run(() => fm.ClientSize.Width), Ui.Run(() => Get<MenuStrip>(fm, "MenuStrip1").Width));
         Assert.Empty(Ui.Errors);
     }
 
