@@ -21,14 +21,6 @@ namespace Mob
             {
                 return;
             }
-            isRewProcessing = true;
-            if (waveOut != null)
-            {
-                // Unhooked first, so that stopping and disposing the player below does not run
-                // OnPlaybackStopped as if the track had ended. The finally block hooks it again on
-                // whichever player exists then, which may be the new one created further down.
-                waveOut.PlaybackStopped -= OnPlaybackStopped;
-            }
             if (isPlaying == false)
             {
                 // When stopped, a press with several items selected only collapses the selection
@@ -51,6 +43,14 @@ namespace Mob
                     ListBox_PlayList.SetSelected(NextIndex, true);
                 }
 
+            }
+            isRewProcessing = true;
+            if (waveOut != null)
+            {
+                // Unhooked first, so that stopping and disposing the player below does not run
+                // OnPlaybackStopped as if the track had ended. The finally block hooks it again on
+                // whichever player exists then, which may be the new one created further down.
+                waveOut.PlaybackStopped -= OnPlaybackStopped;
             }
             isFadingIn = false;
             TrackBar_Vol.Enabled = true;
