@@ -569,10 +569,10 @@ namespace Mob
             }
             catch (Exception ex)
             {
-                // Any failure while starting calls DPlay and logs the error with the selected
-                // row's text.
-                DPlay();
+                // Any failure while starting logs the error with the selected row's text, before
+                // DPlay removes that row.
                 Error(ListBox_PlayList.Text, "Play", ex.Message);
+                DPlay();
             }
             finally
             {

@@ -659,11 +659,12 @@ namespace Mob
             }
             catch (Exception ex)
             {
+                // The log names the selected row before DPause removes it.
+                Error(ListBox_PlayList.Text, "Pause", ex.Message);
                 // 一時停止時にエラーが発生した場合は強制停止 No.587 No.592
                 DPause();
                 // Any failure while pausing is handled as a missing file: DPause removes the
                 // selected items, or the current one, and warns.
-                Error(ListBox_PlayList.Text, "Pause", ex.Message);
 
             }
             finally
@@ -1204,9 +1205,9 @@ namespace Mob
                 // The try's SuspendLayout is resumed here; the nested Stop in DStop resumes only
                 // its own.
                 this.ResumeLayout();
+                Error(ListBox_PlayList.Text, "Stop", $"予期しないエラー: {ex.Message}");
                 // 停止中にエラーが発生した場合も強制停止
                 DStop();
-                Error(ListBox_PlayList.Text, "Stop", $"予期しないエラー: {ex.Message}");
 
             }
             finally

@@ -265,8 +265,8 @@ namespace Mob
                 // Any failure while rewinding or loading is treated as a missing file, and the
                 // track is removed from the list.
                 rewLock = false;
-                DREw();
                 Error(ListBox_PlayList.Text, "Rew", ex.Message);
+                DREw();
             }
             finally
             {
@@ -468,8 +468,8 @@ namespace Mob
             {
                 // Any failure during the skip, including a missing file in the fallback load,
                 // removes the track through DFFw.
-                DFFw();
                 Error(ListBox_PlayList.Text, "Skip", ex.Message);
+                DFFw();
             }
             finally
             {
