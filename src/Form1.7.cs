@@ -75,6 +75,7 @@ namespace Mob
                     }
                     isStopToNext = false;
                     isFadeOutRequested = false;
+                    isFadingOut = false;
                     ApplyVolumeChange();
                     switch (colorThemeMode)
                     {
