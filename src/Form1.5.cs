@@ -724,6 +724,9 @@ namespace Mob
                             //再構築失敗後にwaveOutが生きていると、次のPlay()で
                             //isPaused => 再開扱い、=> audioFileReader=null => NullReference になる可能性がある。
                             //なので壊れた状態を作らないために waveOut = null で「確実に再生開始扱い」にします。
+                            // It is stopped and released first, so it cannot play on out of reach.
+                            waveOut?.Stop();
+                            waveOut?.Dispose();
                             waveOut = null;
                         }
                     }
@@ -786,6 +789,8 @@ namespace Mob
             string fullPath = Path.Combine(appBasePath, "music", filename);
             if (!File.Exists(fullPath))
             {
+                if (nextWaveOut != waveOut) { nextWaveOut?.Dispose(); }
+                if (nextAudioFileReader != audioFileReader) { nextAudioFileReader?.Dispose(); }
                 nextAudioFileReader = null;
                 nextWaveOut = null;  
                 return;
