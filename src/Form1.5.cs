@@ -569,10 +569,10 @@ namespace Mob
             }
             catch (Exception ex)
             {
-                // Any failure while starting calls DPlay and logs the error with the selected
-                // row's text.
-                DPlay();
+                // Any failure while starting logs the error with the selected row's text, before
+                // DPlay removes that row.
                 Error(ListBox_PlayList.Text, "Play", ex.Message);
+                DPlay();
             }
             finally
             {
@@ -724,6 +724,9 @@ namespace Mob
                             //再構築失敗後にwaveOutが生きていると、次のPlay()で
                             //isPaused => 再開扱い、=> audioFileReader=null => NullReference になる可能性がある。
                             //なので壊れた状態を作らないために waveOut = null で「確実に再生開始扱い」にします。
+                            // It is stopped and released first, so it cannot play on out of reach.
+                            waveOut?.Stop();
+                            waveOut?.Dispose();
                             waveOut = null;
                         }
                     }
@@ -786,6 +789,8 @@ namespace Mob
             string fullPath = Path.Combine(appBasePath, "music", filename);
             if (!File.Exists(fullPath))
             {
+                if (nextWaveOut != waveOut) { nextWaveOut?.Dispose(); }
+                if (nextAudioFileReader != audioFileReader) { nextAudioFileReader?.Dispose(); }
                 nextAudioFileReader = null;
                 nextWaveOut = null;  
                 return;
@@ -1009,6 +1014,9 @@ namespace Mob
                                         }
                                     }
 
+                                    // Nothing was started (gaplessTriggered is still set): the
+                                    // track-end logic on UI takes over, so no swap to the preload.
+                                    if (gaplessTriggered) { return; }
 
                             }
 
@@ -1023,6 +1031,9 @@ namespace Mob
                                     // SeekkeyHeld.
                                     if (keySDown) { SeekkeyHeld = true; }
                                     // 切替
+                                    // The old output's handler goes first, so its stop is not
+                                    // taken as the end of the track just started.
+                                    if (waveOut != null) { waveOut.PlaybackStopped -= OnPlaybackStopped; }
                                     waveOut?.Stop();
                                     waveOut?.Dispose();
                                     audioFileReader?.Dispose();
@@ -1076,7 +1087,8 @@ namespace Mob
         private void SwitchToNextTrack()
         {
             // Ready, Single without Repeat, or nothing pre-loaded: start nothing and let the
-            // track-end logic run on UI (the old output's event cannot after the swap).
+            // track-end logic run on UI (the old output's own stop event comes later, when that
+            // logic has cleared isPlaying or replaced the output).
             if (CheckBox_Ready.Checked || (RadioButton_Single.Checked && !CheckBox_Repeat.Checked)
                 || nextWaveOut == null || nextAudioFileReader == null)
             {

@@ -21,14 +21,6 @@ namespace Mob
             {
                 return;
             }
-            isRewProcessing = true;
-            if (waveOut != null)
-            {
-                // Unhooked first, so that stopping and disposing the player below does not run
-                // OnPlaybackStopped as if the track had ended. The finally block hooks it again on
-                // whichever player exists then, which may be the new one created further down.
-                waveOut.PlaybackStopped -= OnPlaybackStopped;
-            }
             if (isPlaying == false)
             {
                 // When stopped, a press with several items selected only collapses the selection
@@ -51,6 +43,14 @@ namespace Mob
                     ListBox_PlayList.SetSelected(NextIndex, true);
                 }
 
+            }
+            isRewProcessing = true;
+            if (waveOut != null)
+            {
+                // Unhooked first, so that stopping and disposing the player below does not run
+                // OnPlaybackStopped as if the track had ended. The finally block hooks it again on
+                // whichever player exists then, which may be the new one created further down.
+                waveOut.PlaybackStopped -= OnPlaybackStopped;
             }
             isFadingIn = false;
             TrackBar_Vol.Enabled = true;
@@ -75,6 +75,7 @@ namespace Mob
                     }
                     isStopToNext = false;
                     isFadeOutRequested = false;
+                    isFadingOut = false;
                     ApplyVolumeChange();
                     switch (colorThemeMode)
                     {
@@ -265,8 +266,8 @@ namespace Mob
                 // Any failure while rewinding or loading is treated as a missing file, and the
                 // track is removed from the list.
                 rewLock = false;
-                DREw();
                 Error(ListBox_PlayList.Text, "Rew", ex.Message);
+                DREw();
             }
             finally
             {
@@ -468,8 +469,8 @@ namespace Mob
             {
                 // Any failure during the skip, including a missing file in the fallback load,
                 // removes the track through DFFw.
-                DFFw();
                 Error(ListBox_PlayList.Text, "Skip", ex.Message);
+                DFFw();
             }
             finally
             {

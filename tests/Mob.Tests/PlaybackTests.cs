@@ -127,6 +127,15 @@ public class PlaybackTests : AppTest
         Assert.NotNull(Ui.Run(() => fm.waveformPanel.WaveformData));
         Ui.Pump(300);
         Assert.Equal("a.wav", Text(() => fm.Label_PlayMusic)); // the stop does not advance
+
+        // A stop whose cued file has gone removes the row, and the window still lays out after it.
+        PlayUntil(300);
+        File.Delete(Path.Combine(Music, "a.wav"));
+        Click(fm, "Button_Stop");
+        Assert.Equal(new[] { "a.wav" + Missing }, Ui.Messages);
+        Assert.Equal("b.wav", Text(() => fm.Label_PlayMusic));
+        Ui.Run(() => fm.Width += 100);
+        Assert.Equal(Ui.Run(() => fm.ClientSize.Width), Ui.Run(() => Get<MenuStrip>(fm, "MenuStrip1").Width));
         Assert.Empty(Ui.Errors);
     }
 
@@ -465,6 +474,12 @@ public class PlaybackTests : AppTest
         Ui.Pump(200);
         Assert.Equal(state, State());
         Assert.Equal(name, Text(() => fm.Label_PlayMusic));
+        if (state == "stopped")
+        {
+            // Pause then cues the track shown, not the next row's pre-loaded one.
+            Click(fm, "Button_Pause");
+            Assert.Equal(Text(() => fm.Label_TotalTime), Ui.Run(() => fm.IntToTime((int)fm.audioFileReader.TotalTime.TotalMilliseconds)));
+        }
         Assert.Empty(Ui.Errors);
     }
 
