@@ -353,6 +353,15 @@ public class PlaybackTests : AppTest
         Assert.Equal("b.wav", Text(() => fm.Label_PlayMusic));
         Ui.WaitUntil(() => fm.Label_PlayMusic.Text == "a.wav", 4000); // not c.wav
         Ui.WaitUntil(() => State() == "playing", 2000);
+
+        // Paused, a right double-click makes the cued row current and releases the paused output.
+        Click(fm, "Button_Pause");
+        ClickRow(1);
+        var paused = Ui.Run(() => fm.waveOut);
+        Ui.Run(() => Call(fm, "ListBox_PlayList_MouseDoubleClick", fm.ListBox_PlayList,
+            new MouseEventArgs(MouseButtons.Right, 2, 5, fm.ListBox_PlayList.ItemHeight * 3 / 2, 0)));
+        Assert.Equal("b.wav", Text(() => fm.Label_PlayMusic));
+        Assert.Equal(PlaybackState.Stopped, paused.PlaybackState);
         Assert.Empty(Ui.Errors);
     }
 
@@ -512,5 +521,24 @@ public class PlaybackTests : AppTest
         Assert.Equal(new object[] { "b.wav" }, Ui.Run(() => fm.ListBox_PlayList.Items.Cast<object>().ToArray()));
         Assert.Equal("b.wav", Text(() => fm.Label_PlayMusic));
         Assert.Empty(Ui.Errors);
+    }
+
+    // J13: a Shift+PageUp range that loads an unreadable row removes that row alone, with DUp's
+    // message.
+    [Fact]
+    public void UnreadableRowOfARangeIsRemovedAlone()
+    {
+        foreach (var name in new[] { "a.wav", "b.wav", "c.wav" }) Song(name, 1.0);
+        Open("a.wav", "b.wav", "c.wav");
+        ClickRow(2);
+        File.WriteAllBytes(Path.Combine(Music, "a.wav"), new byte[6000]); // no RIFF header
+        void ListKey(string handler, Keys keys) => Ui.Run(() => Call(fm, handler, fm.ListBox_PlayList, new KeyEventArgs(keys)));
+        ListKey("ListBox_PlayList_KeyDown", Keys.ShiftKey | Keys.Shift);
+        ListKey("ListBox_PlayList_KeyDown", Keys.PageUp | Keys.Shift);
+        ListKey("ListBox_PlayList_KeyUp", Keys.PageUp | Keys.Shift);
+        Ui.WaitUntil(() => Ui.Messages.Count > 0);
+        ListKey("ListBox_PlayList_KeyUp", Keys.ShiftKey);
+        Assert.Equal(new[] { "a.wav は [musicフォルダ] から削除されています\nリストからクリアされました" }, Ui.Messages);
+        Assert.Equal(new object[] { "b.wav", "c.wav" }, Ui.Run(() => fm.ListBox_PlayList.Items.Cast<object>().ToArray()));
     }
 }
