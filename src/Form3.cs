@@ -28,6 +28,13 @@ namespace Mob
         private int selectionAnchor2 = -1;
         private int selectionCurrent2 = -1;
         private List<int> selectedIndices2 = new();
+        // 選択移動の方向
+        private enum SelectionDirection2
+        {
+            None = 0,
+            Up = 1,
+            Down = 2,
+        }
         private SelectionDirection2 selectionDirection2;
         private bool shiftMode = false;
         private bool dragStarted2;

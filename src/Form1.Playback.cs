@@ -1166,7 +1166,7 @@ namespace Mob
                 Arrow();
                 ListCount();
 
-                // After a switch PlayIndex == NextIndex (Form1.9.cs CheckBox_Repeat rule).
+                // After a switch PlayIndex == NextIndex (the CheckBox_Repeat rule in Form1.MenuItems.cs).
                 CheckBox_Repeat.Text = RadioButton_Single.Checked ? "Repeat" : "Repeat All";
                 SetPlayPauseColors();
             }));
