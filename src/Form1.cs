@@ -42,13 +42,13 @@ namespace Mob
         private bool insertEnabled;
         private bool isStopToNext = false;
         public bool shouldAutoAdvanceOnStop = false;
-        public List<int> selectedIndices = new List<int>(); // å¤æ•°é¸æŠç”¨
-        public int oldCurrent = -1;            // å‰å›ã®é¸æŠä½ç½®ï¼ˆãƒˆãƒ©ãƒƒã‚­ãƒ³ã‚°ç”¨ï¼‰
-        public int selectionAnchor = -1;       // æœ€å¾Œã«æ˜ç¤ºçš„ã«é¸æŠã—ãŸä½ç½®ï¼ˆShift+â†“runç”¨ï¼‰
+        public List<int> selectedIndices = new List<int>(); // 多数選択用
+        public int oldCurrent = -1;            // 前回の選択位置（トラッキング用）
+        public int selectionAnchor = -1;       // 最後に明示的に選択した位置（Shift+↓run用）
         private int lastExplicitSelection = -1;
-        public int selectionCurrent = -1;      // ç¾åœ¨ã®è¶³å ´ï¼ˆShiftæŠ¼ä¸‹ä¸­ã«æ›´æ–°ï¼‰
+        public int selectionCurrent = -1;      // 現在の足場（Shift押下中に更新）
         private bool isFadeOutRequested = false;
-        public int dropSource;           // ãƒ‰ãƒ©ãƒƒã‚°å…ƒã‚¤ãƒ³ãƒ‡ãƒƒã‚¯ã‚¹
+        public int dropSource;           // ドラッグ元インデックス
         public int ChangeForm;
         public int colorThemeMode = 0;
         public bool isDraggingOutsideList = false;
@@ -111,9 +111,9 @@ namespace Mob
                 else
                 {
                     Program.Error("Empty", "Hyoji", "Error form1.cs line438.");
-                    return; // ä½•ã‚‚é¸æŠã•ã‚Œã¦ã„ãªã„å ´åˆã¯å‡¦ç†ä¸­æ–­
+                    return; // 何も選択されていない場合は処理中断
                 }
-                // éåŒæœŸã‚¿ã‚¹ã‚¯ã¨ã—ã¦å®Ÿè¡Œ
+                // 非同期タスクとして実行
                 await ShowWaveformAsync(filePath);
             }
             catch (Exception ex)
@@ -145,7 +145,7 @@ namespace Mob
         double fadeDurationMs;
         private bool isFadingOut = false;
 
-        public bool isFirstUpAfterAdd = false;  // è¿½åŠ ç›´å¾Œã®æœ€åˆã®ä¸Šç§»å‹•ã‚’æ¤œçŸ¥ã™ã‚‹ãŸã‚ã®ãƒ•ãƒ©ã‚°
+        public bool isFirstUpAfterAdd = false;  // 追加直後の最初の上移動を検知するためのフラグ
         private bool dragLocked = false;
         private bool isModalDialogOpen;
         public bool keyHeld = false;
@@ -656,7 +656,7 @@ namespace Mob
                 // then fills one point, and points past the end stay 0.
                 long samplesPerPoint = Math.Max(1, totalSamples / resolution);
 
-                // bufferã‚µã‚¤ã‚ºã¯å›ºå®šï¼ˆèª­ã¿è¾¼ã¿å˜ä½ï¼‰
+                // bufferサイズは固定（読み込み単位）
                 int bufferSize = 4096 * channels;
                 float[] buffer = new float[bufferSize];
 
@@ -690,7 +690,7 @@ namespace Mob
 
                         currentSampleCount++;
 
-                        // Aggregation resolutionå˜ä½ã§è¨˜éŒ²
+                        // Aggregation resolution単位で記録
                         if (currentSampleCount >= samplesPerPoint)
                         {
                             if (pointIndex < resolution)
@@ -712,7 +712,7 @@ namespace Mob
                         }
                     }
 
-                    // ã™ã§ã«æŒ‡å®šã—ãŸè§£åƒåº¦ã«é”ã—ã¦ã„ãŸã‚‰è§£æãƒ«ãƒ¼ãƒ—ã‚’çµ‚äº†
+                    // すでに指定した解像度に達していたら解析ループを終了
                     if (pointIndex >= resolution) break;
                 }
 
