@@ -3,10 +3,8 @@ using System.Drawing.Text;
 using System.Media;
 using System.Threading;
 using System.Windows.Forms;
-using NAudio;
 using NAudio.Wave;
 using static Mob.Program;
-using static System.Windows.Forms.VisualStyles.VisualStyleElement;
 using Label = System.Windows.Forms.Label;
 using Timer = System.Windows.Forms.Timer;
 
