@@ -16,7 +16,7 @@ namespace Mob
 		/// Event-handler signature; the sender is ignored and each reported level goes straight to
 		/// the volume meter.
 		/// </summary>
-		void OnMaximumCalculated(object s, float level)
+		void OnMaximumCalculated(object sender, float level)
 		{
 			UpdateVolumeMeter(level);
 		}

@@ -74,9 +74,8 @@ namespace Mob
 		{
 			try
 			{
-				string target = Path.Combine(appBasePath, folderName);
 				// CreateDirectory does nothing when the folder already exists.
-				Directory.CreateDirectory(target);
+				Directory.CreateDirectory(Path.Combine(appBasePath, folderName));
 			}
 			catch (Exception ex)
 			{
@@ -221,22 +220,22 @@ namespace Mob
 				Label_SelNxt.Text = "";
 				return;
 			}
-			int n = NextIndex + 1;
+			int nextPosition = NextIndex + 1;
 			if (isPlaying)
 			{
 				if (PlayIndex == NextIndex)
 				{
-					Label_Sel.Text = n.ToString(); // 選択
+					Label_Sel.Text = nextPosition.ToString(); // 選択
 					Label_SelNxt.Text = "";
 				}
 				else
 				{
-					Label_SelNxt.Text = n.ToString(); // Next
+					Label_SelNxt.Text = nextPosition.ToString(); // Next
 				}
 			}
 			else
 			{
-				Label_Sel.Text = n.ToString(); // 選択
+				Label_Sel.Text = nextPosition.ToString(); // 選択
 				Label_SelNxt.Text = "";
 			}
 		}
