@@ -3,10 +3,8 @@ using System.Drawing.Text;
 using System.Media;
 using System.Threading;
 using System.Windows.Forms;
-using NAudio;
 using NAudio.Wave;
 using static Mob.Program;
-using static System.Windows.Forms.VisualStyles.VisualStyleElement;
 using Label = System.Windows.Forms.Label;
 using Timer = System.Windows.Forms.Timer;
 
@@ -18,7 +16,7 @@ namespace Mob
 		/// Event-handler signature; the sender is ignored and each reported level goes straight to
 		/// the volume meter.
 		/// </summary>
-		void OnMaximumCalculated(object s, float level)
+		void OnMaximumCalculated(object sender, float level)
 		{
 			UpdateVolumeMeter(level);
 		}
