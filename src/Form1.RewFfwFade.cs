@@ -2,13 +2,9 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using NAudio.Wave;
 using System.IO;
-using System.IO.Compression;
 using System.Drawing;
-using System.Runtime.CompilerServices;
 using System.Linq;
 using System.Collections.Generic;
-using Newtonsoft.Json.Linq;
-using Newtonsoft.Json;
 using System;
 
 namespace Mob
