@@ -509,8 +509,7 @@ namespace Mob
                 }
                 else
                 {
-                    float newVolume = (float)(fadeTargetVolume * progress) / 100f;
-                    waveOut.Volume = newVolume;
+                    waveOut.Volume = (float)(fadeTargetVolume * progress) / 100f;
                 }
 
             }
@@ -623,8 +622,7 @@ namespace Mob
 
                     if (waveOut == null || audioFileReader == null)
                     {
-                        var resumePositionMs = TrackBar_Time.Value;
-                        PrepareAudio(resumePositionMs);
+                        PrepareAudio(TrackBar_Time.Value);
                         UpdateVolumeMeter(0);
                     }
 
@@ -1164,8 +1162,7 @@ namespace Mob
                         int slotCount = (int)(interval / 1000f * waveformPanel.ClientSize.Width);
                         // One waveform slot per pixel per second of audio: a 180000 ms track on a
                         // 600 px panel gives 180 × 600 = 108000 slots.
-                        var combinedData = GetWaveformData(refreshPath, slotCount);
-                        waveformPanel.WaveformData = combinedData;
+                        waveformPanel.WaveformData = GetWaveformData(refreshPath, slotCount);
                         Hakei_Hyoji();
                     }
                     else

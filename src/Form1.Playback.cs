@@ -198,10 +198,9 @@ namespace Mob
                                     // Any extension other than .txt gets .txt appended. Example:
                                     // set.m3u becomes set.m3u.txt.
                                     if (Path.GetExtension(outputPath).ToLower() != ".txt") { outputPath += ".txt"; }
-                                    Encoding enc = Encoding.UTF8; // UTF-8
                                     // The file is overwritten, not appended to. Encoding.UTF8
                                     // makes StreamWriter write a byte order mark.
-                                    using (var sr = new StreamWriter(outputPath, false, enc))
+                                    using (var sr = new StreamWriter(outputPath, false, Encoding.UTF8))
                                     {
                                         foreach (var item in ListBox_PlayList.Items) { sr.WriteLine(item.ToString()); }
 
@@ -227,9 +226,7 @@ namespace Mob
                 }
 
                 // Declining or cancelling the save dialog still reaches this exit confirmation.
-                DialogResult result = MessageBox.Show("終了しますか？", "", MessageBoxButtons.YesNo, MessageBoxIcon.None);
-
-                if (result != DialogResult.Yes)
+                if (MessageBox.Show("終了しますか？", "", MessageBoxButtons.YesNo, MessageBoxIcon.None) != DialogResult.Yes)
                 {
                     e.Cancel = true;
                     return;
@@ -582,16 +579,13 @@ namespace Mob
         //TrackBar、Play中のLabel表示変換
         public string IntToTime(int music_time)
         {
-            string display_time;
             int minute, second, ms;
             // Example: 125678 ms gives minute 2, second 5, ms 678, shown as 2:05:678. Minutes are
             // not padded and do not roll into hours.
             minute = music_time / 1000 / 60;
             second = music_time / 1000 % 60;
             ms = (music_time - (minute * 60000)) - (second * 1000);
-            display_time = string.Format("{0:D}:{1:D2}:{2:D3}", minute, second, ms);
-
-            return display_time;
+            return string.Format("{0:D}:{1:D2}:{2:D3}", minute, second, ms);
         }
 
         // ============================================================
