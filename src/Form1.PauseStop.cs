@@ -19,7 +19,7 @@ namespace Mob
             // NextIndex is captured before anything else. PlayIndex equal to it means no other
             // track was cued, so the next track follows from the mode; otherwise the cued track is
             // used.
-            int tmpIndex = NextIndex;
+            int cuedIndex = NextIndex;
 
             // タイマー停止
             if (timer1 != null)
@@ -52,14 +52,14 @@ namespace Mob
             // SelectedIndex read returns the track just chosen.
             ListBox_PlayList.ClearSelected();
 
-            Boolean rp = CheckBox_Repeat.Checked;
+            Boolean repeat = CheckBox_Repeat.Checked;
             Boolean all = RadioButton_All.Checked;
             Boolean single = RadioButton_Single.Checked;
             Boolean isReady = CheckBox_Ready.Checked;
 
-            if (rp == true)
+            if (repeat == true)
             {
-                if (PlayIndex == tmpIndex)
+                if (PlayIndex == cuedIndex)
                 {
                     if (all)
                     {
@@ -104,15 +104,15 @@ namespace Mob
                     int lastVisibleBefore = firstVisibleBefore + visibleCount - 1;
 
                     // ② 選択を変更（範囲外なら自動スクロールされる）
-                    ListBox_PlayList.SetSelected(tmpIndex, true);
+                    ListBox_PlayList.SetSelected(cuedIndex, true);
                     ListBox_PlayList.Refresh();
 
                     // ③ 元の可視範囲から外れていた場合だけ補正（範囲内ならそのままでOK）
-                    if (tmpIndex < firstVisibleBefore || tmpIndex > lastVisibleBefore)
+                    if (cuedIndex < firstVisibleBefore || cuedIndex > lastVisibleBefore)
                     {
                         // A track cued outside the earlier view becomes the top row. One already
                         // in view leaves the scroll position alone.
-                        ListBox_PlayList.TopIndex = tmpIndex;
+                        ListBox_PlayList.TopIndex = cuedIndex;
                     }
                 }
 
@@ -160,7 +160,7 @@ namespace Mob
             }
             else
             {
-                if (PlayIndex == tmpIndex)
+                if (PlayIndex == cuedIndex)
                 {
                     if (all)
                     {
@@ -211,13 +211,13 @@ namespace Mob
                     int lastVisibleBefore = firstVisibleBefore + visibleCount - 1;
 
                     // ② 選択を変更（範囲外なら自動スクロールされる）
-                    ListBox_PlayList.SetSelected(tmpIndex, true);
+                    ListBox_PlayList.SetSelected(cuedIndex, true);
                     ListBox_PlayList.Refresh();
 
                     // ③ 元の可視範囲から外れていた場合だけ補正（範囲内ならそのままでOK）
-                    if (tmpIndex < firstVisibleBefore || tmpIndex > lastVisibleBefore)
+                    if (cuedIndex < firstVisibleBefore || cuedIndex > lastVisibleBefore)
                     {
-                        ListBox_PlayList.TopIndex = tmpIndex;
+                        ListBox_PlayList.TopIndex = cuedIndex;
                     }
                 }
 
@@ -484,10 +484,10 @@ namespace Mob
                 return;
             }
 
-            int resumePositionMs = (int)audioFileReader.CurrentTime.TotalMilliseconds;
+            int positionMs = (int)audioFileReader.CurrentTime.TotalMilliseconds;
             // This is remaining time, not total: at 45000 ms into a 180000 ms track the label
             // shows 135000 ms.
-            int lengthTimeMs = (int)audioFileReader.TotalTime.TotalMilliseconds - resumePositionMs;
+            int remainingMs = (int)audioFileReader.TotalTime.TotalMilliseconds - positionMs;
 
             // フェードイン処理
             if (isFadingIn)
@@ -514,15 +514,15 @@ namespace Mob
 
             }
 
-            Label_PlayTime.Text = IntToTime(resumePositionMs);
-            Label_LengthTime.Text = IntToTime(lengthTimeMs);
+            Label_PlayTime.Text = IntToTime(positionMs);
+            Label_LengthTime.Text = IntToTime(remainingMs);
 
-            // resumePositionMs の範囲チェック
-            if (resumePositionMs <= TrackBar_Time.Maximum)
+            // positionMs の範囲チェック
+            if (positionMs <= TrackBar_Time.Maximum)
             {
                 // Maximum is the length plus 1, as set in PrepareAudio. A reading past it is
                 // clamped, since TrackBar rejects a Value above Maximum.
-                TrackBar_Time.Value = resumePositionMs;
+                TrackBar_Time.Value = positionMs;
             }
             else
             {
@@ -1146,7 +1146,7 @@ namespace Mob
                 // then calls DStop, which drops it from the list and warns.
                 string refreshNext = ListBox_PlayList.Items[NextIndex]?.ToString() ?? "";
                 string refreshPath = Path.Combine(appBasePath, "music", refreshNext);
-                int interval = 0;
+                int lengthMs = 0;
 
                 // isPlaying still holds the state from before this stop; it is cleared only near
                 // the end of the try block. The waveform is rebuilt only when the stop did not
@@ -1154,12 +1154,12 @@ namespace Mob
                 if (!(isPlaying == true && PlayIndex == ListBox_PlayList.SelectedIndex))
                 {
                     using (var reader = new NAudio.Wave.AudioFileReader(refreshPath))
-                        interval = (int)reader.TotalTime.TotalMilliseconds;
+                        lengthMs = (int)reader.TotalTime.TotalMilliseconds;
 
                     if (waveformPanel != null)
                     {
                         // 実際の表示領域幅で解像度を決める
-                        int slotCount = (int)(interval / 1000f * waveformPanel.ClientSize.Width);
+                        int slotCount = (int)(lengthMs / 1000f * waveformPanel.ClientSize.Width);
                         // One waveform slot per pixel per second of audio: a 180000 ms track on a
                         // 600 px panel gives 180 × 600 = 108000 slots.
                         waveformPanel.WaveformData = GetWaveformData(refreshPath, slotCount);
@@ -1173,7 +1173,7 @@ namespace Mob
                 else
                 {
                     using (var reader = new NAudio.Wave.AudioFileReader(refreshPath))
-                        interval = (int)reader.TotalTime.TotalMilliseconds;
+                        lengthMs = (int)reader.TotalTime.TotalMilliseconds;
                 }
 
                 Label_PlayMusic.Text = "";
@@ -1181,8 +1181,8 @@ namespace Mob
                 // The stopped player shows the name of the track now cued.
                 Label_PlayMusic.Text = refreshNext;
                 Label_PlayTime.Text = IntToTime(0);
-                Label_LengthTime.Text = IntToTime(interval);
-                Label_TotalTime.Text = IntToTime(interval);
+                Label_LengthTime.Text = IntToTime(lengthMs);
+                Label_TotalTime.Text = IntToTime(lengthMs);
 
                 ApplyVolumeChange(); // 音量再適用
                 UpdateVolumeMeter(0); // 音量が0でも画像を更新する

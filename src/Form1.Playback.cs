@@ -200,9 +200,9 @@ namespace Mob
                                     if (Path.GetExtension(outputPath).ToLower() != ".txt") { outputPath += ".txt"; }
                                     // The file is overwritten, not appended to. Encoding.UTF8
                                     // makes StreamWriter write a byte order mark.
-                                    using (var sr = new StreamWriter(outputPath, false, Encoding.UTF8))
+                                    using (var writer = new StreamWriter(outputPath, false, Encoding.UTF8))
                                     {
-                                        foreach (var item in ListBox_PlayList.Items) { sr.WriteLine(item.ToString()); }
+                                        foreach (var item in ListBox_PlayList.Items) { writer.WriteLine(item.ToString()); }
 
                                     }
                                     Label_PlayListName.Text = Path.GetFileNameWithoutExtension(outputPath);
@@ -663,7 +663,7 @@ namespace Mob
             // to the base handler.
             if (m.Msg == 537 && (int)m.WParam == 7)//WM_DEVICECHANGE(537)
             {
-                int dev = waveOutGetNumDevs();
+                int deviceCount = waveOutGetNumDevs();
                 bool audioExists = (audioFileReader != null);
                 if (!isPlaying)
                 {
@@ -671,7 +671,7 @@ namespace Mob
                     // While stopped, the preload is rebuilt only if reader presence or the device
                     // count changed. The snapshots are updated only after success, so a failed
                     // rebuild is retried on the next message.
-                    if (audioExists != lastAudioReaderExists || dev != lastDeviceCount)
+                    if (audioExists != lastAudioReaderExists || deviceCount != lastDeviceCount)
                     {
                         try
                         {

@@ -103,8 +103,8 @@ namespace Mob
                 // There are three cases. If the position is past zero, the same track is rewound.
                 // If it is at zero and a different next track is queued, the queue is dropped. If
                 // it is at zero with nothing queued, the previous track is loaded.
-                var cSec = TrackBar_Time.Value;
-                if (cSec > 0)
+                var positionMs = TrackBar_Time.Value;
+                if (positionMs > 0)
                 {
                     if (audioFileReader != null)
                     {
@@ -152,7 +152,7 @@ namespace Mob
                     UpdateVolumeMeter(0f);
                     rewLock = false;
                 }
-                else if (cSec == 0 && PlayIndex != NextIndex)
+                else if (positionMs == 0 && PlayIndex != NextIndex)
                 {
                     ListBox_PlayList.ClearSelected();
                     ListBox_PlayList.SelectedIndex = -1;
@@ -200,14 +200,14 @@ namespace Mob
                     ApplyVolumeChange();
                     // This holds milliseconds, not seconds, and the time bar and IntToTime use the
                     // same unit. A 3-minute track gives 180000 and a Maximum of 180001.
-                    var totalSec = (int)audioFileReader.TotalTime.TotalMilliseconds;
+                    var totalMs = (int)audioFileReader.TotalTime.TotalMilliseconds;
                     if (waveformPanel != null)
                     {
                         var totalSecs = audioFileReader.TotalTime.TotalSeconds;
-                        var maxSamples = waveformPanel.ClientSize.Width;
+                        var panelWidth = waveformPanel.ClientSize.Width;
                         // There is one waveform point per panel pixel per second. A 180 s track on
                         // an 800 px panel asks for 144000 points.
-                        var totalSamples = (int)(totalSecs * maxSamples); // 適度な解像度
+                        var totalSamples = (int)(totalSecs * panelWidth); // 適度な解像度
 
                         waveformPanel.WaveformData = GetWaveformData(playMusicPath, totalSamples);
                         Hakei_Hyoji();
@@ -218,13 +218,13 @@ namespace Mob
                     }
 
                     Label_PlayMusic.Text = playMusic;
-                    Label_LengthTime.Text = IntToTime(totalSec);
+                    Label_LengthTime.Text = IntToTime(totalMs);
                     Label_TotalTime.Text = Label_LengthTime.Text;
                     Label_NextMusic.Text = "";
                     Label_PlayTime.Text = IntToTime(0);
                     TrackBar_Time.Value = 0;
                     // One past the length keeps Maximum above Minimum even for a zero-length file.
-                    TrackBar_Time.Maximum = totalSec + 1;
+                    TrackBar_Time.Maximum = totalMs + 1;
                     // The transport state from before the load is restored: stopped, paused or
                     // playing.
                     if (isPlaying == false && isPaused == false)
@@ -294,14 +294,14 @@ namespace Mob
             // Indices are sorted ascending and removed from the highest down, so no removal shifts
             // an index still waiting to be removed. With nothing selected, only the playing track
             // is removed.
-            List<int> ths = ListBox_PlayList.SelectedIndices.Cast<int>().OrderBy(i => i).ToList();
-            if (ths.Count == 0)
+            List<int> removeTargets = ListBox_PlayList.SelectedIndices.Cast<int>().OrderBy(i => i).ToList();
+            if (removeTargets.Count == 0)
             {
-                ths.Add(PlayIndex);
+                removeTargets.Add(PlayIndex);
             }
-            for (int i = ths.Count - 1; i >= 0; i--)
+            for (int i = removeTargets.Count - 1; i >= 0; i--)
             {
-                ListBox_PlayList.Items.RemoveAt(ths[i]);
+                ListBox_PlayList.Items.RemoveAt(removeTargets[i]);
             }
             Label_PlayMusic.Text = "";
             Label_NextMusic.Text = "";
@@ -310,13 +310,13 @@ namespace Mob
                 // The selection lands on the item that moved into the first removed slot. It wraps
                 // to 0 when that slot was past the new end; removing index 4 of 5 items leaves 4,
                 // so 4 becomes 0.
-                int Zero = ths[0];
-                if (Zero >= ListBox_PlayList.Items.Count)
+                int newIndex = removeTargets[0];
+                if (newIndex >= ListBox_PlayList.Items.Count)
                 {
-                    Zero = 0;
+                    newIndex = 0;
                 }
-                ListBox_PlayList.SetSelected(Zero, true);
-                PlayIndex = Zero; NextIndex = Zero;
+                ListBox_PlayList.SetSelected(newIndex, true);
+                PlayIndex = newIndex; NextIndex = newIndex;
             }
             else
             {
@@ -527,20 +527,20 @@ namespace Mob
             waveOut.Init(sampleAggregator, false);
             ApplyVolumeChange();
 
-            // Despite the name, this is milliseconds, matching TrackBar_Time and IntToTime.
-            int totalSecs = (int)audioFileReader.TotalTime.TotalMilliseconds;
-            TrackBar_Time.Maximum = totalSecs + 1;
+            // This is milliseconds, matching TrackBar_Time and IntToTime.
+            int lengthMs = (int)audioFileReader.TotalTime.TotalMilliseconds;
+            TrackBar_Time.Maximum = lengthMs + 1;
 
             if (waveformPanel != null)
             {
-                int width = (int)(totalSecs / 1000f * waveformPanel.ClientSize.Width);
+                int width = (int)(lengthMs / 1000f * waveformPanel.ClientSize.Width);
                 waveformPanel.WaveformData = GetWaveformData(playMusicPath, width);
             }
 
             audioFileReader.CurrentTime = TimeSpan.Zero;
 
-            Label_LengthTime.Text = IntToTime(totalSecs);
-            Label_TotalTime.Text = IntToTime(totalSecs);
+            Label_LengthTime.Text = IntToTime(lengthMs);
+            Label_TotalTime.Text = IntToTime(lengthMs);
             Label_PlayMusic.Text = playMusic;
             Label_NextMusic.Text = "";
             TrackBar_Time.Value = 0;
