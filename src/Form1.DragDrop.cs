@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Microsoft.VisualBasic;
 using NAudio.Wave;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 
 namespace Mob
 {
@@ -663,7 +659,7 @@ namespace Mob
                         waveOut.DesiredLatency = Latency;
                         waveOut.Init(sampleAggregator);
                         ApplyVolumeChange();
-                        TrackBar_Time.Maximum = (int)(maxvalue) + 1;
+                        TrackBar_Time.Maximum = maxvalue + 1;
                         Label_LengthTime.Text = IntToTime(maxvalue);
                         Label_TotalTime.Text = IntToTime(maxvalue);
                         UpdateVolumeMeter(0f);
