@@ -181,13 +181,13 @@ namespace Mob
                             if (dragCurrentIndex == -1)
                             {
                                 var newMusic = files[0];
-                                int pp = ListBox_PlayList.Items.Count - 1;
+                                int lastIndex = ListBox_PlayList.Items.Count - 1;
                                 ListBox_PlayList.Items.Add(newMusic);
                                 ListBox_PlayList.Items.RemoveAt(PlayIndex);
-                                PlayIndex = pp;
-                                NextIndex = pp;
+                                PlayIndex = lastIndex;
+                                NextIndex = lastIndex;
                                 selectedIndices.Clear();
-                                selectedIndices.Add(pp);
+                                selectedIndices.Add(lastIndex);
                                 Label_PlayMusic.Text = newMusic.ToString();
                                 Label_NextMusic.Text = "";
                             }
@@ -291,13 +291,13 @@ namespace Mob
                         if (dragCurrentIndex == -1)
                         {
                             var newMusic = files[0];
-                            int pp = ListBox_PlayList.Items.Count - 1;
+                            int lastIndex = ListBox_PlayList.Items.Count - 1;
                             ListBox_PlayList.Items.Add(newMusic);
                             ListBox_PlayList.Items.RemoveAt(NextIndex);
-                            PlayIndex = pp;
-                            NextIndex = pp;
+                            PlayIndex = lastIndex;
+                            NextIndex = lastIndex;
                             selectedIndices.Clear();
-                            selectedIndices.Add(pp);
+                            selectedIndices.Add(lastIndex);
                         }
                         else
                         {
@@ -448,7 +448,7 @@ namespace Mob
 
                     #endregion 移動先のインデックス
 
-                    string[] NgAry = Array.Empty<string>();
+                    string[] rejectedFiles = Array.Empty<string>();
 
                     int selectedIndex3 = fs.ListBox1.SelectedIndex;
                     string[] movedFiles = Array.Empty<string>();
@@ -522,7 +522,7 @@ namespace Mob
 
                     movedFiles = validFiles.ToArray();
                     rejectedIndices.ToArray();
-                    NgAry = testFalseFiles.ToArray();
+                    rejectedFiles = testFalseFiles.ToArray();
 
                     if (movedFiles.Length != 0)
                     {
@@ -598,9 +598,9 @@ namespace Mob
                     }
 
                     // Rejected names go back at the top. The reverse loop keeps their order.
-                    for (int i = (NgAry.Length - 1); i >= 0; i--)
+                    for (int i = (rejectedFiles.Length - 1); i >= 0; i--)
                     {
-                        fs.ListBox1.Items.Insert(0, NgAry[i]);
+                        fs.ListBox1.Items.Insert(0, rejectedFiles[i]);
                     }
 
                     if (fs.ListBox1.Items.Count == 0)
@@ -762,7 +762,7 @@ namespace Mob
                     return;
                 }
 
-                List<string> Ary3 = new List<string>();
+                List<string> movedFiles = new List<string>();
                 int startCount = ListBox_PlayList.Items.Count;
                 List<int> movedIndices = new();
 
@@ -788,10 +788,10 @@ namespace Mob
                         // Only non-blank string items are taken.
                         if (str != null && !string.IsNullOrWhiteSpace(str))
                         {
-                            Ary3.Add(str);
+                            movedFiles.Add(str);
                         }
                     }
-                    if (Ary3.Count == 0)
+                    if (movedFiles.Count == 0)
                     {
                         return;
                     }
@@ -799,20 +799,20 @@ namespace Mob
 
                     // This is read before the removals so a nearby row can be reselected
                     // afterwards.
-                    int test_fs2SelectedIndex3 = fs2.ListBox3.SelectedIndex;
+                    int oldSelectedIndex3 = fs2.ListBox3.SelectedIndex;
 
                     // Drawing is suspended while items are added. The early returns above come
                     // before BeginUpdate.
                     ListBox_PlayList.BeginUpdate();
-                    if (Ary3.Count > 0)
+                    if (movedFiles.Count > 0)
                     {
                         ListBox_PlayList.ClearSelected();
 
                         if (mouseDownIndex == -1 || ListBox_PlayList.Items.Count == 0)
                         {
-                            for (int i = 0; i < Ary3.Count; i++)
+                            for (int i = 0; i < movedFiles.Count; i++)
                             {
-                                ListBox_PlayList.Items.Add(Ary3[i]);
+                                ListBox_PlayList.Items.Add(movedFiles[i]);
                             }
 
                             if (isPlaying)
@@ -823,14 +823,14 @@ namespace Mob
                             }
                             else
                             {
-                                NextIndex = ListBox_PlayList.Items.Count - Ary3.Count;
+                                NextIndex = ListBox_PlayList.Items.Count - movedFiles.Count;
                             }
                         }
                         else
                         {
-                            for (int i = (Ary3.Count - 1); i >= 0; i--)
+                            for (int i = (movedFiles.Count - 1); i >= 0; i--)
                             {
-                                ListBox_PlayList.Items.Insert(mouseDownIndex, Ary3[i]);
+                                ListBox_PlayList.Items.Insert(mouseDownIndex, movedFiles[i]);
                             }
                             ListBox_PlayList.SelectedIndex = mouseDownIndex;
                             NextIndex = mouseDownIndex;
@@ -856,7 +856,7 @@ namespace Mob
                         {
                             if ((PlayIndex >= mouseDownIndex))
                             {
-                                PlayIndex = PlayIndex + Ary3.Count;
+                                PlayIndex = PlayIndex + movedFiles.Count;
                                 Label_Sel.Text = (PlayIndex + 1).ToString();
                             }
                         }
@@ -881,8 +881,8 @@ namespace Mob
                     {
                         // This reselects the row above the old selection, or row 0. Example: 3
                         // gives 2, and 1 or 0 gives 0.
-                        int removeIndex = test_fs2SelectedIndex3 > 1 ? test_fs2SelectedIndex3 - 1 : 0;
-                        fs2.ListBox3.SetSelected(removeIndex, true);
+                        int reselectIndex = oldSelectedIndex3 > 1 ? oldSelectedIndex3 - 1 : 0;
+                        fs2.ListBox3.SetSelected(reselectIndex, true);
                     }
                     fs2.selectedIndices3.Clear();
                     foreach (int idx in fs2.ListBox3.SelectedIndices)
@@ -918,16 +918,16 @@ namespace Mob
 
                 ////選択解除してPlayIndexとNextIndexを追加分含めて選択
                 selectedIndices.Clear();
-                int no = NextIndex;
+                int firstNewIndex = NextIndex;
                 if (isPlaying)
                 {
                     if (nothere)
                     {
                         // On the append path the new entries start at the old count.
-                        no = startCount;
-                        for (int i = 0; i < Ary3.Count; i++)
+                        firstNewIndex = startCount;
+                        for (int i = 0; i < movedFiles.Count; i++)
                         {
-                            int newIndex = no + i;
+                            int newIndex = firstNewIndex + i;
 
                             if (newIndex >= 0 && newIndex < ListBox_PlayList.Items.Count)
                             {
@@ -949,9 +949,9 @@ namespace Mob
                         // Slot 0 keeps the playing entry and the inserted ones follow, so [1] is
                         // the new next when any were added.
                         selectedIndices.Add(PlayIndex);
-                        for (int i = 0; i < Ary3.Count; i++)
+                        for (int i = 0; i < movedFiles.Count; i++)
                         {
-                            int newIndex = no + i;
+                            int newIndex = firstNewIndex + i;
 
                             if (newIndex >= 0 && newIndex < ListBox_PlayList.Items.Count)
                             {
@@ -994,9 +994,9 @@ namespace Mob
                     }
                     else
                     {
-                        for (int i = 0; i < Ary3.Count; i++)
+                        for (int i = 0; i < movedFiles.Count; i++)
                         {
-                            int newIndex = no + i;
+                            int newIndex = firstNewIndex + i;
 
                             if (newIndex >= 0 && newIndex < ListBox_PlayList.Items.Count)
                             {
