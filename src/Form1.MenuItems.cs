@@ -6,7 +6,6 @@ using System.Text;
 using System.Windows.Forms;
 using Newtonsoft.Json;
 using NAudio.Wave;
-using NAudio.Wave.SampleProviders;
 using System.Drawing;
 using System.Configuration;   // ApplicationSettingsBase のため
 
@@ -910,9 +909,7 @@ public partial class Form1 : Form
                 // 600 px gives 180 × 600 = 108000 points.
                 int numSamples = Math.Max(1, (int)((length / 1000f) * width));
 
-                float[] newData = GetWaveformData(filepath, numSamples);
-
-                waveformPanel.WaveformData = newData;
+                waveformPanel.WaveformData = GetWaveformData(filepath, numSamples);
 
                 // 時間表示をリセット
 
