@@ -806,17 +806,17 @@ public partial class Form1 : Form
             return;
         }
 
-        string[] filePath = ofd.FileNames;
+        string[] filePaths = ofd.FileNames;
 
         // Only the first selected file is read.
-        string fileName = Path.GetFileName(filePath[0]);
-        string folderPath = Path.GetDirectoryName(filePath[0]) ?? string.Empty;
+        string fileName = Path.GetFileName(filePaths[0]);
+        string folderPath = Path.GetDirectoryName(filePaths[0]) ?? string.Empty;
 
         Settings.Default.LastPlaylistFolder = folderPath;
 
         isChangeList = false;
 
-        int musicPath = 0;
+        int missingCount = 0;
 
         // ファイル　ListBox_PlayList
 
@@ -836,32 +836,32 @@ public partial class Form1 : Form
             {
                 // 1行読み込む
 
-                string? musicFolder = sr.ReadLine();
+                string? musicName = sr.ReadLine();
 
                 // list が　空であれば以下の処理を無視して繰り返し
 
-                if (string.IsNullOrEmpty(musicFolder)) continue;
+                if (string.IsNullOrEmpty(musicName)) continue;
 
                 // Each non-empty line names a file under "music" in the application folder. Lines
                 // whose file is missing are skipped and counted.
-                if (File.Exists(Path.Combine(appBasePath, "music", musicFolder)))
+                if (File.Exists(Path.Combine(appBasePath, "music", musicName)))
                 {
-                    // List に musicFolder を追加
+                    // List に musicName を追加
 
-                    ListBox_PlayList.Items.Add(musicFolder);
+                    ListBox_PlayList.Items.Add(musicName);
                 }
                 else
                 {
                     // 存在しない曲をカウント
 
-                    musicPath++;
+                    missingCount++;
                 }
             }
         }
 
-        if (musicPath > 0)
+        if (missingCount > 0)
         {
-            MessageBox.Show("再生できない曲が" + musicPath.ToString() + "曲あります");
+            MessageBox.Show("再生できない曲が" + missingCount.ToString() + "曲あります");
             isChangeList = true;
         }
         else
@@ -984,43 +984,43 @@ public partial class Form1 : Form
             return;
         }
 
-        string[] filePath = ofd.FileNames;
+        string[] filePaths = ofd.FileNames;
 
-        string fileName = Path.GetFileName(filePath[0]);
-        string folderPath = Path.GetDirectoryName(filePath[0]) ?? string.Empty;
+        string fileName = Path.GetFileName(filePaths[0]);
+        string folderPath = Path.GetDirectoryName(filePaths[0]) ?? string.Empty;
 
         Settings.Default.LastPlaylistFolder = folderPath;
 
         // 読み込み開始前に初期化
 
-        int musicPath = 0;
+        int missingCount = 0;
         int addedCnt = 0;
 
         using (var sr = new StreamReader(Path.Combine(folderPath, fileName), Encoding.UTF8))
         {
             while (!sr.EndOfStream)
             {
-                string? musicFolder = sr.ReadLine();
-                if (string.IsNullOrEmpty(musicFolder))
+                string? musicName = sr.ReadLine();
+                if (string.IsNullOrEmpty(musicName))
                     continue;
 
-                string fullPath = Path.Combine(appBasePath, "music", musicFolder);
+                string fullPath = Path.Combine(appBasePath, "music", musicName);
 
                 if (File.Exists(fullPath))
                 {
-                    ListBox_PlayList.Items.Add(musicFolder);
+                    ListBox_PlayList.Items.Add(musicName);
                     addedCnt++;
                 }
                 else
                 {
-                    musicPath++;
+                    missingCount++;
                 }
             }
         }
 
-        if (musicPath > 0)
+        if (missingCount > 0)
         {
-            MessageBox.Show("再生できない曲が" + musicPath + "曲あります");
+            MessageBox.Show("再生できない曲が" + missingCount + "曲あります");
         }
 
         // ファイル名
