@@ -61,7 +61,7 @@ public partial class Form1 : Form
 
         Stop(false);
         // An emptied list is not treated as a changed list.
-        isChangeList = (ListBox_PlayList.Items.Count == 0) ? false : true;
+        isChangeList = ListBox_PlayList.Items.Count != 0;
         Label_Cnt.Text = ListBox_PlayList.Items.Count.ToString();
         ListBox_PlayList.Focus();
 
