@@ -76,8 +76,7 @@ namespace Mob
                 // Set before the dialog opens, because opening it deactivates this form and
                 // Form1_Deactivate reads this flag.
                 isModalDialogOpen = true;
-                DialogResult result = renameDialog.ShowDialog(this);
-                if (result != DialogResult.OK) return;
+                if (renameDialog.ShowDialog(this) != DialogResult.OK) return;
                 string newName = renameDialog.NewName + renameDialog.FileExt;
                 // This is an exact, case-sensitive match. On a clash the method returns before any
                 // file is copied.
@@ -220,8 +219,7 @@ namespace Mob
                         // Points equal seconds times panel width, e.g. 180000 ms on an 800 px
                         // panel gives 144000 points.
                         int numPoints = (int)(maxMilliseconds / 1000f * waveformPanel.ClientSize.Width);
-                        float[] waveData = GetWaveformData(playingMusicFilePath, numPoints);
-                        waveformPanel.WaveformData = waveData;
+                        waveformPanel.WaveformData = GetWaveformData(playingMusicFilePath, numPoints);
                         audioFileReader.CurrentTime = TimeSpan.Zero;
                     }
                     else
