@@ -454,7 +454,7 @@ namespace Mob
             if (!dragRect.Contains(e.X, e.Y))
             {
                 // ドラッグ開始時のMouseDown位置の選択アイテム情報
-                MouseEventArgs me = new MouseEventArgs(
+                MouseEventArgs pressArgs = new MouseEventArgs(
                         MouseButtons.Left,
                         clicks: 1,
                         mouseDownPoint.X,
@@ -462,7 +462,7 @@ namespace Mob
                         delta: 0);
 
                 // item が無い場所（下の空白部分）
-                if (GetClickedIndex(ListBox_PlayList, me) < 0)
+                if (GetClickedIndex(ListBox_PlayList, pressArgs) < 0)
                 {
                     return;      // 何もしない
                 }
@@ -480,7 +480,7 @@ namespace Mob
 
                 // The drag starts only if the pointer is still over an item when it leaves the
                 // rectangle. Otherwise the press is dropped without a drag.
-                MouseEventArgs me2 = new MouseEventArgs(
+                MouseEventArgs pointerArgs = new MouseEventArgs(
                     MouseButtons.Left,
                     clicks: 1,
                     currentMousePos.X,
@@ -503,7 +503,7 @@ namespace Mob
                 mouseDownPoint = Point.Empty;
 
                 // クリック位置はアイテムの上か？判定してドラッグ開始を避ける
-                if (GetClickedIndex(ListBox_PlayList, me2) != -1)
+                if (GetClickedIndex(ListBox_PlayList, pointerArgs) != -1)
                 {
                     // ドラッグ対象の文字列配列を作る
                     List<string> dragItems = new List<string>();
