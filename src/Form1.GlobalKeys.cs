@@ -640,10 +640,8 @@ namespace Mob
             // 複数選択中は代表の一つだけ選んでから移動
             if (ListBox_PlayList.SelectedIndices.Count > 1)
             {
-                int firstSelected = ListBox_PlayList.SelectedIndices[0];
-                int selectedLength = ListBox_PlayList.SelectedIndices.Count;
                 // The last selected index, so rows 0 and 3 selected with Ctrl collapse to 3.
-                int lastSelected = ListBox_PlayList.SelectedIndices[selectedLength - 1];
+                int lastSelected = ListBox_PlayList.SelectedIndices[ListBox_PlayList.SelectedIndices.Count - 1];
 
                 ListBox_PlayList.ClearSelected();
                 ListBox_PlayList.SetSelected(lastSelected, true);
@@ -1092,8 +1090,7 @@ namespace Mob
                 // Same sizing as the background load: a 90 s track on a 600 px panel asks for
                 // 54000 points.
                 int panelWidth = (int)(totalTimeMs / 1000.0f * waveformPanel.ClientSize.Width);
-                float[] waveform = GetWaveformData(filePath, panelWidth);
-                waveformPanel.WaveformData = waveform;
+                waveformPanel.WaveformData = GetWaveformData(filePath, panelWidth);
                 Hakei_Hyoji();
             }
 
