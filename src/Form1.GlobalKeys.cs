@@ -471,17 +471,17 @@ namespace Mob
         /// </summary>
         private void ApplyRangeSelection_PlayList(int start, int end)
         {
-            int tmp_start = Math.Min(start, end);
-            int tmp_end = Math.Max(start, end);
+            int top = Math.Min(start, end);
+            int bottom = Math.Max(start, end);
 
             ListBox_PlayList.ClearSelected();
 
-            for (int i = tmp_start; i <= tmp_end; i++)
+            for (int i = top; i <= bottom; i++)
             {
                 ListBox_PlayList.SetSelected(i, true);
             }
 
-            ListBox_PlayList.TopIndex = tmp_start;
+            ListBox_PlayList.TopIndex = top;
         }
         /// <summary>
         /// リストボックス内の選択項目を上下に移動させる。
@@ -741,11 +741,11 @@ namespace Mob
             if (!isPlaying) { Pause(); }
             if (audioFileReader == null) return;
             // The start position is read from the track bar, not from the reader.
-            int totalMs = TrackBar_Time.Value;
+            int positionMs = TrackBar_Time.Value;
             int fileMs = (int)audioFileReader.TotalTime.TotalMilliseconds;
             int target = isBackward
-                ? Math.Max(0, totalMs - seekUnit)
-                : Math.Min(fileMs, totalMs + seekUnit);
+                ? Math.Max(0, positionMs - seekUnit)
+                : Math.Min(fileMs, positionMs + seekUnit);
 
             // 終端付近では実ファイル長より保守的に見て、本物のtail側へ歩ませないようにする
             int guardMs = 140 + (Latency / 2);
@@ -1089,8 +1089,8 @@ namespace Mob
             {
                 // Same sizing as the background load: a 90 s track on a 600 px panel asks for
                 // 54000 points.
-                int panelWidth = (int)(totalTimeMs / 1000.0f * waveformPanel.ClientSize.Width);
-                waveformPanel.WaveformData = GetWaveformData(filePath, panelWidth);
+                int numPoints = (int)(totalTimeMs / 1000.0f * waveformPanel.ClientSize.Width);
+                waveformPanel.WaveformData = GetWaveformData(filePath, numPoints);
                 Hakei_Hyoji();
             }
 
@@ -1180,10 +1180,10 @@ namespace Mob
                     await Task.Run(() =>
                     {
                         using var readerBg = new AudioFileReader(filePath);
-                        int dMs = (int)readerBg.TotalTime.TotalMilliseconds;
+                        int totalTimeMs = (int)readerBg.TotalTime.TotalMilliseconds;
                         // This is one waveform point per panel pixel per second of audio. For
                         // example, 180000 ms on an 800 px panel gives 180 * 800 = 144000 points.
-                        int waveformWidth = (int)((dMs / 1000.0f) * panelWidth);
+                        int waveformWidth = (int)((totalTimeMs / 1000.0f) * panelWidth);
                         float[] waveform = GetWaveformData(filePath, waveformWidth);
                         // The panel and labels are touched only through BeginInvoke because this
                         // lambda runs off the UI thread. That delegate runs later on the UI
@@ -1193,9 +1193,9 @@ namespace Mob
                             waveformPanel.WaveformData = waveform;
                             // The Maximum is one above the length, so SeekPlayback can set Value
                             // anywhere from 0 to fileMs.
-                            TrackBar_Time.Maximum = dMs + 1;
-                            Label_LengthTime.Text = IntToTime(dMs);
-                            Label_TotalTime.Text = IntToTime(dMs);
+                            TrackBar_Time.Maximum = totalTimeMs + 1;
+                            Label_LengthTime.Text = IntToTime(totalTimeMs);
+                            Label_TotalTime.Text = IntToTime(totalTimeMs);
                             Label_PlayTime.Text = IntToTime(0);
                             Label_PlayMusic.Text = fileName;
                             Hakei_Hyoji();
