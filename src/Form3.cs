@@ -288,7 +288,6 @@ namespace Mob
             // 選択状態
             bool isSelected = (e.State & DrawItemState.Selected) == DrawItemState.Selected;
 
-            var form3 = this;
             // Focus in the search box counts as ListBox2 focus, so the selection keeps the active
             // highlight while typing.
             bool form3Focused = (this.ActiveControl == TextBox_Mserch);
@@ -298,7 +297,7 @@ namespace Mob
 
             if (isSelected)
             {
-                if (form3.Form3Active && (ListBox2.Focused || form3Focused))
+                if (Form3Active && (ListBox2.Focused || form3Focused))
                 {
                     using (var selBrush = new SolidBrush(highlightColor))
                     {
@@ -397,8 +396,7 @@ namespace Mob
             if (Owner is not Form1 fm1) return;
             try
             {
-                string basePath = fm1.appBasePath;
-                string playlistRoot = Path.Combine(basePath, "playlist");
+                string playlistRoot = Path.Combine(fm1.appBasePath, "playlist");
 
                 playlistPaths.Clear();
                 ListBox1.Items.Clear();
@@ -466,8 +464,7 @@ namespace Mob
             try
             {
                 if (this.Owner is not Form1 fm1) return;
-                string baseDir = fm1.appBasePath;
-                string logDir = Path.Combine(baseDir, "log");
+                string logDir = Path.Combine(fm1.appBasePath, "log");
                 Directory.CreateDirectory(logDir);
 
                 string logPath = Path.Combine(logDir, "error.txt");
