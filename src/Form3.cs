@@ -129,7 +129,7 @@ namespace Mob
             KeyPreview = true;
             StartPosition = FormStartPosition.Manual;
             // The working area of Form1's screen; it is used to keep this form on screen.
-            var formCenter = Screen.FromControl(fm1).WorkingArea;
+            var workingArea = Screen.FromControl(fm1).WorkingArea;
             int left, top;
             if (fm1.WindowState == FormWindowState.Maximized)
             {
@@ -143,23 +143,23 @@ namespace Mob
                 left = fm1.Location.X + 350;
                 top = fm1.Location.Y + 30;
             }
-            if (left + this.Width > formCenter.Right)
+            if (left + this.Width > workingArea.Right)
             {
-                left = formCenter.Right - this.Width - 20;
+                left = workingArea.Right - this.Width - 20;
             }
-            if (top + this.Height > formCenter.Bottom)
+            if (top + this.Height > workingArea.Bottom)
             {
-                top = formCenter.Bottom - this.Height - 20;
+                top = workingArea.Bottom - this.Height - 20;
             }
             // The left and top clamps run last, so if the form is larger than the working area its
             // top-left corner stays visible.
-            if (left < formCenter.Left)
+            if (left < workingArea.Left)
             {
-                left = formCenter.Left + 20;
+                left = workingArea.Left + 20;
             }
-            if (top < formCenter.Top)
+            if (top < workingArea.Top)
             {
-                top = formCenter.Top + 20;
+                top = workingArea.Top + 20;
             }
             Location = new Point(left, top);
             // ListBox2 gets its own handler so missing files can be drawn in red; ListBox1 and
@@ -290,14 +290,14 @@ namespace Mob
 
             // Focus in the search box counts as ListBox2 focus, so the selection keeps the active
             // highlight while typing.
-            bool form3Focused = (this.ActiveControl == TextBox_Mserch);
+            bool searchBoxFocused = (this.ActiveControl == TextBox_Mserch);
 
             Color highlightColor = SystemColors.Highlight; // Win11で変色
             Color graySelectBack = Color.FromArgb(170, 200, 230); // 落ち着いた薄青
 
             if (isSelected)
             {
-                if (Form3Active && (ListBox2.Focused || form3Focused))
+                if (Form3Active && (ListBox2.Focused || searchBoxFocused))
                 {
                     using (var selBrush = new SolidBrush(highlightColor))
                     {
@@ -340,7 +340,7 @@ namespace Mob
             // ListBox1 判定
             bool isListBox1 = (lb.Name == "ListBox1");
             // Focus in TextBox_search likewise counts as ListBox1 focus.
-            bool form3Focused = (form3.ActiveControl == form3.TextBox_search);
+            bool searchBoxFocused = (form3.ActiveControl == form3.TextBox_search);
 
             Color highlightColor = SystemColors.Highlight;
             Color graySelectBack = Color.FromArgb(170, 200, 230);
@@ -349,7 +349,7 @@ namespace Mob
 
             if (isListBox1 && isSelected)
             {
-                if (form3.Form3Active && (lb.Focused || form3Focused))
+                if (form3.Form3Active && (lb.Focused || searchBoxFocused))
                 {
                     using (var back = new SolidBrush(highlightColor))
                         e.Graphics.FillRectangle(back, e.Bounds);
@@ -815,24 +815,24 @@ namespace Mob
             if (this.Owner is not Form1 fm1) return;
             fm1.Label_Cnt.Text = fm1.ListBox_PlayList.Items.Count.ToString();
             // NextIndex is 0-based and the labels are 1-based: NextIndex 4 shows "5".
-            int count = fm1.NextIndex + 1;
+            int nextNumber = fm1.NextIndex + 1;
             if (fm1.isPlaying)
             {
                 // When the next row is the playing row, it is shown in Label_Sel and the separate
                 // next label is blanked.
                 if (fm1.PlayIndex == fm1.NextIndex)
                 {
-                    fm1.Label_Sel.Text = count.ToString();
+                    fm1.Label_Sel.Text = nextNumber.ToString();
                     fm1.Label_SelNxt.Text = "";
                 }
                 else
                 {
-                    fm1.Label_SelNxt.Text = count.ToString();
+                    fm1.Label_SelNxt.Text = nextNumber.ToString();
                 }
             }
             else
             {
-                fm1.Label_Sel.Text = count.ToString();
+                fm1.Label_Sel.Text = nextNumber.ToString();
                 fm1.Label_SelNxt.Text = "";
             }
         }
