@@ -1,5 +1,3 @@
-using static Mob.Form3;
-
 namespace Mob
 {
     public partial class Form3 : Form

@@ -6,8 +6,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
-using static Mob.Form1;
-
 namespace Mob
 {
     public partial class Form3 : Form
