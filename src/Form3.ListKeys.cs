@@ -260,7 +260,7 @@ namespace Mob
                     return;
                 }
                 bool listbox1HasItems = ListBox1.Items.Count > 0;
-                bool hasSelection = ListBox2.Items.Count > 0;
+                bool listbox2HasItems = ListBox2.Items.Count > 0;
                 bool listbox3HasItems = ListBox3.Items.Count > 0;
                 // KeyData includes the modifier bits, so these two cases match only a bare Left or
                 // Right. Ctrl+Left and Ctrl+Right fall through to the default branch.
@@ -555,7 +555,7 @@ namespace Mob
                 bool ctrlHeld = (Control.ModifierKeys & Keys.Control) == Keys.Control;
                 bool shiftHeld = (Control.ModifierKeys & Keys.Shift) == Keys.Shift;
                 int selectedCount = ListBox2.SelectedIndices.Count;
-                bool hasSelection = ListBox2.Items.Count > 0;
+                bool listbox2HasItems = ListBox2.Items.Count > 0;
                 bool listbox3HasItems = ListBox3.Items.Count > 0;
 
                 #region Method
@@ -627,7 +627,7 @@ namespace Mob
                     // Ctrl+Left returns to ListBox1. The track selection is cleared and the anchor
                     // is reset to the first track, so a later Shift move starts at the top.
                     case Keys.Left when ctrlHeld:
-                        if (hasSelection)
+                        if (listbox2HasItems)
                         {
                             ListBox1.Focus();
                             EnsureListBox1Selected();
@@ -646,7 +646,7 @@ namespace Mob
                     // Ctrl+Right moves to ListBox3 and selects its first item, which also becomes
                     // its anchor.
                     case Keys.Right when ctrlHeld:
-                        if (hasSelection && listbox3HasItems)
+                        if (listbox2HasItems && listbox3HasItems)
                         {
                             ListBox3.Focus();
 
