@@ -260,7 +260,6 @@ namespace Mob
                     return;
                 }
                 bool listbox1HasItems = ListBox1.Items.Count > 0;
-                bool listbox2HasItems = ListBox2.Items.Count > 0;
                 bool listbox3HasItems = ListBox3.Items.Count > 0;
                 // KeyData includes the modifier bits, so these two cases match only a bare Left or
                 // Right. Ctrl+Left and Ctrl+Right fall through to the default branch.
@@ -475,8 +474,7 @@ namespace Mob
                     {
                         continue;
                     }
-                    DirectoryInfo directory = new DirectoryInfo(directoryPath);
-                    string directoryName = directory.Name;
+                    string directoryName = new DirectoryInfo(directoryPath).Name;
                     // Entries are shown as "[folder] file"; for example, best.txt inside
                     // playlist/Rock appears as "[Rock] best.txt". ListBox1.Items and playlistPaths
                     // are added in step, so the same index always names the same file.
@@ -488,8 +486,7 @@ namespace Mob
                 if (playlistPaths.Count > 0)
                 {
                     ListBox1.SetSelected(0, true);
-                    string targetPlaylist = playlistPaths[0];
-                    LoadPlaylistToListBox2(targetPlaylist);
+                    LoadPlaylistToListBox2(playlistPaths[0]);
                     FilterListBox2ByKeyword(TextBox_Mserch.Text);
                     ListBox2.ClearSelected();
                     ResetRangeState2();
@@ -554,7 +551,6 @@ namespace Mob
 
                 bool ctrlHeld = (Control.ModifierKeys & Keys.Control) == Keys.Control;
                 bool shiftHeld = (Control.ModifierKeys & Keys.Shift) == Keys.Shift;
-                int selectedCount = ListBox2.SelectedIndices.Count;
                 bool listbox2HasItems = ListBox2.Items.Count > 0;
                 bool listbox3HasItems = ListBox3.Items.Count > 0;
 
