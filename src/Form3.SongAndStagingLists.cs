@@ -890,20 +890,20 @@ namespace Mob
                             // This uses ClientSize, while ListBox2 and the Shift+Page methods use
                             // Height. For a 200-pixel client area with 16-pixel rows the jump is
                             // 12.
-                            int pageJump2 = Math.Max(1, ListBox3.ClientSize.Height / ListBox3.ItemHeight);
-                            int current2 = ListBox3.SelectedIndex;
-                            int newIndex2 =
-                                e.KeyCode == Keys.PageUp ? Math.Max(0, current2 - pageJump2) :
-                                Math.Min(ListBox3.Items.Count - 1, current2 + pageJump2);
+                            int pageJump = Math.Max(1, ListBox3.ClientSize.Height / ListBox3.ItemHeight);
+                            int current = ListBox3.SelectedIndex;
+                            int newIndex =
+                                e.KeyCode == Keys.PageUp ? Math.Max(0, current - pageJump) :
+                                Math.Min(ListBox3.Items.Count - 1, current + pageJump);
 
                             ListBox3.ClearSelected();
-                            ListBox3.SetSelected(newIndex2, true);
-                            ListBox3.TopIndex = newIndex2;
+                            ListBox3.SetSelected(newIndex, true);
+                            ListBox3.TopIndex = newIndex;
 
                             selectedIndices3.Clear();
-                            selectedIndices3.Add(newIndex2);
-                            anchorIndex3 = newIndex2;
-                            selectionCurrent3 = newIndex2;
+                            selectedIndices3.Add(newIndex);
+                            anchorIndex3 = newIndex;
+                            selectionCurrent3 = newIndex;
 
                             return;
 
