@@ -277,9 +277,7 @@ namespace Mob
                 // The row is found from the current cursor position. When the press was a plain
                 // click and no drag started, the selection collapses to that one row, both in the
                 // UI and internally.
-                Point p = ListBox2.PointToClient(Control.MousePosition);
-
-                int index = ListBox2.IndexFromPoint(p);
+                int index = ListBox2.IndexFromPoint(ListBox2.PointToClient(Control.MousePosition));
 
                 if (index >= 0)
                 {
