@@ -1,5 +1,3 @@
-using static Mob.Form3;
-
 namespace Mob
 {
     public partial class Form3 : Form
@@ -262,7 +260,6 @@ namespace Mob
                     return;
                 }
                 bool listbox1HasItems = ListBox1.Items.Count > 0;
-                bool hasSelection = ListBox2.Items.Count > 0;
                 bool listbox3HasItems = ListBox3.Items.Count > 0;
                 // KeyData includes the modifier bits, so these two cases match only a bare Left or
                 // Right. Ctrl+Left and Ctrl+Right fall through to the default branch.
@@ -477,8 +474,7 @@ namespace Mob
                     {
                         continue;
                     }
-                    DirectoryInfo directory = new DirectoryInfo(directoryPath);
-                    string directoryName = directory.Name;
+                    string directoryName = new DirectoryInfo(directoryPath).Name;
                     // Entries are shown as "[folder] file"; for example, best.txt inside
                     // playlist/Rock appears as "[Rock] best.txt". ListBox1.Items and playlistPaths
                     // are added in step, so the same index always names the same file.
@@ -490,8 +486,7 @@ namespace Mob
                 if (playlistPaths.Count > 0)
                 {
                     ListBox1.SetSelected(0, true);
-                    string targetPlaylist = playlistPaths[0];
-                    LoadPlaylistToListBox2(targetPlaylist);
+                    LoadPlaylistToListBox2(playlistPaths[0]);
                     FilterListBox2ByKeyword(TextBox_Mserch.Text);
                     ListBox2.ClearSelected();
                     ResetRangeState2();
@@ -556,8 +551,7 @@ namespace Mob
 
                 bool ctrlHeld = (Control.ModifierKeys & Keys.Control) == Keys.Control;
                 bool shiftHeld = (Control.ModifierKeys & Keys.Shift) == Keys.Shift;
-                int selectedCount = ListBox2.SelectedIndices.Count;
-                bool hasSelection = ListBox2.Items.Count > 0;
+                bool listbox2HasItems = ListBox2.Items.Count > 0;
                 bool listbox3HasItems = ListBox3.Items.Count > 0;
 
                 #region Method
@@ -629,7 +623,7 @@ namespace Mob
                     // Ctrl+Left returns to ListBox1. The track selection is cleared and the anchor
                     // is reset to the first track, so a later Shift move starts at the top.
                     case Keys.Left when ctrlHeld:
-                        if (hasSelection)
+                        if (listbox2HasItems)
                         {
                             ListBox1.Focus();
                             EnsureListBox1Selected();
@@ -648,7 +642,7 @@ namespace Mob
                     // Ctrl+Right moves to ListBox3 and selects its first item, which also becomes
                     // its anchor.
                     case Keys.Right when ctrlHeld:
-                        if (hasSelection && listbox3HasItems)
+                        if (listbox2HasItems && listbox3HasItems)
                         {
                             ListBox3.Focus();
 

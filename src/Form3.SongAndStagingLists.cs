@@ -6,8 +6,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
-using static Mob.Form1;
-
 namespace Mob
 {
     public partial class Form3 : Form
@@ -279,9 +277,7 @@ namespace Mob
                 // The row is found from the current cursor position. When the press was a plain
                 // click and no drag started, the selection collapses to that one row, both in the
                 // UI and internally.
-                Point p = ListBox2.PointToClient(Control.MousePosition);
-
-                int index = ListBox2.IndexFromPoint(p);
+                int index = ListBox2.IndexFromPoint(ListBox2.PointToClient(Control.MousePosition));
 
                 if (index >= 0)
                 {
@@ -892,20 +888,20 @@ namespace Mob
                             // This uses ClientSize, while ListBox2 and the Shift+Page methods use
                             // Height. For a 200-pixel client area with 16-pixel rows the jump is
                             // 12.
-                            int pageJump2 = Math.Max(1, ListBox3.ClientSize.Height / ListBox3.ItemHeight);
-                            int current2 = ListBox3.SelectedIndex;
-                            int newIndex2 =
-                                e.KeyCode == Keys.PageUp ? Math.Max(0, current2 - pageJump2) :
-                                Math.Min(ListBox3.Items.Count - 1, current2 + pageJump2);
+                            int pageJump = Math.Max(1, ListBox3.ClientSize.Height / ListBox3.ItemHeight);
+                            int current = ListBox3.SelectedIndex;
+                            int newIndex =
+                                e.KeyCode == Keys.PageUp ? Math.Max(0, current - pageJump) :
+                                Math.Min(ListBox3.Items.Count - 1, current + pageJump);
 
                             ListBox3.ClearSelected();
-                            ListBox3.SetSelected(newIndex2, true);
-                            ListBox3.TopIndex = newIndex2;
+                            ListBox3.SetSelected(newIndex, true);
+                            ListBox3.TopIndex = newIndex;
 
                             selectedIndices3.Clear();
-                            selectedIndices3.Add(newIndex2);
-                            anchorIndex3 = newIndex2;
-                            selectionCurrent3 = newIndex2;
+                            selectedIndices3.Add(newIndex);
+                            anchorIndex3 = newIndex;
+                            selectionCurrent3 = newIndex;
 
                             return;
 
