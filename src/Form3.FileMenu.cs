@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using static System.Windows.Forms.VisualStyles.VisualStyleElement;
 
 namespace Mob
 {
@@ -376,8 +375,8 @@ namespace Mob
 
             // Rewrite and Delete Item act on a single song, so they are enabled only while exactly
             // one index is tracked.
-            RewriteRToolStripMenuItem.Enabled = (selectedIndices2.Count == 1) ? true:false;
-            DeleteIToolStripMenuItem.Enabled = (selectedIndices2.Count == 1) ? true : false;
+            RewriteRToolStripMenuItem.Enabled = selectedIndices2.Count == 1;
+            DeleteIToolStripMenuItem.Enabled = selectedIndices2.Count == 1;
 
             if (ListBox3.Items.Count == 0)
             {
