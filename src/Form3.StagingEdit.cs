@@ -928,7 +928,7 @@ namespace Mob
             {
                 // The dialog's default name and folder come from the playlist selected in
                 // ListBox1.
-                string listName = (string)System.IO.Path.GetFileName(playlistPaths[ListBox1.SelectedIndex]);
+                string listName = System.IO.Path.GetFileName(playlistPaths[ListBox1.SelectedIndex]);
                 SaveFileDialog saveFile = new SaveFileDialog();
 
                 // 保存用ファイル名と保存先を明示的に指定
