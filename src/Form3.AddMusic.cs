@@ -18,14 +18,14 @@ namespace Mob
             {
                 List<string> loadedItems = new List<string>();
 
-                using (StreamReader r = new StreamReader(playlistPath, System.Text.Encoding.UTF8))
+                using (StreamReader reader = new StreamReader(playlistPath, System.Text.Encoding.UTF8))
                 {
-                    string? l;
-                    while ((l = r.ReadLine()) != null)
+                    string? line;
+                    while ((line = reader.ReadLine()) != null)
                     {
-                        if (!string.IsNullOrWhiteSpace(l))
+                        if (!string.IsNullOrWhiteSpace(line))
                         {
-                            loadedItems.Add(l);
+                            loadedItems.Add(line);
                         }
                     }
                 }

@@ -998,7 +998,7 @@ namespace Mob
                 ? fm.appBasePath
                 : Path.Combine(fm.appBasePath, "music"); ;
 
-            List<string> list = new List<string>();
+            List<string> fileNames = new List<string>();
 
             if (Directory.Exists(basePath))
             {
@@ -1037,13 +1037,13 @@ namespace Mob
                                 }
                             }
 
-                            list.Add(name);
+                            fileNames.Add(name);
                         }
                     }
                 }
             }
 
-            return list.ToArray();
+            return fileNames.ToArray();
         }
 
         private void DeleteIToolStripMenuItem_Click(object sender, EventArgs e)

@@ -123,8 +123,8 @@ namespace Mob
                 clipboardItems.Clear();
                 foreach (var item in ListBox3.SelectedItems)
                 {
-                    if (item is string sourcePath && !string.IsNullOrWhiteSpace(sourcePath))
-                        clipboardItems.Add(sourcePath);
+                    if (item is string songName && !string.IsNullOrWhiteSpace(songName))
+                        clipboardItems.Add(songName);
                 }
                 var point = Control.MousePosition;
                 point = ListBox3.PointToClient(point);
@@ -609,13 +609,13 @@ namespace Mob
         {
             if (Owner is not Form1 fm) return;
 
-            string MPath = Path.Combine(fm.appBasePath, "music");
+            string musicPath = Path.Combine(fm.appBasePath, "music");
 
             // 選択中のファイル名をフルパスに変換
             string[] filePaths = selectedIndices3
                 .Select(i => ListBox3.Items[i]?.ToString())
                 .Where(name => !string.IsNullOrEmpty(name))
-                .Select(name => Path.Combine(MPath, name!))
+                .Select(name => Path.Combine(musicPath, name!))
                 .ToArray();
 
             string[] textLines = selectedIndices3
