@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using static System.Windows.Forms.VisualStyles.VisualStyleElement;
 
 namespace Mob
 {
@@ -376,8 +375,8 @@ namespace Mob
 
             // Rewrite and Delete Item act on a single song, so they are enabled only while exactly
             // one index is tracked.
-            RewriteRToolStripMenuItem.Enabled = (selectedIndices2.Count == 1) ? true:false;
-            DeleteIToolStripMenuItem.Enabled = (selectedIndices2.Count == 1) ? true : false;
+            RewriteRToolStripMenuItem.Enabled = selectedIndices2.Count == 1;
+            DeleteIToolStripMenuItem.Enabled = selectedIndices2.Count == 1;
 
             if (ListBox3.Items.Count == 0)
             {
@@ -999,7 +998,7 @@ namespace Mob
                 ? fm.appBasePath
                 : Path.Combine(fm.appBasePath, "music"); ;
 
-            List<string> list = new List<string>();
+            List<string> fileNames = new List<string>();
 
             if (Directory.Exists(basePath))
             {
@@ -1038,13 +1037,13 @@ namespace Mob
                                 }
                             }
 
-                            list.Add(name);
+                            fileNames.Add(name);
                         }
                     }
                 }
             }
 
-            return list.ToArray();
+            return fileNames.ToArray();
         }
 
         private void DeleteIToolStripMenuItem_Click(object sender, EventArgs e)
