@@ -209,7 +209,7 @@ namespace Mob
                 }
 
                 // Ctrl + 1：Button_Open_Click を呼び出す
-                if((int)keyData == ((int)Keys.D1 | (int)Keys.Control))
+                if(keyData == (Keys.D1 | Keys.Control))
                 {
                     Button_Open.PerformClick();
                     return true;
@@ -481,8 +481,7 @@ namespace Mob
                     // goes to the outer catch.
                     foreach(var path in validPaths)
                     {
-                        string fName = Path.GetFileName(path);
-                        fm.ListBox_PlayList.Items.Add(fName);
+                        fm.ListBox_PlayList.Items.Add(Path.GetFileName(path));
                     }
 
                     if(validPaths.Count == 0)
@@ -766,10 +765,9 @@ namespace Mob
                 return;
 
             bool ctrl = (ModifierKeys & Keys.Control) == Keys.Control;
-            Keys key = e.KeyCode;
 
 
-            switch(key)
+            switch(e.KeyCode)
             {
                 case Keys.Up:
                     if(ctrl)
@@ -1199,14 +1197,13 @@ namespace Mob
                     if(!SfileName.IsNormalized())
                     {
                         string normalized = SfileName.Normalize();
-                        string current = file.OriginalPath;
                         string newPath = Path.Combine(Path.GetDirectoryName(file.OriginalPath) ?? "", normalized);
                         try
                         {
                             // The dropped file is renamed in its own folder to the normalized
                             // (NFC) form before it is copied. If the rename fails, that file is
                             // skipped and the error is queued for display.
-                            File.Move(current, newPath);
+                            File.Move(file.OriginalPath, newPath);
                         }
                         catch(Exception ex)
                         {
@@ -1857,8 +1854,7 @@ namespace Mob
             if(selectionCurrent == -1)
                 selectionCurrent = ListBox1.SelectedIndex;
 
-            int newCurrent = Math.Max(0, selectionCurrent - pageSize);
-            selectionCurrent = newCurrent;
+            selectionCurrent = Math.Max(0, selectionCurrent - pageSize);
 
             int start = Math.Min(selectionAnchor, selectionCurrent);
             int end = Math.Max(selectionAnchor, selectionCurrent);
@@ -1885,8 +1881,7 @@ namespace Mob
             if(selectionCurrent == -1)
                 selectionCurrent = ListBox1.SelectedIndex;
 
-            int newCurrent = Math.Min(ListBox1.Items.Count - 1, selectionCurrent + pageSize);
-            selectionCurrent = newCurrent;
+            selectionCurrent = Math.Min(ListBox1.Items.Count - 1, selectionCurrent + pageSize);
 
             int start = Math.Min(selectionAnchor, selectionCurrent);
             int end = Math.Max(selectionAnchor, selectionCurrent);
@@ -2397,8 +2392,7 @@ namespace Mob
 
                         // totalPX asks for one point per pixel per second of audio. A 180 s track
                         // on a 600 px panel asks for 180 × 600 = 108000 points.
-                        float[] data = Form1.GetWaveformData(fullPath, totalPX);
-                        fm.waveformPanel.WaveformData = data;
+                        fm.waveformPanel.WaveformData = Form1.GetWaveformData(fullPath, totalPX);
                     }
 
                     fm.Hakei_Reset();
