@@ -241,9 +241,9 @@ namespace Mob
             // A missing folder leaves the list empty, which disables Add below.
             if(Directory.Exists(folderPath))
             {
-                foreach(string fname in Directory.GetFiles(folderPath, "*"))
+                foreach(string filePath in Directory.GetFiles(folderPath, "*"))
                 {
-                    string name = Path.GetFileName(fname);
+                    string name = Path.GetFileName(filePath);
                     string ext = Path.GetExtension(name);
                     if(!string.IsNullOrWhiteSpace(ext))
                     {
@@ -390,11 +390,11 @@ namespace Mob
         {
             if(this.Owner is Form1 fm)
             {
-                var lb1 = fm.ListBox_PlayList;
+                var playList = fm.ListBox_PlayList;
                 // Focus returns to the owner's playlist only when it has rows and can take focus;
                 // otherwise it goes to TextBox_Fo.
-                if(lb1 != null && lb1.CanFocus && lb1.Items.Count > 0)
-                    lb1.Focus();
+                if(playList != null && playList.CanFocus && playList.Items.Count > 0)
+                    playList.Focus();
                 else
                     fm.TextBox_Fo?.Focus();
             }
@@ -696,23 +696,23 @@ namespace Mob
             if(this.Owner is Form1 fm)
             {
                 fm.Label_Cnt.Text = fm.ListBox_PlayList.Items.Count.ToString(); // 件数
-                int n = fm.NextIndex + 1;
+                int nextNumber = fm.NextIndex + 1;
 
                 if(fm.isPlaying)
                 {
                     if(fm.PlayIndex == fm.NextIndex)
                     {
-                        fm.Label_Sel.Text = n.ToString(); // 選択
+                        fm.Label_Sel.Text = nextNumber.ToString(); // 選択
                         fm.Label_SelNxt.Text = "";
                     }
                     else
                     {
-                        fm.Label_SelNxt.Text = n.ToString(); // Next
+                        fm.Label_SelNxt.Text = nextNumber.ToString(); // Next
                     }
                 }
                 else
                 {
-                    fm.Label_Sel.Text = n.ToString(); // 選択
+                    fm.Label_Sel.Text = nextNumber.ToString(); // 選択
                     fm.Label_SelNxt.Text = "";
                 }
             }
@@ -1105,7 +1105,7 @@ namespace Mob
             if(e.Data == null)
                 return;
 
-            string SPath = Path.Combine(fm.appBasePath, "music");
+            string musicFolder = Path.Combine(fm.appBasePath, "music");
 
             // ListBox間ドラッグ（Mob.Ddn == 2）の場合
             if(e.Data.GetDataPresent("Mob.Ddn") && e.Data.GetData("Mob.Ddn") is int ddn && ddn == 2)
@@ -1122,7 +1122,7 @@ namespace Mob
                     for(int i = 0; i < lines.Length; i++)
                     {
                         var fileName = lines[i];
-                        var destPath = Path.Combine(SPath, fileName);
+                        var destPath = Path.Combine(musicFolder, fileName);
 
                         if(File.Exists(destPath))
                         {
@@ -1190,13 +1190,13 @@ namespace Mob
             {
                 foreach(var file in fileInfos)
                 {
-                    string SfileName = file.FileName;
-                    string conPath;
+                    string fileName = file.FileName;
+                    string sourcePath;
 
                     // 正規化処理
-                    if(!SfileName.IsNormalized())
+                    if(!fileName.IsNormalized())
                     {
-                        string normalized = SfileName.Normalize();
+                        string normalized = fileName.Normalize();
                         string newPath = Path.Combine(Path.GetDirectoryName(file.OriginalPath) ?? "", normalized);
                         try
                         {
@@ -1207,24 +1207,24 @@ namespace Mob
                         }
                         catch(Exception ex)
                         {
-                            string temp = ex.Message;
-                            uiActions.Add(() => MessageBox.Show("ファイル名の正規化に失敗しました: " + temp));
+                            string errorMessage = ex.Message;
+                            uiActions.Add(() => MessageBox.Show("ファイル名の正規化に失敗しました: " + errorMessage));
                             continue;
                         }
 
-                        SfileName = normalized;
-                        conPath = newPath;
+                        fileName = normalized;
+                        sourcePath = newPath;
                     }
                     else
                     {
-                        conPath = file.OriginalPath;
+                        sourcePath = file.OriginalPath;
                     }
 
 
-                    string? ext = Path.GetExtension(SfileName)?.Trim();
+                    string? ext = Path.GetExtension(fileName)?.Trim();
                     if(!string.IsNullOrWhiteSpace(ext) && NAudioFileValidator.IsSupportedExtension(ext))
                     {
-                        string filePath = Path.Combine(SPath, SfileName);
+                        string filePath = Path.Combine(musicFolder, fileName);
                         if(File.Exists(filePath))
                         {
                             // The overwrite question is asked only after every dropped file has
@@ -1232,8 +1232,8 @@ namespace Mob
                             // again.
                             uiActions.Add(() =>
                             {
-                                var result = MessageBox.Show(SfileName + " はファイルが存在します\n上書きしますか？", "", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                var index = Array.IndexOf(ListBox1.Items.Cast<string>().ToArray(), SfileName);
+                                var result = MessageBox.Show(fileName + " はファイルが存在します\n上書きしますか？", "", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                var index = Array.IndexOf(ListBox1.Items.Cast<string>().ToArray(), fileName);
                                 if(index >= 0)
                                     ListBox1.SetSelected(index, true);
 
@@ -1246,7 +1246,7 @@ namespace Mob
                                     {
                                         try
                                         {
-                                            File.Copy(conPath, filePath, true);
+                                            File.Copy(sourcePath, filePath, true);
                                         }
                                         catch(Exception ex)
                                         {
@@ -1261,18 +1261,18 @@ namespace Mob
                         {
                             try
                             {
-                                File.Copy(conPath, filePath, true);
+                                File.Copy(sourcePath, filePath, true);
                                 uiActions.Add(() =>
                                 {
-                                    ListBox1.Items.Add(SfileName);
-                                    allTrackNames = allTrackNames.Append(SfileName).ToArray();
+                                    ListBox1.Items.Add(fileName);
+                                    allTrackNames = allTrackNames.Append(fileName).ToArray();
                                     ListBox1.SetSelected(ListBox1.Items.Count - 1, true);
                                 });
                             }
                             catch(Exception ex)
                             {
-                                string temp = ex.Message;
-                                uiActions.Add(() => MessageBox.Show("コピーに失敗しました: " + temp));
+                                string errorMessage = ex.Message;
+                                uiActions.Add(() => MessageBox.Show("コピーに失敗しました: " + errorMessage));
                             }
                         }
                     }
@@ -1419,7 +1419,7 @@ namespace Mob
                 int end = Math.Max(anchorIndex, clickedIndex);
                 // TopIndex is saved and restored so rebuilding the range does not scroll the list.
                 // BeginUpdate and EndUpdate avoid repainting row by row.
-                int yOffset = ListBox1.TopIndex;
+                int topIndex = ListBox1.TopIndex;
 
                 ListBox1.BeginUpdate();
                 ListBox1.SelectedIndices.Clear();
@@ -1430,7 +1430,7 @@ namespace Mob
                     selectedIndices.Add(i);
                 }
                 ListBox1.EndUpdate();
-                ListBox1.TopIndex = yOffset;
+                ListBox1.TopIndex = topIndex;
 
                 // The anchor is kept, so successive Shift-clicks all extend from the same row.
                 selectionCurrent = clickedIndex;
@@ -1459,7 +1459,7 @@ namespace Mob
                 if(selectedIndices.Contains(clickedIndex))
                 {
                     // 選択範囲を維持しつつフォーカスだけ移動
-                    int yoffset = ListBox1.TopIndex;
+                    int topIndex = ListBox1.TopIndex;
                     // A press on a row that is already part of a multi-selection re-applies the
                     // whole saved set, so a drag started from here carries every selected file. If
                     // the button is released without dragging, ListBox1_MouseUp collapses the
@@ -1471,7 +1471,7 @@ namespace Mob
                         ListBox1.SetSelected(idx, true);
                     }
                     ListBox1.EndUpdate();
-                    ListBox1.TopIndex = yoffset;
+                    ListBox1.TopIndex = topIndex;
 
                     selectionCurrent = clickedIndex;
                     return;
@@ -1514,7 +1514,7 @@ namespace Mob
             if(this.Owner is not Form1 fm)
                 return;
 
-            string MPath = Path.Combine(fm.appBasePath, "music");
+            string musicFolder = Path.Combine(fm.appBasePath, "music");
 
             if(mouseDownPoint != Point.Empty)
             {
@@ -1532,15 +1532,15 @@ namespace Mob
                 {
                     // A press that did not land on an item makes this return and keep waiting
                     // without starting a drag.
-                    int direXIndex = ((ListBox)sender).IndexFromPoint(mouseDownPoint);
-                    if(direXIndex < 0)
+                    int pressedIndex = ((ListBox)sender).IndexFromPoint(mouseDownPoint);
+                    if(pressedIndex < 0)
                         return;
                     Point listPoint = Control.MousePosition;
                     listPoint = ListBox1.PointToClient(listPoint);
-                    int droARYIndex = ListBox1.IndexFromPoint(listPoint);
+                    int pointerIndex = ListBox1.IndexFromPoint(listPoint);
                     // If the pointer is off the items when it leaves the box, mouseDownPoint is
                     // still cleared below, so this press can no longer start a drag.
-                    if(droARYIndex != -1)
+                    if(pointerIndex != -1)
                     {
                         dragStarted = true;
                         dragSuppressSelection = true;
@@ -1549,40 +1549,40 @@ namespace Mob
                         draggedFilePaths = selectedIndices
                             .Select(i => ListBox1.Items[i]?.ToString())
                             .Where(name => !string.IsNullOrEmpty(name))
-                            .Select(name => Path.Combine(MPath, name))
+                            .Select(name => Path.Combine(musicFolder, name))
                             .ToArray();
                         // 選択中のファイル名リスト
-                        var FNameFilePath = selectedIndices
+                        var fileNames = selectedIndices
                             .Select(i => ListBox1.Items[i])
                             .OfType<string>()
                             .Where(s => !string.IsNullOrWhiteSpace(s))
                             .ToArray();
 
-                        if(draggedFilePaths.Length != 0 || FNameFilePath.Length != 0)
+                        if(draggedFilePaths.Length != 0 || fileNames.Length != 0)
                         {
                             wasDraggingToExplorer = true;
-                            DataObject obj = new DataObject();
+                            DataObject dataObject = new DataObject();
                             if(draggedFilePaths.Length > 0)
-                                obj.SetData(DataFormats.FileDrop, draggedFilePaths);        // Explorer対応
-                            if(FNameFilePath.Length > 0)
-                                obj.SetData(DataFormats.Text, string.Join(Environment.NewLine, FNameFilePath)); // ListBox_PlayList対応
+                                dataObject.SetData(DataFormats.FileDrop, draggedFilePaths);        // Explorer対応
+                            if(fileNames.Length > 0)
+                                dataObject.SetData(DataFormats.Text, string.Join(Environment.NewLine, fileNames)); // ListBox_PlayList対応
                             // dropSource is set to 2 in ListBox1_MouseDown and back to 10 in
                             // ListBox1_MouseUp. Drags started from this list therefore carry
                             // Mob.Ddn = 2, which is the value ListBox1_DragEnter and
                             // ListBox1_DragDrop look for.
-                            obj.SetData("Mob.Ddn", fm.dropSource);                                  // Ddn判別
+                            dataObject.SetData("Mob.Ddn", fm.dropSource);                                  // Ddn判別
                             // Mob.SourcePaths and the Text list are both built from
                             // selectedIndices in the same order. ListBox1_DragDrop pairs them by
                             // position, so both must keep coming from the same sequence.
                             if(draggedFilePaths.Length > 0)
-                                obj.SetData("Mob.SourcePaths", draggedFilePaths);           //# ドラッグ中ファイル（Form2内部移動時に利用）
+                                dataObject.SetData("Mob.SourcePaths", draggedFilePaths);           //# ドラッグ中ファイル（Form2内部移動時に利用）
                             // DoDragDrop blocks until the drop ends. A result of None, which
                             // includes a drag cancelled with the right button in
                             // ListBox1_QueryContinueDrag, discards the drag state and the mirrored
                             // selection.
                             // Started from ListBox1 itself: Mono ends the drag-select of the control
                             // that starts the drag.
-                            if(ListBox1.DoDragDrop(obj, DragDropEffects.Move) == DragDropEffects.None)
+                            if(ListBox1.DoDragDrop(dataObject, DragDropEffects.Move) == DragDropEffects.None)
                             {
                                 draggedFilePaths = null; // 念のためクリア
                                 selectedIndices.Clear();
@@ -1660,10 +1660,10 @@ namespace Mob
         private void TextBox1_KeyDown(object sender, KeyEventArgs e)
         {
             OnKeyDown(e);
-            if(this.Owner is Form1 fmk)
+            if(this.Owner is Form1 fm)
             {
                 // まず共通のショートカット処理（F6 / F8）を呼ぶ
-                bool handled = fmk.HandleDelegatedKey(e.KeyData);
+                bool handled = fm.HandleDelegatedKey(e.KeyData);
 
                 // 共通処理が処理したら e.Handled にしてここで終了
                 if(handled)
@@ -2044,30 +2044,30 @@ namespace Mob
                 Settings.Default.Save();
             }
 
-            string DPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "music"); // 目的地のディレクトリ
+            string musicFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "music"); // 目的地のディレクトリ
 
             ListBox1.ClearSelected();
 
             var allowedExtensions = new[] { ".wav", ".mp3", ".m4a", ".aac" };
 
-            foreach(string SfileName in dialog.FileNames)
+            foreach(string selectedFile in dialog.FileNames)
             {
                 try
                 {
-                    string name = Path.GetFileName(SfileName);
+                    string name = Path.GetFileName(selectedFile);
                     string ext = Path.GetExtension(name).ToLower();
                     // A name typed into the dialog can bypass the filter, so the extension is
                     // checked again here.
                     if(!allowedExtensions.Contains(ext))
                         continue;
 
-                    string filePath = SfileName;
+                    string filePath = selectedFile;
 
                     // 正規化（Mac ユーザー対応）
                     if(!name.IsNormalized())
                     {
                         string normalized = name.Normalize();
-                        string? directory = Path.GetDirectoryName(SfileName);
+                        string? directory = Path.GetDirectoryName(selectedFile);
                         if(string.IsNullOrEmpty(directory))
                         {
                             MessageBox.Show("ファイルのディレクトリが取得できませんでした。", "エラー", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -2077,22 +2077,22 @@ namespace Mob
                         string newPath = Path.Combine(directory, normalized);
                         // Renames the user's source file in place to its NFC form before copying
                         // it.
-                        File.Move(SfileName, newPath);
+                        File.Move(selectedFile, newPath);
                         name = normalized;
                         filePath = newPath;
                     }
 
-                    string destName = Path.Combine(DPath, name);
+                    string destPath = Path.Combine(musicFolder, name);
                     // Looked up before copying. When the name is already listed, the existing row
                     // is selected instead of a duplicate being added.
                     var index = ListBox1.Items.Cast<string>().ToList().IndexOf(name);
 
-                    if(File.Exists(destName)) // ファイルが存在するか
+                    if(File.Exists(destPath)) // ファイルが存在するか
                     {
                         var result = MessageBox.Show(name + " は既に存在します。\n上書きしますか？", "確認", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                         if(result == DialogResult.Yes)
                         {
-                            File.Copy(filePath, destName, overwrite: true);
+                            File.Copy(filePath, destPath, overwrite: true);
                             if(index >= 0)
                                 ListBox1.SetSelected(index, true);
                         }
@@ -2104,7 +2104,7 @@ namespace Mob
                     }
                     else
                     {
-                        File.Copy(filePath, destName, overwrite: true);
+                        File.Copy(filePath, destPath, overwrite: true);
                         ListBox1.Items.Add(name);
                         allTrackNames = allTrackNames.Append(name).ToArray();
                         ListBox1.SetSelected(ListBox1.Items.Count - 1, true);
