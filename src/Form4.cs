@@ -635,16 +635,16 @@ namespace Mob
             if (count <= 1) return;
 
             // 上キー押下で-1 or 初期状態だったら最後の要素に
-            int next = (currentIndex <= 0) ? count - 1 : currentIndex - 1;
+            int prevIndex = (currentIndex <= 0) ? count - 1 : currentIndex - 1;
 
-            // next wraps: with 5 rows, Up from row 0 or from no selection gives row 4.
+            // prevIndex wraps: with 5 rows, Up from row 0 or from no selection gives row 4.
             ListBox1.ClearSelected();
-            ListBox1.SetSelected(next, true);
-            ListBox1.SelectedIndex = next;
+            ListBox1.SetSelected(prevIndex, true);
+            ListBox1.SelectedIndex = prevIndex;
 
             // 範囲選択
-            selectionAnchor = next;
-            selectionCurrent = next;
+            selectionAnchor = prevIndex;
+            selectionCurrent = prevIndex;
         }
 
         //Shift+下カーソル
