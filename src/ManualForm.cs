@@ -1,4 +1,3 @@
-using Mob;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
