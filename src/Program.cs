@@ -116,9 +116,7 @@ namespace Mob
         /// </summary>
         private static void LogException(string name, string mode, Exception ex)
         {
-            string err = "Message: " + ex.Message + " | StackTrace: " + ex.StackTrace;
-
-            Error(name, mode, err);
+            Error(name, mode, "Message: " + ex.Message + " | StackTrace: " + ex.StackTrace);
         }
 
         /// <summary>
