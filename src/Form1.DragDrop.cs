@@ -17,7 +17,7 @@ namespace Mob
         {
             #region
             // Handles a drop on the playlist. dropSource chooses the branch: 0 for a move inside
-            // this list, 2 for names from fs, 3 for items from fs2. With 1 the method returns
+            // this list, 2 for names from selectForm, 3 for items from editForm. With 1 the method returns
             // before PrepareNextTrack.
             if (dropSource == 1) //ドロップイベント：１＝ドラッグは自分のリストの中
             {
@@ -450,7 +450,7 @@ namespace Mob
 
                     string[] rejectedFiles = Array.Empty<string>();
 
-                    int selectedIndex3 = fs.ListBox1.SelectedIndex;
+                    int selectedIndex3 = selectForm.ListBox1.SelectedIndex;
                     string[] movedFiles = Array.Empty<string>();
 
                     List<string> validFiles = new List<string>();
@@ -586,30 +586,30 @@ namespace Mob
 
                     // Under Mono, Form2's own drag-select has grown its selection to the row level
                     // with the pointer; the rows dragged, all it should hold, leave below.
-                    fs.ListBox1.ClearSelected();
-                    // Every dropped name leaves fs.ListBox1, rejected ones included.
+                    selectForm.ListBox1.ClearSelected();
+                    // Every dropped name leaves selectForm.ListBox1, rejected ones included.
                     foreach (string file in droppedFiles)
                     {
-                        int tgt = fs.ListBox1.Items.IndexOf(file);
+                        int tgt = selectForm.ListBox1.Items.IndexOf(file);
                         if (tgt >= 0)
                         {
-                            fs.ListBox1.Items.RemoveAt(tgt);
+                            selectForm.ListBox1.Items.RemoveAt(tgt);
                         }
                     }
 
                     // Rejected names go back at the top. The reverse loop keeps their order.
                     for (int i = (rejectedFiles.Length - 1); i >= 0; i--)
                     {
-                        fs.ListBox1.Items.Insert(0, rejectedFiles[i]);
+                        selectForm.ListBox1.Items.Insert(0, rejectedFiles[i]);
                     }
 
-                    if (fs.ListBox1.Items.Count == 0)
+                    if (selectForm.ListBox1.Items.Count == 0)
                     {
-                        fs.AddOToolStripMenuItem.Enabled = false;
+                        selectForm.AddOToolStripMenuItem.Enabled = false;
                     }
 
                     // With nothing selected, SelectedIndex is -1, so the label starts at 0.
-                    fs.Label_All.Text = $"{fs.ListBox1.SelectedIndex + 1} / {fs.ListBox1.Items.Count}";
+                    selectForm.Label_All.Text = $"{selectForm.ListBox1.SelectedIndex + 1} / {selectForm.ListBox1.Items.Count}";
 
                     Label_Cnt.Text = ListBox_PlayList.Items.Count.ToString();
                     dropSource = 0;
@@ -665,7 +665,7 @@ namespace Mob
                         UpdateVolumeMeter(0f);
                         Hakei_Hyoji();
                     }
-                    fs.ResetSelectionAfterDrop();
+                    selectForm.ResetSelectionAfterDrop();
                     selectedIndices.Clear();
 
                     ////選択解除してPlayIndexとNextIndexを追加分含めて選択
@@ -746,7 +746,7 @@ namespace Mob
                 }
                 catch (Exception ex)
                 {
-                    Error(fs.ListBox1.Text, "Select Drop", ex.Message);
+                    Error(selectForm.ListBox1.Text, "Select Drop", ex.Message);
                     MessageBox.Show(ex.Message);
                     ListBox_PlayList.Focus();
                 }
@@ -756,8 +756,8 @@ namespace Mob
             else if (dropSource == 3) //音源編集
             {
 
-                // Items are taken only while fs2 is shown.
-                if (!fs2.Visible)
+                // Items are taken only while editForm is shown.
+                if (!editForm.Visible)
                 {
                     return;
                 }
@@ -776,13 +776,13 @@ namespace Mob
 
                 try
                 {
-                    if (fs2.ListBox3.Items.Count == 0)
+                    if (editForm.ListBox3.Items.Count == 0)
                     {
                         return;
                     }
 
-                    fs2.RestoreDraggedSelection3();
-                    foreach (object item in fs2.ListBox3.SelectedItems)
+                    editForm.RestoreDraggedSelection3();
+                    foreach (object item in editForm.ListBox3.SelectedItems)
                     {
                         string str = item as string;
                         // Only non-blank string items are taken.
@@ -799,7 +799,7 @@ namespace Mob
 
                     // This is read before the removals so a nearby row can be reselected
                     // afterwards.
-                    int oldSelectedIndex3 = fs2.ListBox3.SelectedIndex;
+                    int oldSelectedIndex3 = editForm.ListBox3.SelectedIndex;
 
                     // Drawing is suspended while items are added. The early returns above come
                     // before BeginUpdate.
@@ -865,50 +865,50 @@ namespace Mob
                     ListBox_PlayList.EndUpdate();
                     // Removing from the highest index down keeps the remaining targets valid.
                     // Example: for 2 and 5, row 5 is removed first.
-                    List<int> removeTargets = fs2.ListBox3.SelectedIndices.Cast<int>().ToList();
+                    List<int> removeTargets = editForm.ListBox3.SelectedIndices.Cast<int>().ToList();
                     removeTargets.Sort();
                     removeTargets.Reverse();
 
-                    fs2.ListBox3.BeginUpdate();
+                    editForm.ListBox3.BeginUpdate();
                     foreach (int selIdx in removeTargets)
                     {
-                        fs2.ListBox3.Items.RemoveAt(selIdx);
+                        editForm.ListBox3.Items.RemoveAt(selIdx);
                     }
 
-                    fs2.ListBox3.ClearSelected();
+                    editForm.ListBox3.ClearSelected();
 
-                    if (fs2.ListBox3.Items.Count > 0)
+                    if (editForm.ListBox3.Items.Count > 0)
                     {
                         // This reselects the row above the old selection, or row 0. Example: 3
                         // gives 2, and 1 or 0 gives 0.
                         int reselectIndex = oldSelectedIndex3 > 1 ? oldSelectedIndex3 - 1 : 0;
-                        fs2.ListBox3.SetSelected(reselectIndex, true);
+                        editForm.ListBox3.SetSelected(reselectIndex, true);
                     }
-                    fs2.selectedIndices3.Clear();
-                    foreach (int idx in fs2.ListBox3.SelectedIndices)
+                    editForm.selectedIndices3.Clear();
+                    foreach (int idx in editForm.ListBox3.SelectedIndices)
                     {
-                        fs2.selectedIndices3.Add(idx);
+                        editForm.selectedIndices3.Add(idx);
                     }
 
-                    if (fs2.selectedIndices3.Count > 0)
+                    if (editForm.selectedIndices3.Count > 0)
                     {
                         // The anchor goes on the last selected index.
-                        fs2.anchorIndex3 = fs2.selectedIndices3[^1];
-                        fs2.selectionCurrent3 = fs2.anchorIndex3;
+                        editForm.anchorIndex3 = editForm.selectedIndices3[^1];
+                        editForm.selectionCurrent3 = editForm.anchorIndex3;
                     }
                     else
                     {
-                        fs2.anchorIndex3 = -1;
-                        fs2.selectionCurrent3 = -1;
+                        editForm.anchorIndex3 = -1;
+                        editForm.selectionCurrent3 = -1;
                     }
-                    fs2.ListBox3.EndUpdate();
+                    editForm.ListBox3.EndUpdate();
 
                     isChangeList = true;
 
                 }
                 catch (Exception ex)
                 {
-                    Error(fs2.ListBox3.Text, "Edit Drop", ex.Message);
+                    Error(editForm.ListBox3.Text, "Edit Drop", ex.Message);
                     MessageBox.Show(ex.Message);
                 }
 

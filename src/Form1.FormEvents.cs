@@ -247,17 +247,17 @@ namespace Mob
         }
 
         // The Select window's list, for Form3's Explorer drop.
-        public ListBox listBox1 => fs.ListBox1;
+        public ListBox listBox1 => selectForm.ListBox1;
 
         // Lists a song dropped into music/ in the Select window. A closed window rescans music/
         // when it is opened again.
         public void ls_add(string songName)
         {
-            if (fs == null || fs.IsDisposed) return;
+            if (selectForm == null || selectForm.IsDisposed) return;
             // Select's search rebuilds its list from allTrackNames, so the song joins it there too.
-            if (!fs.allTrackNames.Contains(songName)) fs.allTrackNames = fs.allTrackNames.Append(songName).ToArray();
-            if (fs.ListBox1.Items.Contains(songName)) return;
-            fs.ListBox1.Items.Add(songName);
+            if (!selectForm.allTrackNames.Contains(songName)) selectForm.allTrackNames = selectForm.allTrackNames.Append(songName).ToArray();
+            if (selectForm.ListBox1.Items.Contains(songName)) return;
+            selectForm.ListBox1.Items.Add(songName);
         }
 
         protected override void Dispose(bool disposing)

@@ -816,9 +816,9 @@ namespace Mob
             if (e.KeyData == Keys.Tab)
             {
                 // Both windows must exist before either gets focus.
-                if (fs == null || fs2 == null) return;
-                bool fs1Visible = fs.Visible;
-                bool fs2Visible = fs2.Visible;
+                if (selectForm == null || editForm == null) return;
+                bool fs1Visible = selectForm.Visible;
+                bool fs2Visible = editForm.Visible;
 
                 // ChangeForm 0 or 2 prefers the first window, while 1 prefers the second. It is
                 // reset to 0 after any Tab.
@@ -826,47 +826,47 @@ namespace Mob
                 {
                     if (fs1Visible)
                     {
-                        fs?.TextBox1?.Focus();
+                        selectForm?.TextBox1?.Focus();
                     }
                     else if (fs2Visible)
                     {
                         // Modes 0 and 1 focus the search box. Mode 2 focuses ListBox2 when it has
                         // items. Mode 3 tries ListBox3, then TextBox_Mserch if ListBox2 has items,
                         // then the search box. Any other value focuses nothing.
-                        switch(fs2.focusMode)
+                        switch(editForm.focusMode)
                         {
                             case 0:
-                                fs2.TextBox_search?.Focus();
+                                editForm.TextBox_search?.Focus();
                                 break;
                             //"常にテキストボックス？"
                             case 1:
-                                fs2.TextBox_search?.Focus();
+                                editForm.TextBox_search?.Focus();
                                 break;
                             //リスト数が増える順でそのListBoxにフォーカス
                             case 2:
                                 // A null ListBox2 makes the lifted comparison false, so it falls
                                 // back to the search box.
-                                if (fs2.ListBox2?.Items.Count > 0)
+                                if (editForm.ListBox2?.Items.Count > 0)
                                 {
-                                    fs2.ListBox2?.Focus();
+                                    editForm.ListBox2?.Focus();
                                 }
                                 else
                                 {
-                                    fs2.TextBox_search?.Focus();
+                                    editForm.TextBox_search?.Focus();
                                 }
                                 break;
                             case 3:
-                                if (fs2.ListBox3?.Items.Count > 0)
+                                if (editForm.ListBox3?.Items.Count > 0)
                                 {
-                                    fs2.ListBox3?.Focus();
+                                    editForm.ListBox3?.Focus();
                                 }
-                                else if (fs2.ListBox2?.Items.Count > 0)
+                                else if (editForm.ListBox2?.Items.Count > 0)
                                 {
-                                    fs2.TextBox_Mserch?.Focus();
+                                    editForm.TextBox_Mserch?.Focus();
                                 }
                                 else
                                 {
-                                    fs2.TextBox_search?.Focus();
+                                    editForm.TextBox_search?.Focus();
                                 }
                                 break;
                         }
@@ -876,45 +876,45 @@ namespace Mob
                 {
                     if (fs2Visible)
                     {
-                        switch (fs2.focusMode)
+                        switch (editForm.focusMode)
                         {
                             case 0:
-                                fs2.TextBox_search?.Focus();
+                                editForm.TextBox_search?.Focus();
                                 break;
                             //"常にテキストボックス？"
                             case 1:
-                                fs2.TextBox_search?.Focus();
+                                editForm.TextBox_search?.Focus();
                                 break;
                             //リスト数が増える順でそのListBoxにフォーカス
                             case 2:
-                                if (fs2.ListBox2?.Items.Count > 0)
+                                if (editForm.ListBox2?.Items.Count > 0)
                                 {
-                                    fs2.ListBox2?.Focus();
+                                    editForm.ListBox2?.Focus();
                                 }
                                 else
                                 {
-                                    fs2.TextBox_search?.Focus();
+                                    editForm.TextBox_search?.Focus();
                                 }
                                 break;
                             case 3:
-                                if (fs2.ListBox3?.Items.Count > 0)
+                                if (editForm.ListBox3?.Items.Count > 0)
                                 {
-                                    fs2.ListBox3?.Focus();
+                                    editForm.ListBox3?.Focus();
                                 }
-                                else if (fs2.ListBox2?.Items.Count > 0)
+                                else if (editForm.ListBox2?.Items.Count > 0)
                                 {
-                                    fs2.TextBox_Mserch?.Focus();
+                                    editForm.TextBox_Mserch?.Focus();
                                 }
                                 else
                                 {
-                                    fs2.TextBox_search?.Focus();
+                                    editForm.TextBox_search?.Focus();
                                 }
                                 break;
                         }
                     }
                     else if (fs1Visible)
                     {
-                        fs.TextBox1?.Focus();
+                        selectForm.TextBox1?.Focus();
                     }
                 }
                 ChangeForm = 0;

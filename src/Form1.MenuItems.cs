@@ -1074,30 +1074,30 @@ public partial class Form1 : Form
     {
         // Keeps a single edit window. It is created again only when none exists yet or the last
         // one was closed and disposed.
-        if (fs2 == null || fs2.IsDisposed)
+        if (editForm == null || editForm.IsDisposed)
         {
             // Form3 が存在しない（初回）か、破棄済みの場合は作り直す
 
-            fs2 = new Form3(this);
+            editForm = new Form3(this);
 
             // 親を設定してデザイナや表示位置を親基準に
-            fs2.Owner = this;
+            editForm.Owner = this;
 
             // タイトル	
 
-            fs2.Text = "Edit";
+            editForm.Text = "Edit";
 
             // 表示
 
-            fs2.Show();
+            editForm.Show();
         }
         else
         {
             // Form3 が存在する場合は表示するだけ
 
-            fs2.Show();
+            editForm.Show();
 
-            fs2.Text = "Edit";
+            editForm.Text = "Edit";
         }
 
     }

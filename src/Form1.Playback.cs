@@ -303,8 +303,8 @@ namespace Mob
                 try
                 {
                     // フォーム破棄（存在する場合）
-                    if (fs?.Visible == true) { fs.Dispose(); }
-                    if (fs2?.Visible == true) { fs2.Dispose(); }
+                    if (selectForm?.Visible == true) { selectForm.Dispose(); }
+                    if (editForm?.Visible == true) { editForm.Dispose(); }
                 }
                 catch (Exception ex) { Error("Close", "フォーム破棄中に例外", ex.Message); }
 
@@ -336,14 +336,14 @@ namespace Mob
 
         public void Open()  //Openメソッド
         {
-            // fs が Null か Dispose 済みなら再生成
-            if (fs == null || fs.IsDisposed) { fs = new Form2 { Owner = this }; fs.Show(); }
-            else { fs.Show(); } // 既存インスタンスを表示して前面へ
+            // selectForm が Null か Dispose 済みなら再生成
+            if (selectForm == null || selectForm.IsDisposed) { selectForm = new Form2 { Owner = this }; selectForm.Show(); }
+            else { selectForm.Show(); } // 既存インスタンスを表示して前面へ
 
-            fs.Text = "Select";
+            selectForm.Text = "Select";
             // Both numbers come from ListBox1. Example: 12 rows shows 12 / 12.
-            fs.Label_All.Text = fs.ListBox1.Items.Count.ToString() + " / " + fs.ListBox1.Items.Count.ToString();
-            fs.TextBox1.Focus();
+            selectForm.Label_All.Text = selectForm.ListBox1.Items.Count.ToString() + " / " + selectForm.ListBox1.Items.Count.ToString();
+            selectForm.TextBox1.Focus();
         }
 
         private void Button_Play_Click(object sender, EventArgs e) //Playボタン

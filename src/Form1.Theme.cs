@@ -6,9 +6,9 @@ namespace Mob
     public partial class Form1 : Form
     {
                 /// <summary>
-                /// Applies the theme in colorThemeMode to this window, the helper windows fs and
-                /// fs2, and the waveform. Values 0 to 4 each select a theme, and each branch
-                /// returns when done, so only one branch runs. fs and fs2 are dereferenced without
+                /// Applies the theme in colorThemeMode to this window, the helper windows selectForm and
+                /// editForm, and the waveform. Values 0 to 4 each select a theme, and each branch
+                /// returns when done, so only one branch runs. selectForm and editForm are dereferenced without
                 /// a check, so both must exist before any theme from 0 to 4 is applied. A null
                 /// waveformPanel only skips the waveform step. Any value outside 0 to 4 changes the
                 /// waveform colour and nothing else.
@@ -141,8 +141,8 @@ namespace Mob
                         Button_FadeIn.FlatStyle = FlatStyle.Standard;
                         Button_FadeOut.ForeColor = Color.FromArgb(64, 64, 64);
                         Button_FadeOut.FlatStyle = FlatStyle.Standard;
-                        // In theme 0 this box uses ControlLightLight, while the text boxes in fs
-                        // and fs2 use Window.
+                        // In theme 0 this box uses ControlLightLight, while the text boxes in selectForm
+                        // and editForm use Window.
                         TextBox_Fo.BackColor = SystemColors.ControlLightLight;
                         TextBox_Fo.ForeColor = SystemColors.WindowText;
                         TextBox_Fo.BorderStyle = BorderStyle.Fixed3D;
@@ -170,54 +170,54 @@ namespace Mob
                             Label_Vol.ForeColor = Color.Green;
                         }
 
-                        // The file window fs is themed along with the main window. It has its own
+                        // The file window selectForm is themed along with the main window. It has its own
                         // menu item, path label, text box, list box, open button and status label.
-                        fs.BackColor = SystemColors.Control;
-                        fs.MenuStrip1.BackColor = SystemColors.Control;
-                        fs.EditEToolStripMenuItem.BackColor = SystemColors.Control;
-                        fs.EditEToolStripMenuItem.ForeColor = SystemColors.ControlText;
-                        fs.Label_Path.ForeColor = SystemColors.ControlText;                    ;
-                        fs.TextBox1.BackColor = SystemColors.Window;
-                        fs.TextBox1.ForeColor = SystemColors.WindowText;
-                        fs.TextBox1.BorderStyle = BorderStyle.Fixed3D;
-                        fs.ListBox1.BackColor = SystemColors.Window;
-                        fs.ListBox1.ForeColor = SystemColors.WindowText;
-                        fs.ListBox1.BorderStyle = BorderStyle.FixedSingle;
-                        fs.Button_Open.ForeColor = Color.FromArgb(64, 64, 64);
-                        fs.Button_Open.FlatStyle = FlatStyle.Standard;
-                        fs.Label_Status.ForeColor = Color.FromArgb(64, 64, 64);
+                        selectForm.BackColor = SystemColors.Control;
+                        selectForm.MenuStrip1.BackColor = SystemColors.Control;
+                        selectForm.EditEToolStripMenuItem.BackColor = SystemColors.Control;
+                        selectForm.EditEToolStripMenuItem.ForeColor = SystemColors.ControlText;
+                        selectForm.Label_Path.ForeColor = SystemColors.ControlText;                    ;
+                        selectForm.TextBox1.BackColor = SystemColors.Window;
+                        selectForm.TextBox1.ForeColor = SystemColors.WindowText;
+                        selectForm.TextBox1.BorderStyle = BorderStyle.Fixed3D;
+                        selectForm.ListBox1.BackColor = SystemColors.Window;
+                        selectForm.ListBox1.ForeColor = SystemColors.WindowText;
+                        selectForm.ListBox1.BorderStyle = BorderStyle.FixedSingle;
+                        selectForm.Button_Open.ForeColor = Color.FromArgb(64, 64, 64);
+                        selectForm.Button_Open.FlatStyle = FlatStyle.Standard;
+                        selectForm.Label_Status.ForeColor = Color.FromArgb(64, 64, 64);
 
 
-                        // fs2 is themed the same way. Its three list boxes and two search boxes
+                        // editForm is themed the same way. Its three list boxes and two search boxes
                         // follow the same colours as the main window's playlist and text box in
                         // the current theme.
-                        fs2.BackColor = SystemColors.Control;
-                        fs2.MenuStrip1.BackColor = SystemColors.Control;
-                        fs2.FileFToolStripMenuItem.BackColor = SystemColors.Control;
-                        fs2.FileFToolStripMenuItem.ForeColor = SystemColors.ControlText;
-                        fs2.ListBox1.BackColor = SystemColors.Window;
-                        fs2.ListBox1.ForeColor = SystemColors.WindowText;
-                        fs2.ListBox1.BorderStyle = BorderStyle.FixedSingle;
-                        fs2.ListBox2.BackColor = SystemColors.Window;
-                        fs2.ListBox2.ForeColor = SystemColors.WindowText;
-                        fs2.ListBox2.BorderStyle = BorderStyle.FixedSingle;
-                        fs2.ListBox3.BackColor = SystemColors.Window;
-                        fs2.ListBox3.ForeColor = SystemColors.WindowText;
-                        fs2.ListBox3.BorderStyle = BorderStyle.FixedSingle;
-                        fs2.TextBox_search.BackColor = SystemColors.Window;
-                        fs2.TextBox_search.ForeColor = SystemColors.WindowText;
-                        fs2.TextBox_search.BorderStyle = BorderStyle.Fixed3D;
-                        fs2.TextBox_Mserch.BackColor = SystemColors.Window;
-                        fs2.TextBox_Mserch.ForeColor = SystemColors.WindowText;
-                        fs2.TextBox_Mserch.BorderStyle = BorderStyle.Fixed3D;
-                        fs2.Button_Right.ForeColor = Color.FromArgb(64, 64, 64);
-                        fs2.Button_Right.FlatStyle = FlatStyle.Standard;
-                        fs2.Button_Open.ForeColor = Color.FromArgb(64, 64, 64);
-                        fs2.Button_Open.FlatStyle = FlatStyle.Standard;
+                        editForm.BackColor = SystemColors.Control;
+                        editForm.MenuStrip1.BackColor = SystemColors.Control;
+                        editForm.FileFToolStripMenuItem.BackColor = SystemColors.Control;
+                        editForm.FileFToolStripMenuItem.ForeColor = SystemColors.ControlText;
+                        editForm.ListBox1.BackColor = SystemColors.Window;
+                        editForm.ListBox1.ForeColor = SystemColors.WindowText;
+                        editForm.ListBox1.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.ListBox2.BackColor = SystemColors.Window;
+                        editForm.ListBox2.ForeColor = SystemColors.WindowText;
+                        editForm.ListBox2.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.ListBox3.BackColor = SystemColors.Window;
+                        editForm.ListBox3.ForeColor = SystemColors.WindowText;
+                        editForm.ListBox3.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.TextBox_search.BackColor = SystemColors.Window;
+                        editForm.TextBox_search.ForeColor = SystemColors.WindowText;
+                        editForm.TextBox_search.BorderStyle = BorderStyle.Fixed3D;
+                        editForm.TextBox_Mserch.BackColor = SystemColors.Window;
+                        editForm.TextBox_Mserch.ForeColor = SystemColors.WindowText;
+                        editForm.TextBox_Mserch.BorderStyle = BorderStyle.Fixed3D;
+                        editForm.Button_Right.ForeColor = Color.FromArgb(64, 64, 64);
+                        editForm.Button_Right.FlatStyle = FlatStyle.Standard;
+                        editForm.Button_Open.ForeColor = Color.FromArgb(64, 64, 64);
+                        editForm.Button_Open.FlatStyle = FlatStyle.Standard;
                         // These two radio buttons are blue on the light theme and aqua on every
                         // dark theme.
-                        fs2.RadioButton_Resume.ForeColor = Color.Blue;
-                        fs2.RadioButton_Clear.ForeColor = Color.Blue;
+                        editForm.RadioButton_Resume.ForeColor = Color.Blue;
+                        editForm.RadioButton_Clear.ForeColor = Color.Blue;
                                     this.BackColor = SystemColors.Control;
                         return;
                     }
@@ -335,7 +335,7 @@ namespace Mob
                         TrackBar_Time.BackColor = Color.Black;
                         // In every dark theme the playlist uses a fixed dark navy, RGB (0, 0, 64),
                         // a quarter-strength blue, whatever the window colour is. The list boxes
-                        // in fs and fs2 use the same value.
+                        // in selectForm and editForm use the same value.
                         ListBox_PlayList.BackColor = Color.FromArgb(0, 0, 64);
                         ListBox_PlayList.ForeColor = Color.White;
                         ListBox_PlayList.BorderStyle = BorderStyle.FixedSingle;
@@ -355,49 +355,49 @@ namespace Mob
                             Label_Vol.ForeColor = Color.SpringGreen;
                         }
 
-                        fs.BackColor = Color.Black;
-                        fs.MenuStrip1.BackColor = Color.Black;
-                        fs.EditEToolStripMenuItem.BackColor = Color.Black;
-                        fs.EditEToolStripMenuItem.ForeColor = Color.White;
-                        fs.Label_Path.ForeColor = Color.White;
-                        fs.TextBox1.BackColor = Color.Black;
-                        fs.TextBox1.ForeColor = Color.White;
-                        fs.TextBox1.BorderStyle = BorderStyle.FixedSingle;
-                        fs.ListBox1.BackColor = Color.FromArgb(0, 0, 64);
-                        fs.ListBox1.ForeColor = Color.White;
-                        fs.ListBox1.BorderStyle = BorderStyle.FixedSingle;
-                        fs.Button_Open.ForeColor = Color.White;
+                        selectForm.BackColor = Color.Black;
+                        selectForm.MenuStrip1.BackColor = Color.Black;
+                        selectForm.EditEToolStripMenuItem.BackColor = Color.Black;
+                        selectForm.EditEToolStripMenuItem.ForeColor = Color.White;
+                        selectForm.Label_Path.ForeColor = Color.White;
+                        selectForm.TextBox1.BackColor = Color.Black;
+                        selectForm.TextBox1.ForeColor = Color.White;
+                        selectForm.TextBox1.BorderStyle = BorderStyle.FixedSingle;
+                        selectForm.ListBox1.BackColor = Color.FromArgb(0, 0, 64);
+                        selectForm.ListBox1.ForeColor = Color.White;
+                        selectForm.ListBox1.BorderStyle = BorderStyle.FixedSingle;
+                        selectForm.Button_Open.ForeColor = Color.White;
                         // On the helper windows the open and move buttons use Popup, while the
                         // main window's buttons use Flat.
-                        fs.Button_Open.FlatStyle = FlatStyle.Popup;
-                        fs.Label_Status.ForeColor = Color.White;
+                        selectForm.Button_Open.FlatStyle = FlatStyle.Popup;
+                        selectForm.Label_Status.ForeColor = Color.White;
 
 
-                        fs2.BackColor = Color.Black;
-                        fs2.MenuStrip1.BackColor = Color.Black;
-                        fs2.FileFToolStripMenuItem.BackColor = Color.Black;
-                        fs2.FileFToolStripMenuItem.ForeColor = Color.White;
-                        fs2.ListBox1.BackColor = Color.FromArgb(0, 0, 64);
-                        fs2.ListBox1.ForeColor = Color.White;
-                        fs2.ListBox1.BorderStyle = BorderStyle.FixedSingle;
-                        fs2.ListBox2.BackColor = Color.FromArgb(0, 0, 64);
-                        fs2.ListBox2.ForeColor = Color.White;
-                        fs2.ListBox2.BorderStyle = BorderStyle.FixedSingle;
-                        fs2.ListBox3.BackColor = Color.FromArgb(0, 0, 64);
-                        fs2.ListBox3.ForeColor = Color.White;
-                        fs2.ListBox3.BorderStyle = BorderStyle.FixedSingle;
-                        fs2.TextBox_search.BackColor = Color.Black;
-                        fs2.TextBox_search.ForeColor = Color.White;
-                        fs2.TextBox_search.BorderStyle = BorderStyle.FixedSingle;
-                        fs2.TextBox_Mserch.BackColor = Color.Black;
-                        fs2.TextBox_Mserch.ForeColor = Color.White;
-                        fs2.TextBox_Mserch.BorderStyle = BorderStyle.FixedSingle;
-                        fs2.Button_Right.ForeColor = Color.White;
-                        fs2.Button_Right.FlatStyle = FlatStyle.Popup;
-                        fs2.Button_Open.ForeColor = Color.White;
-                        fs2.Button_Open.FlatStyle = FlatStyle.Popup;
-                        fs2.RadioButton_Resume.ForeColor = Color.Aqua;
-                        fs2.RadioButton_Clear.ForeColor = Color.Aqua;
+                        editForm.BackColor = Color.Black;
+                        editForm.MenuStrip1.BackColor = Color.Black;
+                        editForm.FileFToolStripMenuItem.BackColor = Color.Black;
+                        editForm.FileFToolStripMenuItem.ForeColor = Color.White;
+                        editForm.ListBox1.BackColor = Color.FromArgb(0, 0, 64);
+                        editForm.ListBox1.ForeColor = Color.White;
+                        editForm.ListBox1.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.ListBox2.BackColor = Color.FromArgb(0, 0, 64);
+                        editForm.ListBox2.ForeColor = Color.White;
+                        editForm.ListBox2.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.ListBox3.BackColor = Color.FromArgb(0, 0, 64);
+                        editForm.ListBox3.ForeColor = Color.White;
+                        editForm.ListBox3.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.TextBox_search.BackColor = Color.Black;
+                        editForm.TextBox_search.ForeColor = Color.White;
+                        editForm.TextBox_search.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.TextBox_Mserch.BackColor = Color.Black;
+                        editForm.TextBox_Mserch.ForeColor = Color.White;
+                        editForm.TextBox_Mserch.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.Button_Right.ForeColor = Color.White;
+                        editForm.Button_Right.FlatStyle = FlatStyle.Popup;
+                        editForm.Button_Open.ForeColor = Color.White;
+                        editForm.Button_Open.FlatStyle = FlatStyle.Popup;
+                        editForm.RadioButton_Resume.ForeColor = Color.Aqua;
+                        editForm.RadioButton_Clear.ForeColor = Color.Aqua;
                         return;
                     }
 
@@ -521,47 +521,47 @@ namespace Mob
                             Label_Vol.ForeColor = Color.SpringGreen;
                         }
 
-                        fs.BackColor = Color.SaddleBrown;
-                        fs.MenuStrip1.BackColor = Color.SaddleBrown;
-                        fs.EditEToolStripMenuItem.BackColor = Color.SaddleBrown;
-                        fs.EditEToolStripMenuItem.ForeColor = Color.White;
-                        fs.Label_Path.ForeColor = Color.White;
-                        fs.TextBox1.BackColor = Color.SaddleBrown;
-                        fs.TextBox1.ForeColor = Color.White;
-                        fs.TextBox1.BorderStyle = BorderStyle.FixedSingle;
-                        fs.ListBox1.BackColor = Color.FromArgb(0, 0, 64);
-                        fs.ListBox1.ForeColor = Color.White;
-                        fs.ListBox1.BorderStyle = BorderStyle.FixedSingle;
-                        fs.Button_Open.ForeColor = Color.White;
-                        fs.Button_Open.FlatStyle = FlatStyle.Popup;
-                        fs.Label_Status.ForeColor = Color.White;
+                        selectForm.BackColor = Color.SaddleBrown;
+                        selectForm.MenuStrip1.BackColor = Color.SaddleBrown;
+                        selectForm.EditEToolStripMenuItem.BackColor = Color.SaddleBrown;
+                        selectForm.EditEToolStripMenuItem.ForeColor = Color.White;
+                        selectForm.Label_Path.ForeColor = Color.White;
+                        selectForm.TextBox1.BackColor = Color.SaddleBrown;
+                        selectForm.TextBox1.ForeColor = Color.White;
+                        selectForm.TextBox1.BorderStyle = BorderStyle.FixedSingle;
+                        selectForm.ListBox1.BackColor = Color.FromArgb(0, 0, 64);
+                        selectForm.ListBox1.ForeColor = Color.White;
+                        selectForm.ListBox1.BorderStyle = BorderStyle.FixedSingle;
+                        selectForm.Button_Open.ForeColor = Color.White;
+                        selectForm.Button_Open.FlatStyle = FlatStyle.Popup;
+                        selectForm.Label_Status.ForeColor = Color.White;
 
 
-                        fs2.BackColor = Color.SaddleBrown;
-                        fs2.MenuStrip1.BackColor = Color.SaddleBrown;
-                        fs2.FileFToolStripMenuItem.BackColor = Color.SaddleBrown;
-                        fs2.FileFToolStripMenuItem.ForeColor = Color.White;
-                        fs2.ListBox1.BackColor = Color.FromArgb(0, 0, 64);
-                        fs2.ListBox1.ForeColor = Color.White;
-                        fs2.ListBox1.BorderStyle = BorderStyle.FixedSingle;
-                        fs2.ListBox2.BackColor = Color.FromArgb(0, 0, 64);
-                        fs2.ListBox2.ForeColor = Color.White;
-                        fs2.ListBox2.BorderStyle = BorderStyle.FixedSingle;
-                        fs2.ListBox3.BackColor = Color.FromArgb(0, 0, 64);
-                        fs2.ListBox3.ForeColor = Color.White;
-                        fs2.ListBox3.BorderStyle = BorderStyle.FixedSingle;
-                        fs2.TextBox_search.BackColor = Color.SaddleBrown;
-                        fs2.TextBox_search.ForeColor = Color.White;
-                        fs2.TextBox_search.BorderStyle = BorderStyle.FixedSingle;
-                        fs2.TextBox_Mserch.BackColor = Color.SaddleBrown;
-                        fs2.TextBox_Mserch.ForeColor = Color.White;
-                        fs2.TextBox_Mserch.BorderStyle = BorderStyle.FixedSingle;
-                        fs2.Button_Right.ForeColor = Color.White;
-                        fs2.Button_Right.FlatStyle = FlatStyle.Popup;
-                        fs2.Button_Open.ForeColor = Color.White;
-                        fs2.Button_Open.FlatStyle = FlatStyle.Popup;
-                        fs2.RadioButton_Resume.ForeColor = Color.Aqua;
-                        fs2.RadioButton_Clear.ForeColor = Color.Aqua;
+                        editForm.BackColor = Color.SaddleBrown;
+                        editForm.MenuStrip1.BackColor = Color.SaddleBrown;
+                        editForm.FileFToolStripMenuItem.BackColor = Color.SaddleBrown;
+                        editForm.FileFToolStripMenuItem.ForeColor = Color.White;
+                        editForm.ListBox1.BackColor = Color.FromArgb(0, 0, 64);
+                        editForm.ListBox1.ForeColor = Color.White;
+                        editForm.ListBox1.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.ListBox2.BackColor = Color.FromArgb(0, 0, 64);
+                        editForm.ListBox2.ForeColor = Color.White;
+                        editForm.ListBox2.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.ListBox3.BackColor = Color.FromArgb(0, 0, 64);
+                        editForm.ListBox3.ForeColor = Color.White;
+                        editForm.ListBox3.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.TextBox_search.BackColor = Color.SaddleBrown;
+                        editForm.TextBox_search.ForeColor = Color.White;
+                        editForm.TextBox_search.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.TextBox_Mserch.BackColor = Color.SaddleBrown;
+                        editForm.TextBox_Mserch.ForeColor = Color.White;
+                        editForm.TextBox_Mserch.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.Button_Right.ForeColor = Color.White;
+                        editForm.Button_Right.FlatStyle = FlatStyle.Popup;
+                        editForm.Button_Open.ForeColor = Color.White;
+                        editForm.Button_Open.FlatStyle = FlatStyle.Popup;
+                        editForm.RadioButton_Resume.ForeColor = Color.Aqua;
+                        editForm.RadioButton_Clear.ForeColor = Color.Aqua;
                         return;
                     }
 
@@ -689,47 +689,47 @@ namespace Mob
                             Label_Vol.ForeColor = Color.SpringGreen;
                         }
 
-                        fs.BackColor = Color.MidnightBlue;
-                        fs.MenuStrip1.BackColor = Color.MidnightBlue;
-                        fs.EditEToolStripMenuItem.BackColor = Color.MidnightBlue;
-                        fs.EditEToolStripMenuItem.ForeColor = Color.White;
-                        fs.Label_Path.ForeColor = Color.White;
-                        fs.TextBox1.BackColor = Color.MidnightBlue;
-                        fs.TextBox1.ForeColor = Color.White;
-                        fs.TextBox1.BorderStyle = BorderStyle.FixedSingle;
-                        fs.ListBox1.BackColor = Color.FromArgb(0, 0, 64);
-                        fs.ListBox1.ForeColor = Color.White;
-                        fs.ListBox1.BorderStyle = BorderStyle.FixedSingle;
-                        fs.Button_Open.ForeColor = Color.White;
-                        fs.Button_Open.FlatStyle = FlatStyle.Popup;
-                        fs.Label_Status.ForeColor = Color.White;
+                        selectForm.BackColor = Color.MidnightBlue;
+                        selectForm.MenuStrip1.BackColor = Color.MidnightBlue;
+                        selectForm.EditEToolStripMenuItem.BackColor = Color.MidnightBlue;
+                        selectForm.EditEToolStripMenuItem.ForeColor = Color.White;
+                        selectForm.Label_Path.ForeColor = Color.White;
+                        selectForm.TextBox1.BackColor = Color.MidnightBlue;
+                        selectForm.TextBox1.ForeColor = Color.White;
+                        selectForm.TextBox1.BorderStyle = BorderStyle.FixedSingle;
+                        selectForm.ListBox1.BackColor = Color.FromArgb(0, 0, 64);
+                        selectForm.ListBox1.ForeColor = Color.White;
+                        selectForm.ListBox1.BorderStyle = BorderStyle.FixedSingle;
+                        selectForm.Button_Open.ForeColor = Color.White;
+                        selectForm.Button_Open.FlatStyle = FlatStyle.Popup;
+                        selectForm.Label_Status.ForeColor = Color.White;
 
 
-                        fs2.BackColor = Color.MidnightBlue;
-                        fs2.MenuStrip1.BackColor = Color.MidnightBlue;
-                        fs2.FileFToolStripMenuItem.BackColor = Color.MidnightBlue;
-                        fs2.FileFToolStripMenuItem.ForeColor = Color.White;
-                        fs2.ListBox1.BackColor = Color.FromArgb(0, 0, 64);
-                        fs2.ListBox1.ForeColor = Color.White;
-                        fs2.ListBox1.BorderStyle = BorderStyle.FixedSingle;
-                        fs2.ListBox2.BackColor = Color.FromArgb(0, 0, 64);
-                        fs2.ListBox2.ForeColor = Color.White;
-                        fs2.ListBox2.BorderStyle = BorderStyle.FixedSingle;
-                        fs2.ListBox3.BackColor = Color.FromArgb(0, 0, 64);
-                        fs2.ListBox3.ForeColor = Color.White;
-                        fs2.ListBox3.BorderStyle = BorderStyle.FixedSingle;
-                        fs2.TextBox_search.BackColor = Color.MidnightBlue;
-                        fs2.TextBox_search.ForeColor = Color.White;
-                        fs2.TextBox_search.BorderStyle = BorderStyle.FixedSingle;
-                        fs2.TextBox_Mserch.BackColor = Color.MidnightBlue;
-                        fs2.TextBox_Mserch.ForeColor = Color.White;
-                        fs2.TextBox_Mserch.BorderStyle = BorderStyle.FixedSingle;
-                        fs2.Button_Right.ForeColor = Color.White;
-                        fs2.Button_Right.FlatStyle = FlatStyle.Popup;
-                        fs2.Button_Open.ForeColor = Color.White;
-                        fs2.Button_Open.FlatStyle = FlatStyle.Popup;
-                        fs2.RadioButton_Resume.ForeColor = Color.Aqua;
-                        fs2.RadioButton_Clear.ForeColor = Color.Aqua;
+                        editForm.BackColor = Color.MidnightBlue;
+                        editForm.MenuStrip1.BackColor = Color.MidnightBlue;
+                        editForm.FileFToolStripMenuItem.BackColor = Color.MidnightBlue;
+                        editForm.FileFToolStripMenuItem.ForeColor = Color.White;
+                        editForm.ListBox1.BackColor = Color.FromArgb(0, 0, 64);
+                        editForm.ListBox1.ForeColor = Color.White;
+                        editForm.ListBox1.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.ListBox2.BackColor = Color.FromArgb(0, 0, 64);
+                        editForm.ListBox2.ForeColor = Color.White;
+                        editForm.ListBox2.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.ListBox3.BackColor = Color.FromArgb(0, 0, 64);
+                        editForm.ListBox3.ForeColor = Color.White;
+                        editForm.ListBox3.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.TextBox_search.BackColor = Color.MidnightBlue;
+                        editForm.TextBox_search.ForeColor = Color.White;
+                        editForm.TextBox_search.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.TextBox_Mserch.BackColor = Color.MidnightBlue;
+                        editForm.TextBox_Mserch.ForeColor = Color.White;
+                        editForm.TextBox_Mserch.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.Button_Right.ForeColor = Color.White;
+                        editForm.Button_Right.FlatStyle = FlatStyle.Popup;
+                        editForm.Button_Open.ForeColor = Color.White;
+                        editForm.Button_Open.FlatStyle = FlatStyle.Popup;
+                        editForm.RadioButton_Resume.ForeColor = Color.Aqua;
+                        editForm.RadioButton_Clear.ForeColor = Color.Aqua;
                         return;
                     }
 
@@ -860,55 +860,55 @@ namespace Mob
                             Label_Vol.ForeColor = Color.SpringGreen;
                         }
 
-                        fs.BackColor = Color.DarkSlateGray;
-                        fs.MenuStrip1.BackColor = Color.DarkSlateGray;
-                        fs.EditEToolStripMenuItem.BackColor = Color.DarkSlateGray;
-                        fs.EditEToolStripMenuItem.ForeColor = Color.White;
-                        fs.Label_Path.ForeColor = Color.White;
-                        fs.TextBox1.BackColor = Color.DarkSlateGray;
-                        fs.TextBox1.ForeColor = Color.White;
-                        fs.TextBox1.BorderStyle = BorderStyle.FixedSingle;
+                        selectForm.BackColor = Color.DarkSlateGray;
+                        selectForm.MenuStrip1.BackColor = Color.DarkSlateGray;
+                        selectForm.EditEToolStripMenuItem.BackColor = Color.DarkSlateGray;
+                        selectForm.EditEToolStripMenuItem.ForeColor = Color.White;
+                        selectForm.Label_Path.ForeColor = Color.White;
+                        selectForm.TextBox1.BackColor = Color.DarkSlateGray;
+                        selectForm.TextBox1.ForeColor = Color.White;
+                        selectForm.TextBox1.BorderStyle = BorderStyle.FixedSingle;
 
-                        fs.ListBox1.BackColor = Color.FromArgb(0, 0, 64);
-                        fs.ListBox1.ForeColor = Color.White;
-                        fs.ListBox1.BorderStyle = BorderStyle.FixedSingle;
+                        selectForm.ListBox1.BackColor = Color.FromArgb(0, 0, 64);
+                        selectForm.ListBox1.ForeColor = Color.White;
+                        selectForm.ListBox1.BorderStyle = BorderStyle.FixedSingle;
 
-                        fs.Button_Open.ForeColor = Color.White;
-                        fs.Button_Open.FlatStyle = FlatStyle.Popup;
-                        fs.Label_Status.ForeColor = Color.White;
+                        selectForm.Button_Open.ForeColor = Color.White;
+                        selectForm.Button_Open.FlatStyle = FlatStyle.Popup;
+                        selectForm.Label_Status.ForeColor = Color.White;
 
 
-                        fs2.BackColor = Color.DarkSlateGray;
-                        fs2.MenuStrip1.BackColor = Color.DarkSlateGray;
-                        fs2.FileFToolStripMenuItem.BackColor = Color.DarkSlateGray;
-                        fs2.FileFToolStripMenuItem.ForeColor = Color.White;
+                        editForm.BackColor = Color.DarkSlateGray;
+                        editForm.MenuStrip1.BackColor = Color.DarkSlateGray;
+                        editForm.FileFToolStripMenuItem.BackColor = Color.DarkSlateGray;
+                        editForm.FileFToolStripMenuItem.ForeColor = Color.White;
 
-                        fs2.ListBox1.BackColor = Color.FromArgb(0, 0, 64);
-                        fs2.ListBox1.ForeColor = Color.White;
-                        fs2.ListBox1.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.ListBox1.BackColor = Color.FromArgb(0, 0, 64);
+                        editForm.ListBox1.ForeColor = Color.White;
+                        editForm.ListBox1.BorderStyle = BorderStyle.FixedSingle;
 
-                        fs2.ListBox2.BackColor = Color.FromArgb(0, 0, 64);
-                        fs2.ListBox2.ForeColor = Color.White;
-                        fs2.ListBox2.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.ListBox2.BackColor = Color.FromArgb(0, 0, 64);
+                        editForm.ListBox2.ForeColor = Color.White;
+                        editForm.ListBox2.BorderStyle = BorderStyle.FixedSingle;
 
-                        fs2.ListBox3.BackColor = Color.FromArgb(0, 0, 64);
-                        fs2.ListBox3.ForeColor = Color.White;
-                        fs2.ListBox3.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.ListBox3.BackColor = Color.FromArgb(0, 0, 64);
+                        editForm.ListBox3.ForeColor = Color.White;
+                        editForm.ListBox3.BorderStyle = BorderStyle.FixedSingle;
 
-                        fs2.TextBox_search.BackColor = Color.DarkSlateGray;
-                        fs2.TextBox_search.ForeColor = Color.White;
-                        fs2.TextBox_search.BorderStyle = BorderStyle.FixedSingle;
-                        fs2.TextBox_Mserch.BackColor = Color.DarkSlateGray;
-                        fs2.TextBox_Mserch.ForeColor = Color.White;
-                        fs2.TextBox_Mserch.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.TextBox_search.BackColor = Color.DarkSlateGray;
+                        editForm.TextBox_search.ForeColor = Color.White;
+                        editForm.TextBox_search.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.TextBox_Mserch.BackColor = Color.DarkSlateGray;
+                        editForm.TextBox_Mserch.ForeColor = Color.White;
+                        editForm.TextBox_Mserch.BorderStyle = BorderStyle.FixedSingle;
 
-                        fs2.Button_Right.ForeColor = Color.White;
-                        fs2.Button_Right.FlatStyle = FlatStyle.Popup;
-                        fs2.Button_Open.ForeColor = Color.White;
-                        fs2.Button_Open.FlatStyle = FlatStyle.Popup;
+                        editForm.Button_Right.ForeColor = Color.White;
+                        editForm.Button_Right.FlatStyle = FlatStyle.Popup;
+                        editForm.Button_Open.ForeColor = Color.White;
+                        editForm.Button_Open.FlatStyle = FlatStyle.Popup;
 
-                        fs2.RadioButton_Resume.ForeColor = Color.Aqua;
-                        fs2.RadioButton_Clear.ForeColor = Color.Aqua;
+                        editForm.RadioButton_Resume.ForeColor = Color.Aqua;
+                        editForm.RadioButton_Clear.ForeColor = Color.Aqua;
                     }
                 }
     }

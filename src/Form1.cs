@@ -57,8 +57,8 @@ namespace Mob
         public bool Form1Active = true;
 
         private ComboBox comboLatency;
-        private Form2 fs;
-        private Form3 fs2;
+        private Form2 selectForm;
+        private Form3 editForm;
 
         private System.Windows.Forms.Timer timer1;
         private System.Windows.Forms.Timer timer2;
@@ -298,9 +298,9 @@ namespace Mob
             // layout is not rescaled for DPI or font.
             AutoScaleMode = AutoScaleMode.None;
             // Owned forms stay above this form and minimise with it.
-            fs = new Form2() { Owner = this };
-            fs2 = new Form3(this);
-            fs2.Owner = this;
+            selectForm = new Form2() { Owner = this };
+            editForm = new Form3(this);
+            editForm.Owner = this;
 
             timer1 = new System.Windows.Forms.Timer();
             // WinForms timers tick on the UI thread, and the effective rate is limited by the

@@ -13,7 +13,7 @@ public class EditWindowTests : AppTest
     {
         Start();
         Menu(fm, "EditEToolStripMenuItem");
-        ed = Ui.Run(() => Get<Form3>(fm, "fs2"));
+        ed = Ui.Run(() => Get<Form3>(fm, "editForm"));
         Ui.WaitUntil(() => ed.Visible && ed.RadioButton_Clear.Checked);
     }
 
@@ -526,10 +526,10 @@ public class EditWindowTests : AppTest
         PlaylistFile("list.txt", "a.wav");
         Start();
         Click(fm, "Button_Open");
-        var fs = Ui.Run(() => Get<Form2>(fm, "fs"));
+        var fs = Ui.Run(() => Get<Form2>(fm, "selectForm"));
         Ui.WaitUntil(() => fs.ListBox1.Items.Contains("a.wav"));
         Menu(fm, "EditEToolStripMenuItem");
-        ed = Ui.Run(() => Get<Form3>(fm, "fs2"));
+        ed = Ui.Run(() => Get<Form3>(fm, "editForm"));
         Ui.WaitUntil(() => ed.Visible && ed.RadioButton_Clear.Checked);
 
         Ui.Run(() =>

@@ -295,7 +295,7 @@ public class PlaylistTests : AppTest
         Start();
         Open("list.txt", "a.wav");
         Click(fm, "Button_Open");
-        var fs = Ui.Run(() => Get<Form2>(fm, "fs"));
+        var fs = Ui.Run(() => Get<Form2>(fm, "selectForm"));
         Ui.WaitUntil(() => fs.ListBox1.Items.Contains("c.wav"));
 
         string text = "b.wav" + Environment.NewLine + "c.wav";
@@ -352,7 +352,7 @@ public class PlaylistTests : AppTest
         Start();
         Open("list.txt", "a.wav");
         Menu(fm, "EditEToolStripMenuItem");
-        var fs2 = Ui.Run(() => Get<Form3>(fm, "fs2"));
+        var fs2 = Ui.Run(() => Get<Form3>(fm, "editForm"));
         Ui.WaitUntil(() => fs2.Visible);
 
         Ui.Run(() =>

@@ -8,9 +8,9 @@ public class SelectWindowTests : AppTest
     private Form2 OpenSelect()
     {
         Click(fm, "Button_Open");
-        Ui.WaitUntil(() => Get<Form2>(fm, "fs")?.Visible == true);
+        Ui.WaitUntil(() => Get<Form2>(fm, "selectForm")?.Visible == true);
         Ui.Pump(100);
-        return Get<Form2>(fm, "fs");
+        return Get<Form2>(fm, "selectForm");
     }
 
     private static string[] Items(ListBox list) => Ui.Run(() => list.Items.Cast<string>().ToArray());

@@ -46,8 +46,8 @@ public class WindowTests : AppTest
             Assert.Matches(new Regex(@"^\d+\s?%$"), fm.LabelStatus.Text);
             Assert.Equal(100, fm.TrackBar_Vol.Value);
             Assert.Equal(new Size(674, 514), fm.Size);
-            Assert.False(Get<Form2>(fm, "fs").Visible);
-            Assert.False(Get<Form3>(fm, "fs2").Visible);
+            Assert.False(Get<Form2>(fm, "selectForm").Visible);
+            Assert.False(Get<Form3>(fm, "editForm").Visible);
         });
         Assert.Empty(Ui.Errors);
     }
@@ -58,13 +58,13 @@ public class WindowTests : AppTest
     {
         Start();
         Click(fm, "Button_Open");
-        var fs = Ui.Run(() => Get<Form2>(fm, "fs"));
+        var fs = Ui.Run(() => Get<Form2>(fm, "selectForm"));
         Ui.WaitUntil(() => fs.Visible && fs.TextBox1.Focused);
         Assert.Equal("Select", Ui.Run(() => fs.Text));
 
         Ui.Run(() => fs.Dispose());
         Click(fm, "Button_Open");
-        var again = Ui.Run(() => Get<Form2>(fm, "fs"));
+        var again = Ui.Run(() => Get<Form2>(fm, "selectForm"));
         Assert.NotSame(fs, again);
         Assert.True(Ui.Run(() => again.Visible));
         Assert.Empty(Ui.Errors);
@@ -76,12 +76,12 @@ public class WindowTests : AppTest
     {
         Start();
         Menu(fm, "EditEToolStripMenuItem");
-        var fs2 = Ui.Run(() => Get<Form3>(fm, "fs2"));
+        var fs2 = Ui.Run(() => Get<Form3>(fm, "editForm"));
         Ui.WaitUntil(() => fs2.Visible);
         Assert.Equal("Edit", Ui.Run(() => fs2.Text));
 
         Menu(fm, "EditEToolStripMenuItem");
-        Assert.Same(fs2, Ui.Run(() => Get<Form3>(fm, "fs2")));
+        Assert.Same(fs2, Ui.Run(() => Get<Form3>(fm, "editForm")));
         Assert.Equal(1, Ui.Run(() => Application.OpenForms.OfType<Form3>().Count(f => f.Visible)));
         Assert.Empty(Ui.Errors);
     }
@@ -93,8 +93,8 @@ public class WindowTests : AppTest
         Start();
         Click(fm, "Button_Open");
         Menu(fm, "EditEToolStripMenuItem");
-        var fs = Ui.Run(() => Get<Form2>(fm, "fs"));
-        var fs2 = Ui.Run(() => Get<Form3>(fm, "fs2"));
+        var fs = Ui.Run(() => Get<Form2>(fm, "selectForm"));
+        var fs2 = Ui.Run(() => Get<Form3>(fm, "editForm"));
         var tab = new KeyEventArgs(Keys.Tab);
 
         Ui.Run(() => Call(fm, "TextBox_Fo_KeyUp", fm.TextBox_Fo, tab));
@@ -160,8 +160,8 @@ public class WindowTests : AppTest
         Ui.Run(() =>
         {
             Assert.Equal(Color.Black, fm.BackColor);
-            Assert.Equal(Color.Black, Get<Form2>(fm, "fs").BackColor);
-            Assert.Equal(Color.Black, Get<Form3>(fm, "fs2").BackColor);
+            Assert.Equal(Color.Black, Get<Form2>(fm, "selectForm").BackColor);
+            Assert.Equal(Color.Black, Get<Form3>(fm, "editForm").BackColor);
             Assert.Equal(Color.Aqua, fm.waveformPanel.WaveformColor);
             Assert.True(Get<ToolStripMenuItem>(fm, "DarkDToolStripMenuItem").Checked);
         });
