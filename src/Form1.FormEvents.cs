@@ -52,15 +52,15 @@ namespace Mob
 
         private void RenameRToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            Remane();
+            Rename();
         }
 
         private void RenameRToolStripMenuItem1_Click(object sender, EventArgs e)
         {
-            Remane();
+            Rename();
         }
 
-        private void Remane()
+        private void Rename()
         {
             if (NextIndex < 0 || NextIndex >= ListBox_PlayList.Items.Count) return;
             int currentIndex = NextIndex;
@@ -247,11 +247,11 @@ namespace Mob
         }
 
         // The Select window's list, for Form3's Explorer drop.
-        public ListBox listBox1 => selectForm.ListBox1;
+        public ListBox SelectListBox => selectForm.ListBox1;
 
         // Lists a song dropped into music/ in the Select window. A closed window rescans music/
         // when it is opened again.
-        public void ls_add(string songName)
+        public void AddSongToSelectList(string songName)
         {
             if (selectForm == null || selectForm.IsDisposed) return;
             // Select's search rebuilds its list from allTrackNames, so the song joins it there too.

@@ -295,10 +295,10 @@ namespace Mob
                         e.Handled = true; return;
                     }
                 case Keys.F2:
-                    KeyF2();
+                    VolumeDown();
                     break;
                 case Keys.F3:
-                    KeyF3();
+                    VolumeUp();
                     break;
                 default:
                     // While a seek key is held, repeated key downs do nothing here, and
@@ -786,7 +786,7 @@ namespace Mob
         /// <summary>
         /// Steps one notch down. At the minimum, ApplyVolumeChange is not called.
         /// </summary>
-        public void KeyF2()
+        public void VolumeDown()
         {
             if (TrackBar_Vol.Value > TrackBar_Vol.Minimum)
             {
@@ -795,7 +795,7 @@ namespace Mob
                 ApplyVolumeChange();
             }
         }
-        public void KeyF3()
+        public void VolumeUp()
         {
             if (TrackBar_Vol.Value < TrackBar_Vol.Maximum)
             {
@@ -930,9 +930,9 @@ namespace Mob
                 {
                     if (!isShiftDown)
                     {
-                        // HandleUpKeyUp is async void, so ListCount runs as soon as it reaches its
+                        // HandleSelectionKeyUp is async void, so ListCount runs as soon as it reaches its
                         // first await, before the waveform load or focus delay has finished.
-                        HandleUpKeyUp();//終了時のみの処理追加を防ぐ
+                        HandleSelectionKeyUp();//終了時のみの処理追加を防ぐ
                         ListCount();    //表示更新を防ぐ
                     }
                 }
@@ -1003,18 +1003,18 @@ namespace Mob
                 {
                     case Keys.PageUp:
                     case Keys.PageUp | Keys.Shift:
-                        // PlayIndex is synced to NextIndex before HandleUpKeyUp reads the
+                        // PlayIndex is synced to NextIndex before HandleSelectionKeyUp reads the
                         // selection.
                         if (!isPlaying && PlayIndex != NextIndex)
                         {
                             PlayIndex = NextIndex;
                         }
-                        HandleUpKeyUp();
+                        HandleSelectionKeyUp();
                         ListCount();
                         break;
                     case Keys.PageDown:
                     case Keys.PageDown | Keys.Shift:
-                        HandleUpKeyUp();
+                        HandleSelectionKeyUp();
                         ListCount();
                         break;
                 }
@@ -1116,7 +1116,7 @@ namespace Mob
         /// Finalises a selection after an arrow or page key is released. While playing, it only
         /// queues the next track; while stopped, it also loads the length and waveform.
         /// </summary>
-        private async void HandleUpKeyUp()
+        private async void HandleSelectionKeyUp()
         {
             // The range anchor is cleared first, so the next Shift step starts a new range.
             try

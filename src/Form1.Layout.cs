@@ -120,14 +120,14 @@ namespace Mob
 						this.WindowState = FormWindowState.Normal;
 						this.Size = new Size(607, 463);
 						this.Location = rememberedLocation;
-						ApplyLabel3Layout_Small();
+						ApplyLayout_Small();
 						break;
 
 					case FormSizeMode.Medium:
 						this.WindowState = FormWindowState.Normal;
 						this.Size = new Size(674, 514);
 						this.Location = rememberedLocation;
-						ApplyLabel3Layout_Medium();
+						ApplyLayout_Medium();
 						break;
 				}
 				// This runs after the layout because it depends on the ListBox's final height and
@@ -243,7 +243,7 @@ namespace Mob
 		// ===============================================================
 		// Small サイズ専用レイアウト（607×463）
 		// ===============================================================
-		private void ApplyLabel3Layout_Small()
+		private void ApplyLayout_Small()
 		{
 			// --- 再生中 / 次 ラベル ---
 			label3.SetBounds(67, 43, 27, 12);                     // label3
@@ -362,7 +362,7 @@ namespace Mob
 			LabelStatus.Font = new Font("Yu Gothic UI", 8.25f, FontStyle.Regular);
 		}
 
-		private void ApplyLabel3Layout_Medium()
+		private void ApplyLayout_Medium()
 		{
 			label3.SetBounds(67, 43, 27, 12);                     // label3
 			label3.Font = new Font("MS UI Gothic", 9f);
@@ -479,7 +479,7 @@ namespace Mob
 			LabelStatus.Font = new Font("Yu Gothic UI", 8.25f, FontStyle.Regular);
 		}
 
-		private void ApplyLabel3Layout_Maximized()
+		private void ApplyLayout_Maximized()
 		{
 			// ★ 全コントロールを Maximized 用に調整
 			label3.SetBounds(10, 60, 40, 30);

@@ -325,7 +325,7 @@ namespace Mob
                 }
                 else if (lastStopReason == PlaybackStopReason.FFwStop)
                 {
-                    // FFw selected the new row but started nothing; paused means already cued.
+                    // Ffw selected the new row but started nothing; paused means already cued.
                     if (!isPlaying && !isPaused)
                     {
                         Play();
@@ -1336,7 +1336,7 @@ namespace Mob
                 return; // リストが空なら何もしない
             }
 
-            REw();
+            Rew();
             ListBox_PlayList.Focus();
         }
 

@@ -111,13 +111,13 @@ namespace Mob
             switch (mode)
             {
                 case FormSizeMode.Small:
-                    ApplyLabel3Layout_Small();
+                    ApplyLayout_Small();
                     break;
                 case FormSizeMode.Medium:
-                    ApplyLabel3Layout_Medium();
+                    ApplyLayout_Medium();
                     break;
                 case FormSizeMode.Maximized:
-                    ApplyLabel3Layout_Maximized();
+                    ApplyLayout_Maximized();
                     break;
 
             }

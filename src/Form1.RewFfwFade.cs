@@ -11,7 +11,7 @@ namespace Mob
 {
     public partial class Form1 : Form
     {
-        public void REw()
+        public void Rew()
         {
             if (ListBox_PlayList.Items.Count == 0 || rewLock)
             {
@@ -334,14 +334,14 @@ namespace Mob
         {
             if (ListBox_PlayList.Items.Count != 0)
             {
-                // The stop is marked as a user skip before FFw tears the player down.
+                // The stop is marked as a user skip before Ffw tears the player down.
                 lastStopReason = PlaybackStopReason.FFwStop;
                 wasManuallyStopped = true;
-                FFw();
+                Ffw();
                 ListBox_PlayList.Focus();
             }
         }
-        public void FFw()
+        public void Ffw()
         {
             if (ListBox_PlayList.Items.Count == 0)
             {
@@ -516,7 +516,7 @@ namespace Mob
             string playMusic = ListBox_PlayList.Items[PlayIndex]?.ToString() ?? "";
             string playMusicPath = Path.Combine(appBasePath, "music", playMusic);
 
-            // This throws if the file is gone. The exception reaches FFw's catch, which removes
+            // This throws if the file is gone. The exception reaches Ffw's catch, which removes
             // the track.
             audioFileReader = new AudioFileReader(playMusicPath);
             var sampleAggregator = new SampleAggregator(audioFileReader);
@@ -639,7 +639,7 @@ namespace Mob
 
             // Fade-in目標音量を保存しておく
             fadeTargetVolume = TrackBar_Vol.Value;
-            // The volume bar stays locked during the fade-in. REw and FFw unlock it when they
+            // The volume bar stays locked during the fade-in. Rew and Ffw unlock it when they
             // cancel the fade.
             TrackBar_Vol.Enabled = false;
             isFadingIn = true;

@@ -275,13 +275,13 @@ namespace Mob
 
                         case Keys.Control | Keys.F8:
                             {
-                                KeyF2();
+                                VolumeDown();
                                 return true;
                             }
 
                         case Keys.Control | Keys.F9:
                             {
-                                KeyF3();
+                                VolumeUp();
                                 return true;
                             }
 
@@ -356,11 +356,11 @@ namespace Mob
                     return true;
 
                 case Keys.F2:
-                    KeyF2();
+                    VolumeDown();
                     return true;
 
                 case Keys.F3:
-                    KeyF3();
+                    VolumeUp();
                     return true;
 
                 case Keys.F5:
@@ -371,7 +371,7 @@ namespace Mob
                     if (!keyHeld && ListBox_PlayList.Items.Count > 0)
                     {
                         keyHeld = true;
-                        REw();
+                        Rew();
                     }
                     // Focus is pulled back to this form even when rewind did not run.
                     this.Focus();
@@ -494,11 +494,11 @@ namespace Mob
                     return true;
 
                 case Keys.Control | Keys.F8:
-                    KeyF2();
+                    VolumeDown();
                     return true;
 
                 case Keys.Control | Keys.F9:
-                    KeyF3();
+                    VolumeUp();
                     return true;
 
                 case Keys.Control | Keys.F10:

@@ -106,7 +106,7 @@ namespace Mob
                 if (index >= 0 && index < ListBox_PlayList.Items.Count)
                 {
                     string selectedItem = ListBox_PlayList.Items[index]?.ToString() ?? string.Empty;
-                    filePath = Clonar(selectedItem);
+                    filePath = GetMusicFilePath(selectedItem);
                 }
                 else
                 {
@@ -124,7 +124,7 @@ namespace Mob
 
         // A playlist item is a bare file name in the music folder. NAudio opens it for shared
         // reading, so no copy is made.
-        private string Clonar(string itemText)
+        private string GetMusicFilePath(string itemText)
         {
             return Path.Combine(appBasePath, "music", itemText);
         }

@@ -68,7 +68,7 @@ namespace Mob
                         }
                         string songName = info.Name;
                         uiActions.Add(() => ListBox3.Items.Add(songName));
-                        uiActions.Add(() => fm.ls_add(songName));
+                        uiActions.Add(() => fm.AddSongToSelectList(songName));
                     }
                 }
 
@@ -89,9 +89,9 @@ namespace Mob
                 {
                     uiActions.Add(() =>
                     {
-                        fm.listBox1.ClearSelected();
-                        int lastIndex = fm.listBox1.Items.IndexOf(lastName);
-                        if (lastIndex >= 0) fm.listBox1.SetSelected(lastIndex, true);
+                        fm.SelectListBox.ClearSelected();
+                        int lastIndex = fm.SelectListBox.Items.IndexOf(lastName);
+                        if (lastIndex >= 0) fm.SelectListBox.SetSelected(lastIndex, true);
                     });
                 }
             });
