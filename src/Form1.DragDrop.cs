@@ -1013,7 +1013,7 @@ namespace Mob
                         isShiftDown = false;
                         isFirstUpAfterAdd = true;
                     }
-                    Ddp();
+                    LoadTrackAtNextIndex();
                 }
                 ListBox_PlayList.ClearSelected();
                 // When the drop landed below the items, the playing entry stays highlighted as

@@ -1070,7 +1070,7 @@ namespace Mob
             // were.
             if (!File.Exists(filePath))
             {
-                DStop();
+                RemoveMissingTrackOnStop();
                 Error(fileName, "PrepareTrack", "ファイルが存在しません: " + filePath);
                 return;
             }
@@ -1240,7 +1240,7 @@ namespace Mob
                 // Any failure before or inside the background load ends here. The report is
                 // written first, while the selected item is still the row that failed.
                 Error(this.ListBox_PlayList.Text, "UpKeyUp", ex.Message);
-                DUp(); return;
+                RemoveMissingTrackOnKeyUp(); return;
             }
         }
     }

@@ -5,7 +5,7 @@ namespace Mob;
 public partial class Form1 : Form
 {
     // 音楽フォルダから消えた曲をリストから外す
-    public void DUp()
+    public void RemoveMissingTrackOnKeyUp()
     {
         if (ListBox_PlayList.Items.Count == 0) { return; }
 
@@ -312,14 +312,14 @@ public partial class Form1 : Form
 
             LightMemoryCleanup();
 
-            // The first pasted row becomes both current and Next, and Ddp loads it for playback.
+            // The first pasted row becomes both current and Next, and LoadTrackAtNextIndex loads it for playback.
             PlayIndex = insertIndex;
             NextIndex = insertIndex;
             selectionAnchor = insertIndex;// 範囲選択アンカーをカレント位置にする
             selectionCurrent = insertIndex;
             oldCurrent = insertIndex;   // 範囲選択用オールドカレント
 
-            Ddp();
+            LoadTrackAtNextIndex();
             Hakei_Hyoji();
 
             ListCount();
@@ -420,7 +420,7 @@ public partial class Form1 : Form
             PlayIndex = insertIndex;
             NextIndex = insertIndex;
 
-            Ddp();
+            LoadTrackAtNextIndex();
             Hakei_Hyoji();
 
             ListCount();
@@ -1093,7 +1093,7 @@ public partial class Form1 : Form
         }
     }
 
-    public void Ddp()
+    public void LoadTrackAtNextIndex()
     {
         // This loads the track at NextIndex, not PlayIndex. If the name is blank or the file is
         // absent it returns with the previous reader and output still in place.

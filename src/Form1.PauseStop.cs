@@ -406,7 +406,7 @@ namespace Mob
         //-------------
         // 削除した場合
         //-------------
-        public void DPlay()
+        public void RemoveMissingTrackOnPlay()
         {
 
             if (ListBox_PlayList.Items.Count == 0)
@@ -656,11 +656,11 @@ namespace Mob
             }
             catch (Exception ex)
             {
-                // The log names the selected row before DPause removes it.
+                // The log names the selected row before RemoveMissingTrackOnPause removes it.
                 Error(ListBox_PlayList.Text, "Pause", ex.Message);
                 // 一時停止時にエラーが発生した場合は強制停止 No.587 No.592
-                DPause();
-                // Any failure while pausing is handled as a missing file: DPause removes the
+                RemoveMissingTrackOnPause();
+                // Any failure while pausing is handled as a missing file: RemoveMissingTrackOnPause removes the
                 // selected items, or the current one, and warns.
 
             }
@@ -743,7 +743,7 @@ namespace Mob
         //--------------------------
         // 一時停止中にリストの項目を削除した場合
         //--------------------------
-        public void DPause()
+        public void RemoveMissingTrackOnPause()
         {
 
             if (ListBox_PlayList.Items.Count == 0)
@@ -1143,7 +1143,7 @@ namespace Mob
                 ListCount();
 
                 // A missing or unreadable file throws here or when the reader opens it. The catch
-                // then calls DStop, which drops it from the list and warns.
+                // then calls RemoveMissingTrackOnStop, which drops it from the list and warns.
                 string refreshNext = ListBox_PlayList.Items[NextIndex]?.ToString() ?? "";
                 string refreshPath = Path.Combine(appBasePath, "music", refreshNext);
                 int lengthMs = 0;
@@ -1198,12 +1198,12 @@ namespace Mob
             }
             catch (Exception ex)
             {
-                // The try's SuspendLayout is resumed here; the nested Stop in DStop resumes only
+                // The try's SuspendLayout is resumed here; the nested Stop in RemoveMissingTrackOnStop resumes only
                 // its own.
                 this.ResumeLayout();
                 Error(ListBox_PlayList.Text, "Stop", $"予期しないエラー: {ex.Message}");
                 // 停止中にエラーが発生した場合も強制停止
-                DStop();
+                RemoveMissingTrackOnStop();
 
             }
             finally
@@ -1237,12 +1237,12 @@ namespace Mob
         //--------------------
         // エラー発生時の強制停止
         //--------------------
-        public void DStop()
+        public void RemoveMissingTrackOnStop()
         {
             // オーディオを強制停止
             if (waveOut != null)
             {
-                // Each step swallows its own exception. DStop runs from catch blocks and must
+                // Each step swallows its own exception. RemoveMissingTrackOnStop runs from catch blocks and must
                 // still clear the fields and the list.
                 try { waveOut.Stop(); } catch { }
                 try { waveOut.Dispose(); } catch { }
@@ -1279,7 +1279,7 @@ namespace Mob
             if (selectedIndices.Count == 0)
                 selectedIndices.Add(PlayIndex);
 
-            // Highest index first, as in DPause, so earlier removals don't shift the indices still
+            // Highest index first, as in RemoveMissingTrackOnPause, so earlier removals don't shift the indices still
             // to be removed.
             for (int i = selectedIndices.Count - 1; i >= 0; i--)
             {

@@ -563,9 +563,9 @@ namespace Mob
             catch (Exception ex)
             {
                 // Any failure while starting logs the error with the selected row's text, before
-                // DPlay removes that row.
+                // RemoveMissingTrackOnPlay removes that row.
                 Error(ListBox_PlayList.Text, "Play", ex.Message);
-                DPlay();
+                RemoveMissingTrackOnPlay();
             }
             finally
             {

@@ -263,11 +263,11 @@ namespace Mob
                 // track is removed from the list.
                 rewLock = false;
                 Error(ListBox_PlayList.Text, "Rew", ex.Message);
-                DREw();
+                RemoveMissingTrackOnRew();
             }
             finally
             {
-                // This always runs, including after DREw, so the stop handler is never left
+                // This always runs, including after RemoveMissingTrackOnRew, so the stop handler is never left
                 // detached from a live player.
                 if (waveOut != null)
                 {
@@ -277,7 +277,7 @@ namespace Mob
                 rewLock = false;
             }
         }
-        public void DREw()
+        public void RemoveMissingTrackOnRew()
         {
             if (ListBox_PlayList.Items.Count == 0)
             {
@@ -360,7 +360,7 @@ namespace Mob
             TrackBar_Vol.Enabled = true;
 
             // This prevents re-entry while a skip is in progress. Both flags are always cleared in
-            // the finally block or in DFFw.
+            // the finally block or in RemoveMissingTrackOnFfw.
             if (ffwLock || isSwitchingTrack)
             {
                 return;
@@ -464,9 +464,9 @@ namespace Mob
             catch (Exception ex)
             {
                 // Any failure during the skip, including a missing file in the fallback load,
-                // removes the track through DFFw.
+                // removes the track through RemoveMissingTrackOnFfw.
                 Error(ListBox_PlayList.Text, "Skip", ex.Message);
-                DFFw();
+                RemoveMissingTrackOnFfw();
             }
             finally
             {
@@ -548,7 +548,7 @@ namespace Mob
 
             PrepareNextTrack(); // 次の次も準備しておく
         }
-        public void DFFw()
+        public void RemoveMissingTrackOnFfw()
         {
             try
             {

@@ -578,7 +578,7 @@ namespace Mob
 
                         }
                         // Loaded once its row is selected, so the waveform is that row's.
-                        fm.Ddp();
+                        fm.LoadTrackAtNextIndex();
                         fm.Stop(false);
                     }
                     else

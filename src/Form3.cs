@@ -775,7 +775,7 @@ namespace Mob
                     fm1.isShiftDown = false;
                     fm1.isFirstUpAfterAdd = true;
                     // Loaded once its row is selected, so the waveform is that row's.
-                    fm1.Ddp();
+                    fm1.LoadTrackAtNextIndex();
                 }
                 else
                 {

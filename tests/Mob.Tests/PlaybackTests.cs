@@ -507,7 +507,7 @@ public class PlaybackTests : AppTest
         Assert.Empty(Ui.Errors);
     }
 
-    // A row whose file has gone: Play removes it through DPlay with the message.
+    // A row whose file has gone: Play removes it through RemoveMissingTrackOnPlay with the message.
     [Fact]
     public void PlayRemovesAMissingFile()
     {
@@ -523,7 +523,7 @@ public class PlaybackTests : AppTest
         Assert.Empty(Ui.Errors);
     }
 
-    // J13: a Shift+PageUp range that loads an unreadable row removes that row alone, with DUp's
+    // J13: a Shift+PageUp range that loads an unreadable row removes that row alone, with RemoveMissingTrackOnKeyUp's
     // message.
     [Fact]
     public void UnreadableRowOfARangeIsRemovedAlone()
