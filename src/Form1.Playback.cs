@@ -734,11 +734,11 @@ namespace Mob
         public void PrepareNextTrack()
         {
             // A NextIndex that differs from PlayIndex is a next row the user chose. Otherwise
-            // repeat wraps around: with 5 rows and PlayIndex 4, PrenextIndex is 0. On the last row
+            // repeat wraps around: with 5 rows and PlayIndex 4, PreparedNextIndex is 0. On the last row
             // without repeat there is no next track, so an older preload is dropped.
-            if (PlayIndex != NextIndex) { PrenextIndex = NextIndex; }
-            else if (CheckBox_Repeat.Checked) { PrenextIndex = (PlayIndex + 1) % ListBox_PlayList.Items.Count; }
-            else if (PlayIndex < ListBox_PlayList.Items.Count - 1) { PrenextIndex = PlayIndex + 1; }
+            if (PlayIndex != NextIndex) { PreparedNextIndex = NextIndex; }
+            else if (CheckBox_Repeat.Checked) { PreparedNextIndex = (PlayIndex + 1) % ListBox_PlayList.Items.Count; }
+            else if (PlayIndex < ListBox_PlayList.Items.Count - 1) { PreparedNextIndex = PlayIndex + 1; }
             else
             {
                 if (nextWaveOut != waveOut) { nextWaveOut?.Dispose(); }
@@ -750,7 +750,7 @@ namespace Mob
 
 
             //範囲外チェック
-            if (PrenextIndex >= ListBox_PlayList.Items.Count)
+            if (PreparedNextIndex >= ListBox_PlayList.Items.Count)
             {
                 nextAudioFileReader = null;
                 nextWaveOut = null;
@@ -759,7 +759,7 @@ namespace Mob
             }
 
             //インデックス外チェック
-            if (PrenextIndex < 0 || PrenextIndex >= ListBox_PlayList.Items.Count)
+            if (PreparedNextIndex < 0 || PreparedNextIndex >= ListBox_PlayList.Items.Count)
             {
                 nextAudioFileReader = null;
                 nextWaveOut = null;
@@ -767,7 +767,7 @@ namespace Mob
             }
 
             //パスチェック（Trim また NULL安全）
-            string filename = ListBox_PlayList.Items[PrenextIndex]?.ToString()?.Trim() ?? "";
+            string filename = ListBox_PlayList.Items[PreparedNextIndex]?.ToString()?.Trim() ?? "";
             if (string.IsNullOrEmpty(filename))
             {
                 nextAudioFileReader = null;
@@ -829,12 +829,12 @@ namespace Mob
         /// </summary>
         public void InterfacePrepareNextTrack()
         {
-            if (PlayIndex != NextIndex) { PrenextIndex = NextIndex; }
-            else if (CheckBox_Repeat.Checked) { PrenextIndex = (PlayIndex + 1) % ListBox_PlayList.Items.Count; }
-            else if (PlayIndex < ListBox_PlayList.Items.Count - 1) { PrenextIndex = PlayIndex + 1; }
+            if (PlayIndex != NextIndex) { PreparedNextIndex = NextIndex; }
+            else if (CheckBox_Repeat.Checked) { PreparedNextIndex = (PlayIndex + 1) % ListBox_PlayList.Items.Count; }
+            else if (PlayIndex < ListBox_PlayList.Items.Count - 1) { PreparedNextIndex = PlayIndex + 1; }
             else { return; }
 
-            if (PrenextIndex >= ListBox_PlayList.Items.Count)
+            if (PreparedNextIndex >= ListBox_PlayList.Items.Count)
             {
                 nextAudioFileReader = null;
                 nextWaveOut = null;
@@ -842,7 +842,7 @@ namespace Mob
                 return;
             }
 
-            string filename = ListBox_PlayList.Items[PrenextIndex]?.ToString() ?? "";
+            string filename = ListBox_PlayList.Items[PreparedNextIndex]?.ToString() ?? "";
             string fullPath = Path.Combine(appBasePath, "music", filename);
             // An empty or missing file returns without clearing the preload fields.
             if (string.IsNullOrWhiteSpace(filename) || !File.Exists(fullPath))
@@ -1013,9 +1013,9 @@ namespace Mob
 
 
                             // 曲の再生後の処理
-                            if (timeLeft <= 0 && !manualSwitchDone)
+                            if (timeLeft <= 0 && !switchInProgress)
                             {
-                                manualSwitchDone = true;
+                                switchInProgress = true;
 
                                     // A held S key is carried over to the next track as
                                     // SeekkeyHeld.
@@ -1031,7 +1031,7 @@ namespace Mob
                                     waveOut = nextWaveOut;
                                     audioFileReader = nextAudioFileReader;
 
-                                    manualSwitchDone = false;
+                                    switchInProgress = false;
 
                                     if (waveOut != null)
                                     {
@@ -1086,7 +1086,7 @@ namespace Mob
                 return;
             }
 
-            PlayIndex = PrenextIndex;
+            PlayIndex = PreparedNextIndex;
             NextIndex = PlayIndex;
 
             PlaySwitchedTrack();

@@ -26,8 +26,8 @@ namespace Mob
         private int lastDeviceCount = -1;
         private bool wasManuallyStopped = false;
         private bool gaplessTriggered = false;
-        private bool manualSwitchDone = false;
-        private int PrenextIndex;
+        private bool switchInProgress = false;
+        private int PreparedNextIndex;
         public int PlayIndex;
         public int NextIndex;
         private bool readyPressedDuringPlay = false;
