@@ -677,7 +677,7 @@ namespace Mob
             // 同一アイテムが1つだけならそのまま反映する
             if (matchCount <= 1)
             {
-                RewriteSinglePlaylist(result);
+                RewriteSingle(result);
                 return;
             }
 
@@ -694,16 +694,16 @@ namespace Mob
                 return;
             }
 
-            // Any result other than OnlyCurrent rewrites every matching line in the open playlist.
+            // Any result other than SelectOnly rewrites every matching line in the open playlist.
             if (choice.Result == RewriteChoiceDialog.RewriteChoice.SelectOnly)
             {
                 // 選択項目のみ置換
-                RewriteSinglePlaylist(result);
+                RewriteSingle(result);
             }
             else
             {
                 // 一括置換
-                RewriteAllPlaylists(result);
+                RewriteAll(result);
             }
         }
 
@@ -711,7 +711,7 @@ namespace Mob
         /// Transferboxアイテム名「選択項目のみ置換」処理
         /// </summary>
 
-        private void RewriteSinglePlaylist(RewriteResult result)
+        private void RewriteSingle(RewriteResult result)
         {
             try
             {
@@ -835,7 +835,7 @@ namespace Mob
         /// <summary>
         /// Transferboxアイテム名「一括置換」処理
         /// </summary>
-        private void RewriteAllPlaylists(RewriteResult result)
+        private void RewriteAll(RewriteResult result)
         {
             try
             {
@@ -1103,7 +1103,7 @@ namespace Mob
                 return;
             }
 
-            // As in Rewrite, any choice other than OnlyCurrent removes every line with this name.
+            // As in Rewrite, any choice other than SelectOnly removes every line with this name.
             if (choice.Result == RewriteChoiceDialog.RewriteChoice.SelectOnly)
             {
                 DeleteSingle(currentName);
@@ -1143,7 +1143,7 @@ namespace Mob
             // 何番目に現れているかカウント
             int occurrenceIndex = 0;
 
-            // The occurrence count works the same way as in RewriteSinglePlaylist. Rows A, B, A
+            // The occurrence count works the same way as in RewriteSingle. Rows A, B, A
             // with row 2 selected give occurrenceIndex 1, so only the second "A" line is dropped.
             for (int i = 0; i < index; i++)
             {

@@ -163,8 +163,8 @@ namespace Mob
                 #region CreateNextPlaybackList
                 // The order matters. The filter builds ListBox2 from the playlistItems just read,
                 // and the anchor reset looks at the resulting ListBox2 count.
-                LoadFileToMCname();
-                FilterListbox2KeywordKers(TextBox_Mserch.Text);
+                LoadSelectedPlaylistItems();
+                FilterListBox2ByKeywordNoSelection(TextBox_Mserch.Text);
                 ResetListBox2Anchor();
                 #endregion CreateNextPlaybackList
             }
@@ -183,8 +183,8 @@ namespace Mob
             try
             {
                 #region CreateNextPlaybackList
-                LoadFileToMCname();
-                FilterListbox2KeywordKers(TextBox_Mserch.Text);
+                LoadSelectedPlaylistItems();
+                FilterListBox2ByKeywordNoSelection(TextBox_Mserch.Text);
                 ResetListBox2Anchor();
                 #endregion CreateNextPlaybackList
             }
@@ -195,7 +195,7 @@ namespace Mob
             }
         }
 
-        private void LoadFileToMCname()
+        private void LoadSelectedPlaylistItems()
         {
             // playlistPaths holds full paths in the same order as ListBox1.Items, and both are
             // filled together in TextBox_search_TextChanged. With no selection the index is -1 and

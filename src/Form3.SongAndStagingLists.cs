@@ -692,7 +692,7 @@ namespace Mob
         /// Same rebuild as FilterListBox2ByKeyword, except that no UI row is selected. The internal
         /// state still points at row 0 when there are results.
         /// </summary>
-        private void FilterListbox2KeywordKers(string keyword)
+        private void FilterListBox2ByKeywordNoSelection(string keyword)
         {
             // 画面描画を一時停止
             ListBox2.BeginUpdate();
