@@ -176,15 +176,15 @@ namespace Mob
                         selectForm.MenuStrip1.BackColor = SystemColors.Control;
                         selectForm.EditEToolStripMenuItem.BackColor = SystemColors.Control;
                         selectForm.EditEToolStripMenuItem.ForeColor = SystemColors.ControlText;
-                        selectForm.Label_Path.ForeColor = SystemColors.ControlText;                    ;
+                        selectForm.Label_Search.ForeColor = SystemColors.ControlText;                    ;
                         selectForm.TextBox1.BackColor = SystemColors.Window;
                         selectForm.TextBox1.ForeColor = SystemColors.WindowText;
                         selectForm.TextBox1.BorderStyle = BorderStyle.Fixed3D;
                         selectForm.ListBox1.BackColor = SystemColors.Window;
                         selectForm.ListBox1.ForeColor = SystemColors.WindowText;
                         selectForm.ListBox1.BorderStyle = BorderStyle.FixedSingle;
-                        selectForm.Button_Open.ForeColor = Color.FromArgb(64, 64, 64);
-                        selectForm.Button_Open.FlatStyle = FlatStyle.Standard;
+                        selectForm.Button_Add.ForeColor = Color.FromArgb(64, 64, 64);
+                        selectForm.Button_Add.FlatStyle = FlatStyle.Standard;
                         selectForm.Label_Status.ForeColor = Color.FromArgb(64, 64, 64);
 
 
@@ -212,8 +212,8 @@ namespace Mob
                         editForm.TextBox_Mserch.BorderStyle = BorderStyle.Fixed3D;
                         editForm.Button_Right.ForeColor = Color.FromArgb(64, 64, 64);
                         editForm.Button_Right.FlatStyle = FlatStyle.Standard;
-                        editForm.Button_Open.ForeColor = Color.FromArgb(64, 64, 64);
-                        editForm.Button_Open.FlatStyle = FlatStyle.Standard;
+                        editForm.Button_Add.ForeColor = Color.FromArgb(64, 64, 64);
+                        editForm.Button_Add.FlatStyle = FlatStyle.Standard;
                         // These two radio buttons are blue on the light theme and aqua on every
                         // dark theme.
                         editForm.RadioButton_Resume.ForeColor = Color.Blue;
@@ -359,17 +359,17 @@ namespace Mob
                         selectForm.MenuStrip1.BackColor = Color.Black;
                         selectForm.EditEToolStripMenuItem.BackColor = Color.Black;
                         selectForm.EditEToolStripMenuItem.ForeColor = Color.White;
-                        selectForm.Label_Path.ForeColor = Color.White;
+                        selectForm.Label_Search.ForeColor = Color.White;
                         selectForm.TextBox1.BackColor = Color.Black;
                         selectForm.TextBox1.ForeColor = Color.White;
                         selectForm.TextBox1.BorderStyle = BorderStyle.FixedSingle;
                         selectForm.ListBox1.BackColor = Color.FromArgb(0, 0, 64);
                         selectForm.ListBox1.ForeColor = Color.White;
                         selectForm.ListBox1.BorderStyle = BorderStyle.FixedSingle;
-                        selectForm.Button_Open.ForeColor = Color.White;
+                        selectForm.Button_Add.ForeColor = Color.White;
                         // On the helper windows the open and move buttons use Popup, while the
                         // main window's buttons use Flat.
-                        selectForm.Button_Open.FlatStyle = FlatStyle.Popup;
+                        selectForm.Button_Add.FlatStyle = FlatStyle.Popup;
                         selectForm.Label_Status.ForeColor = Color.White;
 
 
@@ -394,8 +394,8 @@ namespace Mob
                         editForm.TextBox_Mserch.BorderStyle = BorderStyle.FixedSingle;
                         editForm.Button_Right.ForeColor = Color.White;
                         editForm.Button_Right.FlatStyle = FlatStyle.Popup;
-                        editForm.Button_Open.ForeColor = Color.White;
-                        editForm.Button_Open.FlatStyle = FlatStyle.Popup;
+                        editForm.Button_Add.ForeColor = Color.White;
+                        editForm.Button_Add.FlatStyle = FlatStyle.Popup;
                         editForm.RadioButton_Resume.ForeColor = Color.Aqua;
                         editForm.RadioButton_Clear.ForeColor = Color.Aqua;
                         return;
@@ -525,15 +525,15 @@ namespace Mob
                         selectForm.MenuStrip1.BackColor = Color.SaddleBrown;
                         selectForm.EditEToolStripMenuItem.BackColor = Color.SaddleBrown;
                         selectForm.EditEToolStripMenuItem.ForeColor = Color.White;
-                        selectForm.Label_Path.ForeColor = Color.White;
+                        selectForm.Label_Search.ForeColor = Color.White;
                         selectForm.TextBox1.BackColor = Color.SaddleBrown;
                         selectForm.TextBox1.ForeColor = Color.White;
                         selectForm.TextBox1.BorderStyle = BorderStyle.FixedSingle;
                         selectForm.ListBox1.BackColor = Color.FromArgb(0, 0, 64);
                         selectForm.ListBox1.ForeColor = Color.White;
                         selectForm.ListBox1.BorderStyle = BorderStyle.FixedSingle;
-                        selectForm.Button_Open.ForeColor = Color.White;
-                        selectForm.Button_Open.FlatStyle = FlatStyle.Popup;
+                        selectForm.Button_Add.ForeColor = Color.White;
+                        selectForm.Button_Add.FlatStyle = FlatStyle.Popup;
                         selectForm.Label_Status.ForeColor = Color.White;
 
 
@@ -558,8 +558,8 @@ namespace Mob
                         editForm.TextBox_Mserch.BorderStyle = BorderStyle.FixedSingle;
                         editForm.Button_Right.ForeColor = Color.White;
                         editForm.Button_Right.FlatStyle = FlatStyle.Popup;
-                        editForm.Button_Open.ForeColor = Color.White;
-                        editForm.Button_Open.FlatStyle = FlatStyle.Popup;
+                        editForm.Button_Add.ForeColor = Color.White;
+                        editForm.Button_Add.FlatStyle = FlatStyle.Popup;
                         editForm.RadioButton_Resume.ForeColor = Color.Aqua;
                         editForm.RadioButton_Clear.ForeColor = Color.Aqua;
                         return;
@@ -693,15 +693,15 @@ namespace Mob
                         selectForm.MenuStrip1.BackColor = Color.MidnightBlue;
                         selectForm.EditEToolStripMenuItem.BackColor = Color.MidnightBlue;
                         selectForm.EditEToolStripMenuItem.ForeColor = Color.White;
-                        selectForm.Label_Path.ForeColor = Color.White;
+                        selectForm.Label_Search.ForeColor = Color.White;
                         selectForm.TextBox1.BackColor = Color.MidnightBlue;
                         selectForm.TextBox1.ForeColor = Color.White;
                         selectForm.TextBox1.BorderStyle = BorderStyle.FixedSingle;
                         selectForm.ListBox1.BackColor = Color.FromArgb(0, 0, 64);
                         selectForm.ListBox1.ForeColor = Color.White;
                         selectForm.ListBox1.BorderStyle = BorderStyle.FixedSingle;
-                        selectForm.Button_Open.ForeColor = Color.White;
-                        selectForm.Button_Open.FlatStyle = FlatStyle.Popup;
+                        selectForm.Button_Add.ForeColor = Color.White;
+                        selectForm.Button_Add.FlatStyle = FlatStyle.Popup;
                         selectForm.Label_Status.ForeColor = Color.White;
 
 
@@ -726,8 +726,8 @@ namespace Mob
                         editForm.TextBox_Mserch.BorderStyle = BorderStyle.FixedSingle;
                         editForm.Button_Right.ForeColor = Color.White;
                         editForm.Button_Right.FlatStyle = FlatStyle.Popup;
-                        editForm.Button_Open.ForeColor = Color.White;
-                        editForm.Button_Open.FlatStyle = FlatStyle.Popup;
+                        editForm.Button_Add.ForeColor = Color.White;
+                        editForm.Button_Add.FlatStyle = FlatStyle.Popup;
                         editForm.RadioButton_Resume.ForeColor = Color.Aqua;
                         editForm.RadioButton_Clear.ForeColor = Color.Aqua;
                         return;
@@ -864,7 +864,7 @@ namespace Mob
                         selectForm.MenuStrip1.BackColor = Color.DarkSlateGray;
                         selectForm.EditEToolStripMenuItem.BackColor = Color.DarkSlateGray;
                         selectForm.EditEToolStripMenuItem.ForeColor = Color.White;
-                        selectForm.Label_Path.ForeColor = Color.White;
+                        selectForm.Label_Search.ForeColor = Color.White;
                         selectForm.TextBox1.BackColor = Color.DarkSlateGray;
                         selectForm.TextBox1.ForeColor = Color.White;
                         selectForm.TextBox1.BorderStyle = BorderStyle.FixedSingle;
@@ -873,8 +873,8 @@ namespace Mob
                         selectForm.ListBox1.ForeColor = Color.White;
                         selectForm.ListBox1.BorderStyle = BorderStyle.FixedSingle;
 
-                        selectForm.Button_Open.ForeColor = Color.White;
-                        selectForm.Button_Open.FlatStyle = FlatStyle.Popup;
+                        selectForm.Button_Add.ForeColor = Color.White;
+                        selectForm.Button_Add.FlatStyle = FlatStyle.Popup;
                         selectForm.Label_Status.ForeColor = Color.White;
 
 
@@ -904,8 +904,8 @@ namespace Mob
 
                         editForm.Button_Right.ForeColor = Color.White;
                         editForm.Button_Right.FlatStyle = FlatStyle.Popup;
-                        editForm.Button_Open.ForeColor = Color.White;
-                        editForm.Button_Open.FlatStyle = FlatStyle.Popup;
+                        editForm.Button_Add.ForeColor = Color.White;
+                        editForm.Button_Add.FlatStyle = FlatStyle.Popup;
 
                         editForm.RadioButton_Resume.ForeColor = Color.Aqua;
                         editForm.RadioButton_Clear.ForeColor = Color.Aqua;

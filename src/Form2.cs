@@ -208,10 +208,10 @@ namespace Mob
                     return true;
                 }
 
-                // Ctrl + 1：Button_Open_Click を呼び出す
+                // Ctrl + 1：Button_Add_Click を呼び出す
                 if(keyData == (Keys.D1 | Keys.Control))
                 {
-                    Button_Open.PerformClick();
+                    Button_Add.PerformClick();
                     return true;
                 }
                 if(fm.HandleDelegatedKey(keyData))
@@ -279,10 +279,10 @@ namespace Mob
                 ListBox1.SelectedIndex = 0;                       // 1曲目をアクティブにする
             else
             {
-                // TextBox1_TextChanged re-enables Button_Open once a search has results.
+                // TextBox1_TextChanged re-enables Button_Add once a search has results.
                 // ListContextMenuStrip_Opened sets AddOToolStripMenuItem from the item count each
                 // time the menu opens.
-                Button_Open.Enabled = false;
+                Button_Add.Enabled = false;
                 AddOToolStripMenuItem.Enabled = false;
             }
 
@@ -373,15 +373,15 @@ namespace Mob
             MenuStrip1.BackColor = back;
             EditEToolStripMenuItem.BackColor = back;
             EditEToolStripMenuItem.ForeColor = fore;
-            Label_Path.ForeColor = fore;
+            Label_Search.ForeColor = fore;
             TextBox1.BackColor = textBack;
             TextBox1.ForeColor = textFore;
             TextBox1.BorderStyle = BorderStyle.FixedSingle;
             ListBox1.BackColor = textBack;
             ListBox1.ForeColor = textFore;
             ListBox1.BorderStyle = BorderStyle.FixedSingle;
-            Button_Open.ForeColor = fore;
-            Button_Open.FlatStyle = btnStyle;
+            Button_Add.ForeColor = fore;
+            Button_Add.FlatStyle = btnStyle;
             Label_Status.ForeColor = fore;
 
         }
@@ -401,7 +401,7 @@ namespace Mob
         }
 
         // Add追加ボタン ########################################################################################     
-        private void Button_Open_Click(object sender, EventArgs e)
+        private void Button_Add_Click(object sender, EventArgs e)
         {
             if(ListBox1.SelectedItems.Count == 0)
             {
@@ -1968,7 +1968,7 @@ namespace Mob
             if(ListBox1.Items.Count > 0)
             {
                 ListBox1.SetSelected(0, true);
-                Button_Open.Enabled = true;
+                Button_Add.Enabled = true;
             }
 
 
@@ -2010,7 +2010,7 @@ namespace Mob
                 EditEToolStripMenuItem.ForeColor = Color.Black;
         }
 
-        private void IImportIToolStripMenuItem_Click(object sender, EventArgs e)
+        private void ImportIToolStripMenuItem_Click(object sender, EventArgs e)
         {
             string initDir;
             // Falls back to the desktop when no folder is remembered or the remembered folder no
@@ -2420,7 +2420,7 @@ namespace Mob
 
         private void AddOToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            Button_Open.PerformClick();
+            Button_Add.PerformClick();
         }
 
         private void ListContextMenuStrip_Opened(object sender, EventArgs e)
@@ -2496,14 +2496,14 @@ namespace Mob
         public TextBox TextBox1;
         public Label Label_All;
         public ListBox ListBox1;
-        public Label Label_Path;
-        private ToolStripMenuItem IImportIToolStripMenuItem;
+        public Label Label_Search;
+        private ToolStripMenuItem ImportIToolStripMenuItem;
         private ToolStripMenuItem DeleteDToolStripMenuItem;
         private ContextMenuStrip ListContextMenuStrip;
         private ToolStripMenuItem ExportEToolStripMenuItem;
         public MenuStrip MenuStrip1;
         public ToolStripMenuItem EditEToolStripMenuItem;
-        public Button Button_Open;
+        public Button Button_Add;
         public ToolStripMenuItem AddOToolStripMenuItem;
         public Label Label_Status;
         private ToolStripMenuItem ExportEToolStripMenuItem1;
@@ -2518,12 +2518,12 @@ namespace Mob
             ExportEToolStripMenuItem1 = new ToolStripMenuItem();
             DeleteDToolStripMenuItem1 = new ToolStripMenuItem();
             TextBox1 = new TextBox();
-            Button_Open = new Button();
+            Button_Add = new Button();
             Label_All = new Label();
-            Label_Path = new Label();
+            Label_Search = new Label();
             MenuStrip1 = new MenuStrip();
             EditEToolStripMenuItem = new ToolStripMenuItem();
-            IImportIToolStripMenuItem = new ToolStripMenuItem();
+            ImportIToolStripMenuItem = new ToolStripMenuItem();
             ExportEToolStripMenuItem = new ToolStripMenuItem();
             DeleteDToolStripMenuItem = new ToolStripMenuItem();
             Label_Status = new Label();
@@ -2598,18 +2598,18 @@ namespace Mob
             TextBox1.KeyPress += TextBox1_KeyPress;
             TextBox1.KeyUp += TextBox1_KeyUp;
             // 
-            // Button_Open
+            // Button_Add
             // 
-            Button_Open.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            Button_Open.BackColor = Color.Transparent;
-            Button_Open.Location = new Point(169, 362);
-            Button_Open.Name = "Button_Open";
-            Button_Open.Size = new Size(85, 33);
-            Button_Open.TabIndex = 2;
-            Button_Open.TabStop = false;
-            Button_Open.Text = "Add";
-            Button_Open.UseVisualStyleBackColor = false;
-            Button_Open.Click += Button_Open_Click;
+            Button_Add.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            Button_Add.BackColor = Color.Transparent;
+            Button_Add.Location = new Point(169, 362);
+            Button_Add.Name = "Button_Add";
+            Button_Add.Size = new Size(85, 33);
+            Button_Add.TabIndex = 2;
+            Button_Add.TabStop = false;
+            Button_Add.Text = "Add";
+            Button_Add.UseVisualStyleBackColor = false;
+            Button_Add.Click += Button_Add_Click;
             // 
             // Label_All
             // 
@@ -2624,17 +2624,17 @@ namespace Mob
             Label_All.TabIndex = 3;
             Label_All.Text = "label1";
             // 
-            // Label_Path
+            // Label_Search
             // 
-            Label_Path.AutoSize = true;
-            Label_Path.BackColor = Color.Transparent;
-            Label_Path.Font = new Font("MS UI Gothic", 10.2F);
-            Label_Path.Location = new Point(8, 32);
-            Label_Path.Margin = new Padding(2, 0, 2, 0);
-            Label_Path.Name = "Label_Path";
-            Label_Path.Size = new Size(48, 14);
-            Label_Path.TabIndex = 4;
-            Label_Path.Text = "Search";
+            Label_Search.AutoSize = true;
+            Label_Search.BackColor = Color.Transparent;
+            Label_Search.Font = new Font("MS UI Gothic", 10.2F);
+            Label_Search.Location = new Point(8, 32);
+            Label_Search.Margin = new Padding(2, 0, 2, 0);
+            Label_Search.Name = "Label_Search";
+            Label_Search.Size = new Size(48, 14);
+            Label_Search.TabIndex = 4;
+            Label_Search.Text = "Search";
             // 
             // MenuStrip1
             // 
@@ -2647,19 +2647,19 @@ namespace Mob
             // 
             // EditEToolStripMenuItem
             // 
-            EditEToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { IImportIToolStripMenuItem, ExportEToolStripMenuItem, DeleteDToolStripMenuItem });
+            EditEToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { ImportIToolStripMenuItem, ExportEToolStripMenuItem, DeleteDToolStripMenuItem });
             EditEToolStripMenuItem.Name = "EditEToolStripMenuItem";
             EditEToolStripMenuItem.Size = new Size(56, 20);
             EditEToolStripMenuItem.Text = "Edit (&E)";
             EditEToolStripMenuItem.DropDownClosed += EditEToolStripMenuItem_DropDownClosed;
             EditEToolStripMenuItem.DropDownOpened += EditEToolStripMenuItem_DropDownOpened;
             // 
-            // IImportIToolStripMenuItem
+            // ImportIToolStripMenuItem
             // 
-            IImportIToolStripMenuItem.Name = "IImportIToolStripMenuItem";
-            IImportIToolStripMenuItem.Size = new Size(126, 22);
-            IImportIToolStripMenuItem.Text = "Import (&I)";
-            IImportIToolStripMenuItem.Click += IImportIToolStripMenuItem_Click;
+            ImportIToolStripMenuItem.Name = "ImportIToolStripMenuItem";
+            ImportIToolStripMenuItem.Size = new Size(126, 22);
+            ImportIToolStripMenuItem.Text = "Import (&I)";
+            ImportIToolStripMenuItem.Click += ImportIToolStripMenuItem_Click;
             // 
             // ExportEToolStripMenuItem
             // 
@@ -2693,9 +2693,9 @@ namespace Mob
             AutoScaleMode = AutoScaleMode.Font;
             ClientSize = new Size(262, 402);
             Controls.Add(Label_Status);
-            Controls.Add(Label_Path);
+            Controls.Add(Label_Search);
             Controls.Add(Label_All);
-            Controls.Add(Button_Open);
+            Controls.Add(Button_Add);
             Controls.Add(TextBox1);
             Controls.Add(ListBox1);
             Controls.Add(MenuStrip1);

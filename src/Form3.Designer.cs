@@ -48,7 +48,7 @@ public partial class Form3 : Form
         ExportEToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
         SaveSToolStripMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
         Button_Right = new System.Windows.Forms.Button();
-        Button_Open = new System.Windows.Forms.Button();
+        Button_Add = new System.Windows.Forms.Button();
         TextBox_search = new System.Windows.Forms.TextBox();
         TextBox_Mserch = new System.Windows.Forms.TextBox();
         RadioButton_Resume = new System.Windows.Forms.RadioButton();
@@ -369,19 +369,19 @@ public partial class Form3 : Form
         Button_Right.UseVisualStyleBackColor = false;
         Button_Right.Click += Button_Right_Click;
         // 
-        // Button_Open
+        // Button_Add
         // 
-        Button_Open.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
-        Button_Open.BackColor = System.Drawing.Color.Transparent;
-        Button_Open.Font = new System.Drawing.Font("MS UI Gothic", 12F);
-        Button_Open.Location = new System.Drawing.Point(632, 405);
-        Button_Open.Name = "Button_Open";
-        Button_Open.Size = new System.Drawing.Size(86, 33);
-        Button_Open.TabIndex = 7;
-        Button_Open.TabStop = false;
-        Button_Open.Text = "Add";
-        Button_Open.UseVisualStyleBackColor = false;
-        Button_Open.Click += Button_Open_Click;
+        Button_Add.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
+        Button_Add.BackColor = System.Drawing.Color.Transparent;
+        Button_Add.Font = new System.Drawing.Font("MS UI Gothic", 12F);
+        Button_Add.Location = new System.Drawing.Point(632, 405);
+        Button_Add.Name = "Button_Add";
+        Button_Add.Size = new System.Drawing.Size(86, 33);
+        Button_Add.TabIndex = 7;
+        Button_Add.TabStop = false;
+        Button_Add.Text = "Add";
+        Button_Add.UseVisualStyleBackColor = false;
+        Button_Add.Click += Button_Add_Click;
         // 
         // TextBox_search
         // 
@@ -456,7 +456,7 @@ public partial class Form3 : Form
         Controls.Add(RadioButton_Resume);
         Controls.Add(TextBox_Mserch);
         Controls.Add(TextBox_search);
-        Controls.Add(Button_Open);
+        Controls.Add(Button_Add);
         Controls.Add(Button_Right);
         Controls.Add(ListBox3);
         Controls.Add(ListBox2);

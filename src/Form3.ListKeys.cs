@@ -96,8 +96,8 @@ namespace Mob
                 }
                 else if (e.KeyCode == Keys.D2 && (Control.ModifierKeys & Keys.Control) == Keys.Control && ListBox3.Items.Count > 0)
                 {
-                    // Ctrl+2 clicks Button_Open only when ListBox3 has items.
-                    Button_Open.PerformClick();
+                    // Ctrl+2 clicks Button_Add only when ListBox3 has items.
+                    Button_Add.PerformClick();
                     TextBox_search.Focus();
                 }
             }
@@ -376,7 +376,7 @@ namespace Mob
                                     case Keys.Left:
                                         break;
                                     case Keys.D2 when listbox3HasItems:
-                                        Button_Open.PerformClick();
+                                        Button_Add.PerformClick();
                                         ListBox1.Focus();
                                         break;
                                     // Ctrl + Z
@@ -665,7 +665,7 @@ namespace Mob
                     // After the click, focus goes to the first list that still has items, trying
                     // ListBox3, then ListBox2, then ListBox1.
                     case Keys.D2 when (ctrlHeld && (ListBox3.Items.Count > 0)):
-                        Button_Open.PerformClick();
+                        Button_Add.PerformClick();
                         if (ListBox3.Items.Count > 0)
                         {
                             ListBox3.Focus();

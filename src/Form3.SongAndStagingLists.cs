@@ -530,7 +530,7 @@ namespace Mob
                     // box.
                     if ((ModifierKeys & Keys.Control) == Keys.Control && hasList3)
                     {
-                        Button_Open.PerformClick();
+                        Button_Add.PerformClick();
                         TextBox_Mserch.Focus();
                     }
                     break;
@@ -856,7 +856,7 @@ namespace Mob
                     {
                         e.Handled = true;
 
-                        Button_Open.PerformClick();
+                        Button_Add.PerformClick();
 
                         if (ListBox3.Items.Count > 0)
                             ListBox3.Focus();

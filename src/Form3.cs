@@ -66,7 +66,7 @@ namespace Mob
         private ToolStripMenuItem RandomRToolStripMenuItem;
         private ToolStripMenuItem ClearDToolStripMenuItem;
         private ToolStripMenuItem ClearAllAToolStripMenuItem;
-        public Button Button_Open;
+        public Button Button_Add;
         public TextBox TextBox_search;
         public TextBox TextBox_Mserch;
         public RadioButton RadioButton_Resume;
@@ -241,8 +241,8 @@ namespace Mob
 
             Button_Right.ForeColor = btnFore;
             Button_Right.FlatStyle = btnFlat;
-            Button_Open.ForeColor = btnFore;
-            Button_Open.FlatStyle = btnFlat;
+            Button_Add.ForeColor = btnFore;
+            Button_Add.FlatStyle = btnFlat;
 
             RadioButton_Resume.ForeColor = radioFore;
             RadioButton_Clear.ForeColor = radioFore;
@@ -643,7 +643,7 @@ namespace Mob
         /// <summary>
         /// An empty staging list is rejected before anything in Form1 is touched.
         /// </summary>
-        private void Button_Open_Click(object sender, EventArgs e)
+        private void Button_Add_Click(object sender, EventArgs e)
         {
             // ListBox3 に1件も無ければ何もしない（UI一致）
             if (ListBox3.Items.Count == 0)

@@ -19,7 +19,7 @@ namespace Mob
         private void InitializeComponent()
         {
             TextBox_Search = new TextBox();
-            Label_Path = new Label();
+            Label_Search = new Label();
             ListBox1 = new ListBox();
             Button_Add = new Button();
             Label_Count = new Label();
@@ -39,14 +39,14 @@ namespace Mob
             TextBox_Search.KeyPress += TextBox_Search_KeyPress;
             TextBox_Search.KeyUp += TextBox_Search_KeyUp;
             // 
-            // Label_Path
+            // Label_Search
             // 
-            Label_Path.AutoSize = true;
-            Label_Path.Location = new Point(12, 19);
-            Label_Path.Name = "Label_Path";
-            Label_Path.Size = new Size(42, 15);
-            Label_Path.TabIndex = 1;
-            Label_Path.Text = "Search";
+            Label_Search.AutoSize = true;
+            Label_Search.Location = new Point(12, 19);
+            Label_Search.Name = "Label_Search";
+            Label_Search.Size = new Size(42, 15);
+            Label_Search.TabIndex = 1;
+            Label_Search.Text = "Search";
             // 
             // ListBox1
             // 
@@ -100,7 +100,7 @@ namespace Mob
             Controls.Add(Label_Count);
             Controls.Add(Button_Add);
             Controls.Add(ListBox1);
-            Controls.Add(Label_Path);
+            Controls.Add(Label_Search);
             Controls.Add(TextBox_Search);
             KeyPreview = true;
             MaximizeBox = false;
@@ -116,7 +116,7 @@ namespace Mob
         }
 
         private TextBox TextBox_Search;
-        private Label Label_Path;
+        private Label Label_Search;
         private ListBox ListBox1;
         private Button Button_Add;
         private Label Label_Count;

@@ -260,7 +260,7 @@ namespace Mob
             Button_Add.FlatStyle = buttonFlat;
 
             // 「Search」ラベル
-            Label_Path.ForeColor = fg;
+            Label_Search.ForeColor = fg;
         }
 
 

@@ -353,7 +353,7 @@ public class EditWindowTests : AppTest
         OpenEdit();
 
         Menu(ed, "SaveSToolStripMenuItem");
-        Click(ed, "Button_Open");
+        Click(ed, "Button_Add");
         Assert.Equal(new[] { "リストに曲がありません", "リストに曲がありません" }, Ui.Messages);
         Assert.Equal(new[] { "list.txt" }, Directory.GetFiles(Playlists).Select(Path.GetFileName));
         Assert.Empty(Ui.Run(() => fm.ListBox_PlayList.Items.Cast<object>().ToArray()));
@@ -431,7 +431,7 @@ public class EditWindowTests : AppTest
         OpenEdit();
         Stage(0, 1);
 
-        Click(ed, "Button_Open");
+        Click(ed, "Button_Add");
         Assert.Equal(new[] { "v.mp4 は再生できません" }, Ui.Messages);
         Assert.Equal(new object[] { "a.wav" }, Ui.Run(() => fm.ListBox_PlayList.Items.Cast<object>().ToArray()));
         Assert.Empty(Items(ed.ListBox3));
@@ -440,10 +440,10 @@ public class EditWindowTests : AppTest
         Assert.False(File.Exists(ErrorLog));
 
         Stage(0);
-        Click(ed, "Button_Open");
+        Click(ed, "Button_Add");
         Ui.Run(() => fm.Button_Play.PerformClick());
         Stage(0);
-        Click(ed, "Button_Open");
+        Click(ed, "Button_Add");
         Assert.Equal(Enumerable.Repeat("v.mp4 は再生できません", 3), Ui.Messages);
         Assert.Equal(new object[] { "a.wav" }, Ui.Run(() => fm.ListBox_PlayList.Items.Cast<object>().ToArray()));
         Assert.Empty(Items(ed.ListBox3));

@@ -87,7 +87,7 @@ public class SelectWindowTests : AppTest
         SelectOnly(fs.ListBox1, "a.wav", "c.wav");
         var expected = Items(fs.ListBox1).Where(n => n != "b.wav").ToArray();
 
-        Click(fs, "Button_Open");
+        Click(fs, "Button_Add");
 
         Assert.Equal(expected, Items(fm.ListBox_PlayList));
         Assert.Equal(new[] { "b.wav" }, Items(fs.ListBox1));
@@ -107,7 +107,7 @@ public class SelectWindowTests : AppTest
         var fs = OpenSelect();
         SelectOnly(fs.ListBox1);
 
-        Click(fs, "Button_Open");
+        Click(fs, "Button_Add");
 
         Assert.Equal(new[] { "移動できる曲がありません" }, Ui.Messages);
         Assert.Empty(Items(fm.ListBox_PlayList));
@@ -126,7 +126,7 @@ public class SelectWindowTests : AppTest
         var fs = OpenSelect();
         SelectOnly(fs.ListBox1, "tiny.wav", "short.wav", "ok.wav");
 
-        Click(fs, "Button_Open");
+        Click(fs, "Button_Add");
 
         Assert.Contains("tiny.wav は壊れている可能性があります", Ui.Messages);
         Assert.Contains("short.wav は曲の時間が0.1秒以下です", Ui.Messages);
@@ -219,7 +219,7 @@ public class SelectWindowTests : AppTest
         {
             Environment.CurrentDirectory = elsewhere;
             Ui.Files.Enqueue(source);
-            Menu(fs, "IImportIToolStripMenuItem");
+            Menu(fs, "ImportIToolStripMenuItem");
         }
         finally
         {
