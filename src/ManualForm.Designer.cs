@@ -33,8 +33,8 @@ namespace Mob
             Label_Page = new System.Windows.Forms.Label();
             Panel1 = new System.Windows.Forms.Panel();
             Label_Zoom = new System.Windows.Forms.Label();
-            Label_Prev = new System.Windows.Forms.Label();
-            Label_Next = new System.Windows.Forms.Label();
+            Label_ZoomOut = new System.Windows.Forms.Label();
+            Label_ZoomIn = new System.Windows.Forms.Label();
             SuspendLayout();
             // 
             // Button_Prev
@@ -82,37 +82,37 @@ namespace Mob
             Label_Zoom.TabIndex = 5;
             Label_Zoom.Text = "100%";
             // 
-            // Label_Prev
+            // Label_ZoomOut
             // 
-            Label_Prev.AutoSize = true;
-            Label_Prev.Font = new System.Drawing.Font("Yu Gothic UI", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 128);
-            Label_Prev.ForeColor = System.Drawing.Color.Blue;
-            Label_Prev.Location = new System.Drawing.Point(279, 3);
-            Label_Prev.Name = "Label_Prev";
-            Label_Prev.Size = new System.Drawing.Size(26, 21);
-            Label_Prev.TabIndex = 6;
-            Label_Prev.Text = "⊖";
-            Label_Prev.Click += Label_Prev_Click;
+            Label_ZoomOut.AutoSize = true;
+            Label_ZoomOut.Font = new System.Drawing.Font("Yu Gothic UI", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 128);
+            Label_ZoomOut.ForeColor = System.Drawing.Color.Blue;
+            Label_ZoomOut.Location = new System.Drawing.Point(279, 3);
+            Label_ZoomOut.Name = "Label_ZoomOut";
+            Label_ZoomOut.Size = new System.Drawing.Size(26, 21);
+            Label_ZoomOut.TabIndex = 6;
+            Label_ZoomOut.Text = "⊖";
+            Label_ZoomOut.Click += Label_ZoomOut_Click;
             // 
-            // Label_Next
+            // Label_ZoomIn
             // 
-            Label_Next.AutoSize = true;
-            Label_Next.Font = new System.Drawing.Font("Yu Gothic UI Semibold", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 128);
-            Label_Next.ForeColor = System.Drawing.Color.Blue;
-            Label_Next.Location = new System.Drawing.Point(355, 3);
-            Label_Next.Name = "Label_Next";
-            Label_Next.Size = new System.Drawing.Size(26, 21);
-            Label_Next.TabIndex = 7;
-            Label_Next.Text = "⊕";
-            Label_Next.Click += Label_Next_Click;
+            Label_ZoomIn.AutoSize = true;
+            Label_ZoomIn.Font = new System.Drawing.Font("Yu Gothic UI Semibold", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 128);
+            Label_ZoomIn.ForeColor = System.Drawing.Color.Blue;
+            Label_ZoomIn.Location = new System.Drawing.Point(355, 3);
+            Label_ZoomIn.Name = "Label_ZoomIn";
+            Label_ZoomIn.Size = new System.Drawing.Size(26, 21);
+            Label_ZoomIn.TabIndex = 7;
+            Label_ZoomIn.Text = "⊕";
+            Label_ZoomIn.Click += Label_ZoomIn_Click;
             // 
             // ManualForm
             // 
             AutoScaleDimensions = new System.Drawing.SizeF(7F, 15F);
             AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             ClientSize = new System.Drawing.Size(651, 921);
-            Controls.Add(Label_Next);
-            Controls.Add(Label_Prev);
+            Controls.Add(Label_ZoomIn);
+            Controls.Add(Label_ZoomOut);
             Controls.Add(Label_Zoom);
             Controls.Add(Panel1);
             Controls.Add(Label_Page);
@@ -137,7 +137,7 @@ namespace Mob
         private System.Windows.Forms.Label Label_Page;
         private System.Windows.Forms.Panel Panel1;
         private System.Windows.Forms.Label Label_Zoom;
-        private System.Windows.Forms.Label Label_Prev;
-        private System.Windows.Forms.Label Label_Next;
+        private System.Windows.Forms.Label Label_ZoomOut;
+        private System.Windows.Forms.Label Label_ZoomIn;
     }
 }

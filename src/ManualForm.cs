@@ -263,13 +263,13 @@ namespace Mob
             Label_Zoom.Text = $"{(int)((zoom / baseZoom) * 100)}%";
         }
 
-        private void Label_Prev_Click(object sender, EventArgs e)
+        private void Label_ZoomOut_Click(object sender, EventArgs e)
         {
             // The ⊖ label zooms out and the ⊕ label zooms in.
             ApplyZoom(false);
         }
 
-        private void Label_Next_Click(object sender, EventArgs e)
+        private void Label_ZoomIn_Click(object sender, EventArgs e)
         {
             ApplyZoom(true);
         }
