@@ -1102,7 +1102,7 @@ namespace Mob
             Label_TotalTime.Text = IntToTime(totalTimeMs);
             TrackBar_Time.Value = 0;
 
-            // 今回の対策に必要な最小限を採用（音量を反映）
+            // 音量を反映
             ApplyVolumeChange();
 
 

@@ -658,7 +658,7 @@ namespace Mob
             {
                 // The log names the selected row before RemoveMissingTrackOnPause removes it.
                 Error(ListBox_PlayList.Text, "Pause", ex.Message);
-                // 一時停止時にエラーが発生した場合は強制停止 No.587 No.592
+                // 一時停止時にエラーが発生した場合は強制停止
                 RemoveMissingTrackOnPause();
                 // Any failure while pausing is handled as a missing file: RemoveMissingTrackOnPause removes the
                 // selected items, or the current one, and warns.
@@ -1270,8 +1270,8 @@ namespace Mob
             }
 
             // 通常はエラー発生時の停止処理
-            // エラーが発生した曲はリストから削除して、（Ｎｏ５８５）
-            // 削除される前の位置にカーソルを移動させる（Ｎｏ５８６）
+            // エラーが発生した曲はリストから削除して、
+            // 削除される前の位置にカーソルを移動させる
 
             string? fileName = ListBox_PlayList.Items[PlayIndex].ToString();
 

@@ -56,7 +56,7 @@ namespace Mob
                     this.Close();
                     return true;
 
-                case Keys.F11: // 全画面切替を追加
+                case Keys.F11: // 全画面切替
                     CycleFormSize();
                     return true;
 
@@ -520,12 +520,10 @@ namespace Mob
             switch (action)
             {
                 case ShortcutAction.Play:
-                    // ★ いまは「どのボタンでも再生される」仕様をそのまま移すだけ
                     Button_Play.PerformClick();
                     break;
 
                 case ShortcutAction.Pause:
-                    // ★ いま動いているロジックをそのまま移植
                     Pause();
                     break;
 

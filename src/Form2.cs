@@ -590,7 +590,6 @@ namespace Mob
                                 fm.ListBox_PlayList.SetSelected(idx, true);
                         }
 
-                        // BottomRotationSetupロジック
                         int anchor = oldCount;
                         int current = fm.selectedIndices.Last();
                         // oldCount is the first added row and exists because at least one file was
