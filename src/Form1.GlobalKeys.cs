@@ -831,7 +831,7 @@ namespace Mob
                     else if (fs2Visible)
                     {
                         // Modes 0 and 1 focus the search box. Mode 2 focuses ListBox2 when it has
-                        // items. Mode 3 tries ListBox3, then TextBox_Mserch if ListBox2 has items,
+                        // items. Mode 3 tries ListBox3, then TextBox_MusicSearch if ListBox2 has items,
                         // then the search box. Any other value focuses nothing.
                         switch(editForm.focusMode)
                         {
@@ -862,7 +862,7 @@ namespace Mob
                                 }
                                 else if (editForm.ListBox2?.Items.Count > 0)
                                 {
-                                    editForm.TextBox_Mserch?.Focus();
+                                    editForm.TextBox_MusicSearch?.Focus();
                                 }
                                 else
                                 {
@@ -903,7 +903,7 @@ namespace Mob
                                 }
                                 else if (editForm.ListBox2?.Items.Count > 0)
                                 {
-                                    editForm.TextBox_Mserch?.Focus();
+                                    editForm.TextBox_MusicSearch?.Focus();
                                 }
                                 else
                                 {

@@ -207,9 +207,9 @@ namespace Mob
                         editForm.TextBox_search.BackColor = SystemColors.Window;
                         editForm.TextBox_search.ForeColor = SystemColors.WindowText;
                         editForm.TextBox_search.BorderStyle = BorderStyle.Fixed3D;
-                        editForm.TextBox_Mserch.BackColor = SystemColors.Window;
-                        editForm.TextBox_Mserch.ForeColor = SystemColors.WindowText;
-                        editForm.TextBox_Mserch.BorderStyle = BorderStyle.Fixed3D;
+                        editForm.TextBox_MusicSearch.BackColor = SystemColors.Window;
+                        editForm.TextBox_MusicSearch.ForeColor = SystemColors.WindowText;
+                        editForm.TextBox_MusicSearch.BorderStyle = BorderStyle.Fixed3D;
                         editForm.Button_Right.ForeColor = Color.FromArgb(64, 64, 64);
                         editForm.Button_Right.FlatStyle = FlatStyle.Standard;
                         editForm.Button_Add.ForeColor = Color.FromArgb(64, 64, 64);
@@ -389,9 +389,9 @@ namespace Mob
                         editForm.TextBox_search.BackColor = Color.Black;
                         editForm.TextBox_search.ForeColor = Color.White;
                         editForm.TextBox_search.BorderStyle = BorderStyle.FixedSingle;
-                        editForm.TextBox_Mserch.BackColor = Color.Black;
-                        editForm.TextBox_Mserch.ForeColor = Color.White;
-                        editForm.TextBox_Mserch.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.TextBox_MusicSearch.BackColor = Color.Black;
+                        editForm.TextBox_MusicSearch.ForeColor = Color.White;
+                        editForm.TextBox_MusicSearch.BorderStyle = BorderStyle.FixedSingle;
                         editForm.Button_Right.ForeColor = Color.White;
                         editForm.Button_Right.FlatStyle = FlatStyle.Popup;
                         editForm.Button_Add.ForeColor = Color.White;
@@ -553,9 +553,9 @@ namespace Mob
                         editForm.TextBox_search.BackColor = Color.SaddleBrown;
                         editForm.TextBox_search.ForeColor = Color.White;
                         editForm.TextBox_search.BorderStyle = BorderStyle.FixedSingle;
-                        editForm.TextBox_Mserch.BackColor = Color.SaddleBrown;
-                        editForm.TextBox_Mserch.ForeColor = Color.White;
-                        editForm.TextBox_Mserch.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.TextBox_MusicSearch.BackColor = Color.SaddleBrown;
+                        editForm.TextBox_MusicSearch.ForeColor = Color.White;
+                        editForm.TextBox_MusicSearch.BorderStyle = BorderStyle.FixedSingle;
                         editForm.Button_Right.ForeColor = Color.White;
                         editForm.Button_Right.FlatStyle = FlatStyle.Popup;
                         editForm.Button_Add.ForeColor = Color.White;
@@ -721,9 +721,9 @@ namespace Mob
                         editForm.TextBox_search.BackColor = Color.MidnightBlue;
                         editForm.TextBox_search.ForeColor = Color.White;
                         editForm.TextBox_search.BorderStyle = BorderStyle.FixedSingle;
-                        editForm.TextBox_Mserch.BackColor = Color.MidnightBlue;
-                        editForm.TextBox_Mserch.ForeColor = Color.White;
-                        editForm.TextBox_Mserch.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.TextBox_MusicSearch.BackColor = Color.MidnightBlue;
+                        editForm.TextBox_MusicSearch.ForeColor = Color.White;
+                        editForm.TextBox_MusicSearch.BorderStyle = BorderStyle.FixedSingle;
                         editForm.Button_Right.ForeColor = Color.White;
                         editForm.Button_Right.FlatStyle = FlatStyle.Popup;
                         editForm.Button_Add.ForeColor = Color.White;
@@ -898,9 +898,9 @@ namespace Mob
                         editForm.TextBox_search.BackColor = Color.DarkSlateGray;
                         editForm.TextBox_search.ForeColor = Color.White;
                         editForm.TextBox_search.BorderStyle = BorderStyle.FixedSingle;
-                        editForm.TextBox_Mserch.BackColor = Color.DarkSlateGray;
-                        editForm.TextBox_Mserch.ForeColor = Color.White;
-                        editForm.TextBox_Mserch.BorderStyle = BorderStyle.FixedSingle;
+                        editForm.TextBox_MusicSearch.BackColor = Color.DarkSlateGray;
+                        editForm.TextBox_MusicSearch.ForeColor = Color.White;
+                        editForm.TextBox_MusicSearch.BorderStyle = BorderStyle.FixedSingle;
 
                         editForm.Button_Right.ForeColor = Color.White;
                         editForm.Button_Right.FlatStyle = FlatStyle.Popup;

@@ -138,7 +138,7 @@ namespace Mob
             }
         }
 
-        private void TextBox_Mserch_Enter(object sender, EventArgs e)
+        private void TextBox_MusicSearch_Enter(object sender, EventArgs e)
         {
             ImeMode = ImeMode.On;
 

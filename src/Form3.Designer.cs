@@ -50,7 +50,7 @@ public partial class Form3 : Form
         Button_Right = new System.Windows.Forms.Button();
         Button_Add = new System.Windows.Forms.Button();
         TextBox_search = new System.Windows.Forms.TextBox();
-        TextBox_Mserch = new System.Windows.Forms.TextBox();
+        TextBox_MusicSearch = new System.Windows.Forms.TextBox();
         RadioButton_Resume = new System.Windows.Forms.RadioButton();
         RadioButton_Clear = new System.Windows.Forms.RadioButton();
         MenuStrip1.SuspendLayout();
@@ -399,21 +399,21 @@ public partial class Form3 : Form
         TextBox_search.KeyPress += TextBox_search_KeyPress;
         TextBox_search.KeyUp += TextBox_search_KeyUp;
         // 
-        // TextBox_Mserch
+        // TextBox_MusicSearch
         // 
-        TextBox_Mserch.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
-        TextBox_Mserch.Font = new System.Drawing.Font("MS UI Gothic", 12F);
-        TextBox_Mserch.Location = new System.Drawing.Point(205, 410);
-        TextBox_Mserch.Margin = new System.Windows.Forms.Padding(2);
-        TextBox_Mserch.Name = "TextBox_Mserch";
-        TextBox_Mserch.Size = new System.Drawing.Size(235, 23);
-        TextBox_Mserch.TabIndex = 9;
-        TextBox_Mserch.TabStop = false;
-        TextBox_Mserch.TextChanged += TextBox_Mserch_TextChanged;
-        TextBox_Mserch.Enter += TextBox_Mserch_Enter;
-        TextBox_Mserch.KeyDown += TextBox_Mserch_KeyDown;
-        TextBox_Mserch.KeyPress += TextBox_Mserch_KeyPress;
-        TextBox_Mserch.KeyUp += TextBox_Mserch_KeyUp;
+        TextBox_MusicSearch.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
+        TextBox_MusicSearch.Font = new System.Drawing.Font("MS UI Gothic", 12F);
+        TextBox_MusicSearch.Location = new System.Drawing.Point(205, 410);
+        TextBox_MusicSearch.Margin = new System.Windows.Forms.Padding(2);
+        TextBox_MusicSearch.Name = "TextBox_MusicSearch";
+        TextBox_MusicSearch.Size = new System.Drawing.Size(235, 23);
+        TextBox_MusicSearch.TabIndex = 9;
+        TextBox_MusicSearch.TabStop = false;
+        TextBox_MusicSearch.TextChanged += TextBox_MusicSearch_TextChanged;
+        TextBox_MusicSearch.Enter += TextBox_MusicSearch_Enter;
+        TextBox_MusicSearch.KeyDown += TextBox_MusicSearch_KeyDown;
+        TextBox_MusicSearch.KeyPress += TextBox_MusicSearch_KeyPress;
+        TextBox_MusicSearch.KeyUp += TextBox_MusicSearch_KeyUp;
         // 
         // RadioButton_Resume
         // 
@@ -454,7 +454,7 @@ public partial class Form3 : Form
         ClientSize = new System.Drawing.Size(736, 446);
         Controls.Add(RadioButton_Clear);
         Controls.Add(RadioButton_Resume);
-        Controls.Add(TextBox_Mserch);
+        Controls.Add(TextBox_MusicSearch);
         Controls.Add(TextBox_search);
         Controls.Add(Button_Add);
         Controls.Add(Button_Right);

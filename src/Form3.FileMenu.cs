@@ -727,7 +727,7 @@ namespace Mob
                 string newName = result.NewName;
 
                 // Filterの解除を防ぐ
-                string keyword = TextBox_Mserch.Text;
+                string keyword = TextBox_MusicSearch.Text;
 
                 int playlistIndex = ListBox1.SelectedIndex;
 
@@ -822,7 +822,7 @@ namespace Mob
                 // リストが空になった場合は検索ボックスにフォーカスする
                 if (ListBox2.Items.Count == 0)
                 {
-                    TextBox_Mserch.Focus();
+                    TextBox_MusicSearch.Focus();
                 }
             }
             catch (Exception ex)
@@ -848,7 +848,7 @@ namespace Mob
                 string newName = result.NewName;
 
                 // 検索条件を保存
-                string keyword = TextBox_Mserch.Text;
+                string keyword = TextBox_MusicSearch.Text;
 
                 int playlistIndex = ListBox1.SelectedIndex;
 
@@ -912,7 +912,7 @@ namespace Mob
                 // リストが空になった場合は検索ボックスにフォーカスする
                 if (ListBox2.Items.Count == 0)
                 {
-                    TextBox_Mserch.Focus();
+                    TextBox_MusicSearch.Focus();
                 }
             }
             catch (Exception ex)
@@ -1125,7 +1125,7 @@ namespace Mob
             }
 
             // Filterの解除を防ぐ
-            string keyword = TextBox_Mserch.Text;
+            string keyword = TextBox_MusicSearch.Text;
 
             int playlistIndex = ListBox1.SelectedIndex;
 
@@ -1210,7 +1210,7 @@ namespace Mob
             // リストが空になった場合は検索ボックスにフォーカスする
             if (ListBox2.Items.Count == 0)
             {
-                TextBox_Mserch.Focus();
+                TextBox_MusicSearch.Focus();
             }
 
             // The tracked anchor and current position are taken from what ListBox2 actually has
@@ -1239,7 +1239,7 @@ namespace Mob
                 int index = ListBox2.SelectedIndex;
 
                 // Filterの解除を防ぐ
-                string keyword = TextBox_Mserch.Text;
+                string keyword = TextBox_MusicSearch.Text;
 
                 int playlistIndex = ListBox1.SelectedIndex;
 
@@ -1302,7 +1302,7 @@ namespace Mob
                 // リストが空になった場合は検索ボックスにフォーカスする
                 if (ListBox2.Items.Count == 0)
                 {
-                    TextBox_Mserch.Focus();
+                    TextBox_MusicSearch.Focus();
                 }
 
                 if (ListBox2.SelectedIndices.Count > 0)

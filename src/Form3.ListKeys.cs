@@ -69,12 +69,12 @@ namespace Mob
                             break;
                         }
                 }
-                // Ctrl+Right jumps to the track list. Focus goes to TextBox_Mserch, and the first
+                // Ctrl+Right jumps to the track list. Focus goes to TextBox_MusicSearch, and the first
                 // track becomes both the selection and the range anchor, so a later Shift move
                 // extends from the top.
                 if (e.KeyCode == Keys.Right && (Control.ModifierKeys & Keys.Control) == Keys.Control)
                 {
-                    TextBox_Mserch.Focus();
+                    TextBox_MusicSearch.Focus();
                     if (ListBox2.Items.Count > 0)
                     {
                         // BeginUpdate and EndUpdate wrap only the clearing. TopIndex and the new
@@ -92,7 +92,7 @@ namespace Mob
                         ListBox2.SetSelected(0, true);
                     }
 
-                    TextBox_Mserch.Focus();
+                    TextBox_MusicSearch.Focus();
                 }
                 else if (e.KeyCode == Keys.D2 && (Control.ModifierKeys & Keys.Control) == Keys.Control && ListBox3.Items.Count > 0)
                 {
@@ -164,7 +164,7 @@ namespace Mob
                 // The order matters. The filter builds ListBox2 from the playlistItems just read,
                 // and the anchor reset looks at the resulting ListBox2 count.
                 LoadSelectedPlaylistItems();
-                FilterListBox2ByKeywordNoSelection(TextBox_Mserch.Text);
+                FilterListBox2ByKeywordNoSelection(TextBox_MusicSearch.Text);
                 ResetListBox2Anchor();
                 #endregion CreateNextPlaybackList
             }
@@ -184,7 +184,7 @@ namespace Mob
             {
                 #region CreateNextPlaybackList
                 LoadSelectedPlaylistItems();
-                FilterListBox2ByKeywordNoSelection(TextBox_Mserch.Text);
+                FilterListBox2ByKeywordNoSelection(TextBox_MusicSearch.Text);
                 ResetListBox2Anchor();
                 #endregion CreateNextPlaybackList
             }
@@ -348,7 +348,7 @@ namespace Mob
                             // the same key again.
                             if (e.KeyCode == Keys.Right && (Control.ModifierKeys & Keys.Control) == Keys.Control)
                             {
-                                TextBox_Mserch.Focus();
+                                TextBox_MusicSearch.Focus();
                                 if (ListBox2.Items.Count > 0)
                                 {
                                     ListBox2.BeginUpdate();
@@ -364,7 +364,7 @@ namespace Mob
                                     ListBox2.SetSelected(0, true);
                                 }
 
-                                TextBox_Mserch.Focus();
+                                TextBox_MusicSearch.Focus();
                                 return;
                             }
 
@@ -487,7 +487,7 @@ namespace Mob
                 {
                     ListBox1.SetSelected(0, true);
                     LoadPlaylistToListBox2(playlistPaths[0]);
-                    FilterListBox2ByKeyword(TextBox_Mserch.Text);
+                    FilterListBox2ByKeyword(TextBox_MusicSearch.Text);
                     ListBox2.ClearSelected();
                     ResetRangeState2();
                     selectedIndices2.Clear();
@@ -593,7 +593,7 @@ namespace Mob
                             selectionCurrent2 = newIndex;
                             selectionDirection2 = Form3.SelectionDirection2.None;
 
-                            TextBox_Mserch.Focus();
+                            TextBox_MusicSearch.Focus();
                         }
                         break;
                     case Keys.Up:
@@ -605,7 +605,7 @@ namespace Mob
                         {
                             ResetRangeState2();
                             ButtonUP2();
-                            TextBox_Mserch.Focus();
+                            TextBox_MusicSearch.Focus();
                         }
                         break;
                     case Keys.Down:
@@ -617,7 +617,7 @@ namespace Mob
                         {
                             ResetRangeState2();
                             ButtonDown2();
-                            TextBox_Mserch.Focus();
+                            TextBox_MusicSearch.Focus();
                         }
                         break;
                     // Ctrl+Left returns to ListBox1. The track selection is cleared and the anchor

@@ -238,7 +238,7 @@ namespace Mob
                 }
             }
 
-            if (ListBox2.Focused || TextBox_Mserch.Focused)
+            if (ListBox2.Focused || TextBox_MusicSearch.Focused)
                 focusMode = 2;
         }
 
@@ -307,7 +307,7 @@ namespace Mob
                 f1.dropSource = 10;
         }
 
-        private void TextBox_Mserch_KeyDown(object sender, KeyEventArgs e)
+        private void TextBox_MusicSearch_KeyDown(object sender, KeyEventArgs e)
         {
             if (Owner is not Form1) return;
 
@@ -328,14 +328,14 @@ namespace Mob
                 // KeyData includes modifier bits, so these cases match only bare Left and Right.
                 // Ctrl+Left, Ctrl+Right and Shift+arrows fall through to the checks below.
                 case Keys.Left:
-                    if (TextBox_Mserch.SelectionStart > 0)
-                        TextBox_Mserch.SelectionStart--;
+                    if (TextBox_MusicSearch.SelectionStart > 0)
+                        TextBox_MusicSearch.SelectionStart--;
                     e.Handled = true;
                     return;
 
                 case Keys.Right:
-                    if (TextBox_Mserch.SelectionStart < TextBox_Mserch.Text.Length)
-                        TextBox_Mserch.SelectionStart++;
+                    if (TextBox_MusicSearch.SelectionStart < TextBox_MusicSearch.Text.Length)
+                        TextBox_MusicSearch.SelectionStart++;
                     e.Handled = true;
                     return;
             }
@@ -449,7 +449,7 @@ namespace Mob
 
                         ButtonUP2();
 
-                        TextBox_Mserch.Focus();
+                        TextBox_MusicSearch.Focus();
                     }
 
                     return;
@@ -469,7 +469,7 @@ namespace Mob
 
                         ButtonDown2();
 
-                        TextBox_Mserch.Focus();
+                        TextBox_MusicSearch.Focus();
                     }
 
                     return;
@@ -499,7 +499,7 @@ namespace Mob
 
                         if (!hasList2)
                         {
-                            TextBox_Mserch.Focus();
+                            TextBox_MusicSearch.Focus();
                             return;
                         }
 
@@ -521,7 +521,7 @@ namespace Mob
                         selectionCurrent2 = newIndex;
                         selectionDirection2 = SelectionDirection2.None;
 
-                        TextBox_Mserch.Focus();
+                        TextBox_MusicSearch.Focus();
                         return;
                     }
 
@@ -531,7 +531,7 @@ namespace Mob
                     if ((ModifierKeys & Keys.Control) == Keys.Control && hasList3)
                     {
                         Button_Add.PerformClick();
-                        TextBox_Mserch.Focus();
+                        TextBox_MusicSearch.Focus();
                     }
                     break;
 
@@ -591,7 +591,7 @@ namespace Mob
                 ListBox1.SelectedIndex = 0;
         }
 
-        private void TextBox_Mserch_KeyPress(object sender, KeyPressEventArgs e)
+        private void TextBox_MusicSearch_KeyPress(object sender, KeyPressEventArgs e)
         {
             // Commas and periods are never typed into the search box.
             if (e.KeyChar == ',' || e.KeyChar == '.')
@@ -601,7 +601,7 @@ namespace Mob
         //----------------
         //KeyUp
         //----------------
-        private void TextBox_Mserch_KeyUp(object sender, KeyEventArgs e)
+        private void TextBox_MusicSearch_KeyUp(object sender, KeyEventArgs e)
         {
             if (Owner is not Form1 f1) return;
 
@@ -624,9 +624,9 @@ namespace Mob
         /// <summary>
         /// Every edit rebuilds ListBox2 from the full playlistItems.
         /// </summary>
-        private void TextBox_Mserch_TextChanged(object sender, EventArgs e)
+        private void TextBox_MusicSearch_TextChanged(object sender, EventArgs e)
         {
-            FilterListBox2ByKeyword(TextBox_Mserch.Text);
+            FilterListBox2ByKeyword(TextBox_MusicSearch.Text);
         }
 
 
@@ -830,7 +830,7 @@ namespace Mob
                                         selectionAnchor2 = 0;
                                         selectionCurrent2 = 0;
                                     }
-                                    TextBox_Mserch.Focus();
+                                    TextBox_MusicSearch.Focus();
                                 }
                                 else
                                 {

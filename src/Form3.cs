@@ -68,7 +68,7 @@ namespace Mob
         private ToolStripMenuItem ClearAllAToolStripMenuItem;
         public Button Button_Add;
         public TextBox TextBox_search;
-        public TextBox TextBox_Mserch;
+        public TextBox TextBox_MusicSearch;
         public RadioButton RadioButton_Resume;
         public RadioButton RadioButton_Clear;
         public ToolStripMenuItem FileFToolStripMenuItem;
@@ -104,8 +104,8 @@ namespace Mob
             ListBox2.GotFocus += (_, __) => ListBox1.Invalidate();
             ListBox3.GotFocus += (_, __) => ListBox1.Invalidate();
             ListBox3.GotFocus += (_, __) => ListBox2.Invalidate();
-            TextBox_Mserch.GotFocus += (_, __) => ListBox1.Invalidate();
-            TextBox_Mserch.GotFocus += (_, __) => ListBox2.Invalidate();
+            TextBox_MusicSearch.GotFocus += (_, __) => ListBox1.Invalidate();
+            TextBox_MusicSearch.GotFocus += (_, __) => ListBox2.Invalidate();
             ListBox1.GotFocus += (_, __) => ListBox1.Invalidate();
             TextBox_search.GotFocus += (_, __) => ListBox1.Invalidate();
 
@@ -232,7 +232,7 @@ namespace Mob
                 lb.BorderStyle = BorderStyle.FixedSingle;
             }
 
-            foreach (var tb in new[] { TextBox_search, TextBox_Mserch })
+            foreach (var tb in new[] { TextBox_search, TextBox_MusicSearch })
             {
                 tb.BackColor = textBg;
                 tb.ForeColor = textFg;
@@ -290,7 +290,7 @@ namespace Mob
 
             // Focus in the search box counts as ListBox2 focus, so the selection keeps the active
             // highlight while typing.
-            bool searchBoxFocused = (this.ActiveControl == TextBox_Mserch);
+            bool searchBoxFocused = (this.ActiveControl == TextBox_MusicSearch);
 
             Color highlightColor = SystemColors.Highlight; // Win11で変色
             Color graySelectBack = Color.FromArgb(170, 200, 230); // 落ち着いた薄青
@@ -571,7 +571,7 @@ namespace Mob
                 ListBox2.EndUpdate();
                 if (ListBox3.Items.Count == 0)
                 {
-                    TextBox_Mserch.Focus();
+                    TextBox_MusicSearch.Focus();
                 }
                 else
                 {
@@ -849,7 +849,7 @@ namespace Mob
                 LoadPlaylistToListBox2(playlistFile);
                 // Reapplies the current search keyword so that switching playlists keeps the
                 // ListBox2 filter in effect.
-                FilterListBox2ByKeyword(TextBox_Mserch.Text);
+                FilterListBox2ByKeyword(TextBox_MusicSearch.Text);
                 ListBox2.ClearSelected();
                 ResetRangeState2();
                 ListBox2.EndUpdate();

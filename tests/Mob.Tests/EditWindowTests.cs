@@ -147,9 +147,9 @@ public class EditWindowTests : AppTest
     [Theory]
     [InlineData("TextBox_search", "Rock", "Rock.wav|Jazz.wav")]
     [InlineData("TextBox_search", "rock", "")]
-    [InlineData("TextBox_Mserch", "rock", "Rock.wav")]
-    [InlineData("TextBox_Mserch", "ＲＯＣＫ", "Rock.wav")]
-    [InlineData("TextBox_Mserch", "", "Rock.wav|Jazz.wav")]
+    [InlineData("TextBox_MusicSearch", "rock", "Rock.wav")]
+    [InlineData("TextBox_MusicSearch", "ＲＯＣＫ", "Rock.wav")]
+    [InlineData("TextBox_MusicSearch", "", "Rock.wav|Jazz.wav")]
     public void J46_SongFilterIsFuzzyButPlaylistSearchIsCaseSensitive(string box, string text, string expected)
     {
         PlaylistFile("Rock.txt", "Rock.wav", "Jazz.wav");
