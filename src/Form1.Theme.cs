@@ -54,10 +54,10 @@ namespace Mob
                         // other themes use fixed colours that don't follow it.
                         this.BackColor = SystemColors.Control;
                         MenuStrip1.BackColor = SystemColors.Control;
-                        FileFToolStripMenuItem.BackColor = SystemColors.Control;                    ;
-                        FileFToolStripMenuItem.ForeColor = SystemColors.ControlText;                    ;
-                        ListLToolStripMenuItem.BackColor = SystemColors.Control;                    ;
-                        ListLToolStripMenuItem.ForeColor = SystemColors.ControlText;                    ;
+                        FileFToolStripMenuItem.BackColor = SystemColors.Control;
+                        FileFToolStripMenuItem.ForeColor = SystemColors.ControlText;
+                        ListLToolStripMenuItem.BackColor = SystemColors.Control;
+                        ListLToolStripMenuItem.ForeColor = SystemColors.ControlText;
                         SetupSToolStripMenuItem.BackColor = SystemColors.Control;
                         SetupSToolStripMenuItem.ForeColor = SystemColors.ControlText;
                         HelpHToolStripMenuItem.BackColor = SystemColors.Control;
@@ -176,7 +176,7 @@ namespace Mob
                         selectForm.MenuStrip1.BackColor = SystemColors.Control;
                         selectForm.EditEToolStripMenuItem.BackColor = SystemColors.Control;
                         selectForm.EditEToolStripMenuItem.ForeColor = SystemColors.ControlText;
-                        selectForm.Label_Search.ForeColor = SystemColors.ControlText;                    ;
+                        selectForm.Label_Search.ForeColor = SystemColors.ControlText;
                         selectForm.TextBox1.BackColor = SystemColors.Window;
                         selectForm.TextBox1.ForeColor = SystemColors.WindowText;
                         selectForm.TextBox1.BorderStyle = BorderStyle.Fixed3D;

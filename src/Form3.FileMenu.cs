@@ -996,7 +996,7 @@ namespace Mob
             // "\music\" is still recognised.
             string basePath = Path.GetFileName(fm.appBasePath.TrimEnd('\\')).Equals("music", StringComparison.OrdinalIgnoreCase)
                 ? fm.appBasePath
-                : Path.Combine(fm.appBasePath, "music"); ;
+                : Path.Combine(fm.appBasePath, "music");
 
             List<string> fileNames = new List<string>();
 

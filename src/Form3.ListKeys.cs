@@ -879,7 +879,7 @@ namespace Mob
                     selectionAnchor2 = minIndex;
                     selectionCurrent2 = minIndex;
                     return;
-                };
+                }
                 ResetRangeState2();
                 int oldIndex = ListBox2.SelectedIndex;
                 int itemCount = ListBox2.Items.Count;

@@ -149,7 +149,7 @@ namespace Mob
                             if (dropIndex == ListBox3.Items.Count - 1)
                             {
                                 ListBox3.Items.Add(item);
-                                ListBox3.SetSelected(ListBox3.Items.Count - 1, true); ;
+                                ListBox3.SetSelected(ListBox3.Items.Count - 1, true);
                                 ListBox3.Items.RemoveAt(oldIndex);
                             }
                             else
