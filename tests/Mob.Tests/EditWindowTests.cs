@@ -526,8 +526,8 @@ public class EditWindowTests : AppTest
         PlaylistFile("list.txt", "a.wav");
         Start();
         Click(fm, "Button_Open");
-        var fs = Ui.Run(() => Get<Form2>(fm, "selectForm"));
-        Ui.WaitUntil(() => fs.ListBox1.Items.Contains("a.wav"));
+        var selectForm = Ui.Run(() => Get<Form2>(fm, "selectForm"));
+        Ui.WaitUntil(() => selectForm.ListBox1.Items.Contains("a.wav"));
         Menu(fm, "EditEToolStripMenuItem");
         ed = Ui.Run(() => Get<Form3>(fm, "editForm"));
         Ui.WaitUntil(() => ed.Visible && ed.RadioButton_Clear.Checked);
@@ -543,11 +543,11 @@ public class EditWindowTests : AppTest
         Ui.WaitUntil(() => ed.ListBox3.Items.Contains("drop.wav"));
 
         Assert.True(File.Exists(Path.Combine(Music, "drop.wav")));
-        Assert.True(Ui.Run(() => fs.ListBox1.Items.Contains("drop.wav")));
-        Assert.Equal("drop.wav", Ui.Run(() => fs.ListBox1.SelectedItem));
+        Assert.True(Ui.Run(() => selectForm.ListBox1.Items.Contains("drop.wav")));
+        Assert.Equal("drop.wav", Ui.Run(() => selectForm.ListBox1.SelectedItem));
         // Select's search, which rebuilds its list, still finds the song.
-        Ui.Run(() => fs.TextBox1.Text = "drop");
-        Assert.Equal(new[] { "drop.wav" }, Items(Ui.Run(() => fs.ListBox1)));
+        Ui.Run(() => selectForm.TextBox1.Text = "drop");
+        Assert.Equal(new[] { "drop.wav" }, Items(Ui.Run(() => selectForm.ListBox1)));
         Directory.Delete(outside, true);
         Assert.Empty(Ui.Errors);
     }

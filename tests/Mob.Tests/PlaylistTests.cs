@@ -295,8 +295,8 @@ public class PlaylistTests : AppTest
         Start();
         Open("list.txt", "a.wav");
         Click(fm, "Button_Open");
-        var fs = Ui.Run(() => Get<Form2>(fm, "selectForm"));
-        Ui.WaitUntil(() => fs.ListBox1.Items.Contains("c.wav"));
+        var selectForm = Ui.Run(() => Get<Form2>(fm, "selectForm"));
+        Ui.WaitUntil(() => selectForm.ListBox1.Items.Contains("c.wav"));
 
         string text = "b.wav" + Environment.NewLine + "c.wav";
         string[] paths = { Path.Combine(Music, "b.wav"), Path.Combine(Music, "c.wav") };
@@ -311,7 +311,7 @@ public class PlaylistTests : AppTest
             Drop(foreign);
 
             // Mono's drag-select has grown Form2's selection over every row.
-            for (int i = 0; i < fs.ListBox1.Items.Count; i++) fs.ListBox1.SetSelected(i, true);
+            for (int i = 0; i < selectForm.ListBox1.Items.Count; i++) selectForm.ListBox1.SetSelected(i, true);
             fm.dropSource = 2;
             var data = new DataObject();
             data.SetData(DataFormats.FileDrop, paths);
@@ -323,10 +323,10 @@ public class PlaylistTests : AppTest
 
         Assert.Equal(new[] { "外部からのドロップは許可されていません" }, Ui.Messages);
         Assert.Equal(new[] { "b.wav", "c.wav", "a.wav" }, Items());
-        Assert.DoesNotContain("b.wav", Ui.Run(() => fs.ListBox1.Items.Cast<string>().ToArray()));
-        Assert.DoesNotContain("c.wav", Ui.Run(() => fs.ListBox1.Items.Cast<string>().ToArray()));
+        Assert.DoesNotContain("b.wav", Ui.Run(() => selectForm.ListBox1.Items.Cast<string>().ToArray()));
+        Assert.DoesNotContain("c.wav", Ui.Run(() => selectForm.ListBox1.Items.Cast<string>().ToArray()));
         Assert.Equal("b.wav", Ui.Run(() => fm.Label_PlayMusic.Text));
-        Assert.Empty(Ui.Run(() => fs.ListBox1.SelectedItems.Cast<string>().ToArray()));
+        Assert.Empty(Ui.Run(() => selectForm.ListBox1.SelectedItems.Cast<string>().ToArray()));
 
         Ui.Run(() =>
         {
@@ -338,7 +338,7 @@ public class PlaylistTests : AppTest
         });
         Assert.Equal(new[] { "外部からのドロップは許可されていません", "tiny.wav は壊れている可能性があります" }, Ui.Messages);
         Assert.Equal(new[] { "b.wav", "c.wav", "a.wav" }, Items());
-        Assert.Equal("tiny.wav", Ui.Run(() => fs.ListBox1.Items[0]));
+        Assert.Equal("tiny.wav", Ui.Run(() => selectForm.ListBox1.Items[0]));
         Assert.Empty(Ui.Errors);
     }
 
@@ -352,12 +352,12 @@ public class PlaylistTests : AppTest
         Start();
         Open("list.txt", "a.wav");
         Menu(fm, "EditEToolStripMenuItem");
-        var fs2 = Ui.Run(() => Get<Form3>(fm, "editForm"));
-        Ui.WaitUntil(() => fs2.Visible);
+        var editForm = Ui.Run(() => Get<Form3>(fm, "editForm"));
+        Ui.WaitUntil(() => editForm.Visible);
 
         Ui.Run(() =>
         {
-            fs2.ListBox3.Items.AddRange(new object[] { "b.wav", "c.wav", "d.wav" });
+            editForm.ListBox3.Items.AddRange(new object[] { "b.wav", "c.wav", "d.wav" });
             var data = new DataObject();
             data.SetData(DataFormats.Text, "b.wav" + Environment.NewLine + "c.wav");
             data.SetData("Mob.Ddn", 3);
@@ -369,18 +369,18 @@ public class PlaylistTests : AppTest
 
             // A press on c.wav, then Shift+Down, selects c.wav and d.wav; Mono's drag-select
             // then moves the selection to the pressed row and the one level with the pointer.
-            var row = fs2.ListBox3.GetItemRectangle(1);
-            Call(fs2, "ListBox3_MouseDown", fs2.ListBox3, new MouseEventArgs(MouseButtons.Left, 1, row.X + 5, row.Y + 5, 0));
-            Call(fs2, "ListBox3_KeyDown", fs2.ListBox3, new KeyEventArgs(Keys.Shift | Keys.Down));
-            fs2.ListBox3.ClearSelected();
-            fs2.ListBox3.SetSelected(0, true);
-            fs2.ListBox3.SetSelected(1, true);
+            var row = editForm.ListBox3.GetItemRectangle(1);
+            Call(editForm, "ListBox3_MouseDown", editForm.ListBox3, new MouseEventArgs(MouseButtons.Left, 1, row.X + 5, row.Y + 5, 0));
+            Call(editForm, "ListBox3_KeyDown", editForm.ListBox3, new KeyEventArgs(Keys.Shift | Keys.Down));
+            editForm.ListBox3.ClearSelected();
+            editForm.ListBox3.SetSelected(0, true);
+            editForm.ListBox3.SetSelected(1, true);
             fm.dropSource = 3;
             Drop(data);
         });
 
         Assert.Equal(new[] { "a.wav", "c.wav", "d.wav" }, Items());
-        Assert.Equal(new[] { "b.wav" }, Ui.Run(() => fs2.ListBox3.Items.Cast<string>().ToArray()));
+        Assert.Equal(new[] { "b.wav" }, Ui.Run(() => editForm.ListBox3.Items.Cast<string>().ToArray()));
         Assert.Empty(Ui.Messages);
         Assert.Empty(Ui.Errors);
     }

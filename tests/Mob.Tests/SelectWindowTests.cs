@@ -58,20 +58,20 @@ public class SelectWindowTests : AppTest
         Song("か\u3099.wav");
         File.WriteAllText(Path.Combine(Music, "notes.txt"), "x");
         Start();
-        var fs = OpenSelect();
+        var selectForm = OpenSelect();
 
-        Assert.Equal(new[] { "Hello.wav", "が.wav", "さくら.wav" }, Items(fs.ListBox1).OrderBy(n => n, StringComparer.Ordinal));
+        Assert.Equal(new[] { "Hello.wav", "が.wav", "さくら.wav" }, Items(selectForm.ListBox1).OrderBy(n => n, StringComparer.Ordinal));
         Assert.True(File.Exists(Path.Combine(Music, "が.wav")));
 
-        Ui.Run(() => fs.TextBox1.Text = "サクラ");
-        Assert.Equal(new[] { "さくら.wav" }, Items(fs.ListBox1));
-        Assert.Equal("1 / 1", Ui.Run(() => fs.Label_All.Text));
+        Ui.Run(() => selectForm.TextBox1.Text = "サクラ");
+        Assert.Equal(new[] { "さくら.wav" }, Items(selectForm.ListBox1));
+        Assert.Equal("1 / 1", Ui.Run(() => selectForm.Label_All.Text));
 
-        Ui.Run(() => fs.TextBox1.Text = "ＨＥＬ");
-        Assert.Equal(new[] { "Hello.wav" }, Items(fs.ListBox1));
+        Ui.Run(() => selectForm.TextBox1.Text = "ＨＥＬ");
+        Assert.Equal(new[] { "Hello.wav" }, Items(selectForm.ListBox1));
 
-        Ui.Run(() => fs.TextBox1.Text = "");
-        Assert.Equal("1 / 3", Ui.Run(() => fs.Label_All.Text));
+        Ui.Run(() => selectForm.TextBox1.Text = "");
+        Assert.Equal("1 / 3", Ui.Run(() => selectForm.Label_All.Text));
         Assert.Empty(Ui.Errors);
     }
 
@@ -83,14 +83,14 @@ public class SelectWindowTests : AppTest
         Song("b.wav");
         Song("c.wav");
         Start();
-        var fs = OpenSelect();
-        SelectOnly(fs.ListBox1, "a.wav", "c.wav");
-        var expected = Items(fs.ListBox1).Where(n => n != "b.wav").ToArray();
+        var selectForm = OpenSelect();
+        SelectOnly(selectForm.ListBox1, "a.wav", "c.wav");
+        var expected = Items(selectForm.ListBox1).Where(n => n != "b.wav").ToArray();
 
-        Click(fs, "Button_Add");
+        Click(selectForm, "Button_Add");
 
         Assert.Equal(expected, Items(fm.ListBox_PlayList));
-        Assert.Equal(new[] { "b.wav" }, Items(fs.ListBox1));
+        Assert.Equal(new[] { "b.wav" }, Items(selectForm.ListBox1));
         Assert.Equal(expected[0], Ui.Run(() => fm.Label_PlayMusic.Text));
         Assert.Empty(Ui.Messages);
         Ui.WaitUntil(() => Get<WaveformPanel>(fm, "waveformPanel").WaveformData != null);
@@ -104,14 +104,14 @@ public class SelectWindowTests : AppTest
     {
         Song("a.wav");
         Start();
-        var fs = OpenSelect();
-        SelectOnly(fs.ListBox1);
+        var selectForm = OpenSelect();
+        SelectOnly(selectForm.ListBox1);
 
-        Click(fs, "Button_Add");
+        Click(selectForm, "Button_Add");
 
         Assert.Equal(new[] { "移動できる曲がありません" }, Ui.Messages);
         Assert.Empty(Items(fm.ListBox_PlayList));
-        Assert.Equal(new[] { "a.wav" }, Items(fs.ListBox1));
+        Assert.Equal(new[] { "a.wav" }, Items(selectForm.ListBox1));
     }
 
     // J37 rule (shared with J26): a file under 5000 bytes or a track of 0.1 s or less is refused and
@@ -123,15 +123,15 @@ public class SelectWindowTests : AppTest
         ShortWav("short.wav", 0.05);                 // > 5000 bytes, 50 ms
         Song("ok.wav");
         Start();
-        var fs = OpenSelect();
-        SelectOnly(fs.ListBox1, "tiny.wav", "short.wav", "ok.wav");
+        var selectForm = OpenSelect();
+        SelectOnly(selectForm.ListBox1, "tiny.wav", "short.wav", "ok.wav");
 
-        Click(fs, "Button_Add");
+        Click(selectForm, "Button_Add");
 
         Assert.Contains("tiny.wav は壊れている可能性があります", Ui.Messages);
         Assert.Contains("short.wav は曲の時間が0.1秒以下です", Ui.Messages);
         Assert.Equal(new[] { "ok.wav" }, Items(fm.ListBox_PlayList));
-        Assert.Equal(new[] { "short.wav", "tiny.wav" }, Items(fs.ListBox1).OrderBy(n => n, StringComparer.Ordinal));
+        Assert.Equal(new[] { "short.wav", "tiny.wav" }, Items(selectForm.ListBox1).OrderBy(n => n, StringComparer.Ordinal));
         Assert.Empty(Ui.Errors);
     }
 
@@ -146,39 +146,39 @@ public class SelectWindowTests : AppTest
         Song("a.wav");
         Song("b.wav");
         Start();
-        var fs = OpenSelect();
+        var selectForm = OpenSelect();
         IDataObject data = null;
         bool moveReturned = false;
         Ui.Run(() =>
         {
-            fs.ListBox1.DragEnter += (s, e) => data ??= e.Data;
-            var row = fs.ListBox1.GetItemRectangle(fs.ListBox1.Items.IndexOf("a.wav"));
+            selectForm.ListBox1.DragEnter += (s, e) => data ??= e.Data;
+            var row = selectForm.ListBox1.GetItemRectangle(selectForm.ListBox1.Items.IndexOf("a.wav"));
             var p = new Point(row.X + 5, row.Y + 5);
-            Cursor.Position = fs.ListBox1.PointToScreen(p);
-            Call(fs.ListBox1, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
+            Cursor.Position = selectForm.ListBox1.PointToScreen(p);
+            Call(selectForm.ListBox1, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
             // DoDragDrop blocks inside MouseMove, so it runs from the loop, not from Ui.Run.
-            fs.BeginInvoke(new Action(() =>
+            selectForm.BeginInvoke(new Action(() =>
             {
-                Call(fs.ListBox1, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, p.X + 20, p.Y, 0));
+                Call(selectForm.ListBox1, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, p.X + 20, p.Y, 0));
                 moveReturned = true;
             }));
         });
         Ui.WaitUntil(() => data != null);
-        Ui.Run(() => PostEscape(fs.ListBox1));
+        Ui.Run(() => PostEscape(selectForm.ListBox1));
         Ui.WaitUntil(() => moveReturned);
         Ui.Run(() =>
         {
-            var row = fs.ListBox1.GetItemRectangle(fs.ListBox1.Items.IndexOf("b.wav"));
-            Call(fs.ListBox1, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, row.X + 5, row.Y + 5, 0));
+            var row = selectForm.ListBox1.GetItemRectangle(selectForm.ListBox1.Items.IndexOf("b.wav"));
+            Call(selectForm.ListBox1, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, row.X + 5, row.Y + 5, 0));
         });
-        Assert.Equal(new[] { "a.wav" }, Ui.Run(() => fs.ListBox1.SelectedItems.Cast<string>().ToArray()));
+        Assert.Equal(new[] { "a.wav" }, Ui.Run(() => selectForm.ListBox1.SelectedItems.Cast<string>().ToArray()));
 
         string path = Path.Combine(Music, "a.wav");
         Assert.Equal(new[] { path }, (string[])data.GetData(DataFormats.FileDrop));
         Assert.Equal("a.wav", data.GetData(DataFormats.Text));
         Assert.Equal(2, data.GetData("Mob.Ddn"));
         Assert.Equal(new[] { path }, (string[])data.GetData("Mob.SourcePaths"));
-        Assert.Equal(new[] { "a.wav", "b.wav" }, Items(fs.ListBox1).OrderBy(n => n, StringComparer.Ordinal));
+        Assert.Equal(new[] { "a.wav", "b.wav" }, Items(selectForm.ListBox1).OrderBy(n => n, StringComparer.Ordinal));
         Assert.True(File.Exists(path));
         Assert.Empty(Ui.Errors);
     }
@@ -190,18 +190,18 @@ public class SelectWindowTests : AppTest
         Song("a.wav");
         string source = Outside("d.wav");
         Start();
-        var fs = OpenSelect();
+        var selectForm = OpenSelect();
 
         var data = new DataObject(DataFormats.FileDrop, new[] { source });
-        Ui.Run(() => Call(fs.ListBox1, "OnDragDrop", new DragEventArgs(data, 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move)));
-        Ui.WaitUntil(() => fs.ListBox1.SelectedItems.Contains("d.wav"));
+        Ui.Run(() => Call(selectForm.ListBox1, "OnDragDrop", new DragEventArgs(data, 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move)));
+        Ui.WaitUntil(() => selectForm.ListBox1.SelectedItems.Contains("d.wav"));
 
         Assert.True(File.Exists(Path.Combine(Music, "d.wav")));
         Assert.True(File.Exists(source));
-        Assert.Equal(new[] { "a.wav", "d.wav" }, Items(fs.ListBox1));
-        Assert.Equal(new[] { "d.wav" }, Ui.Run(() => fs.ListBox1.SelectedItems.Cast<string>().ToArray()));
-        Ui.Run(() => fs.TextBox1.Text = "d");
-        Assert.Equal(new[] { "d.wav" }, Items(fs.ListBox1));
+        Assert.Equal(new[] { "a.wav", "d.wav" }, Items(selectForm.ListBox1));
+        Assert.Equal(new[] { "d.wav" }, Ui.Run(() => selectForm.ListBox1.SelectedItems.Cast<string>().ToArray()));
+        Ui.Run(() => selectForm.TextBox1.Text = "d");
+        Assert.Equal(new[] { "d.wav" }, Items(selectForm.ListBox1));
         Assert.Empty(Ui.Errors);
     }
 
@@ -213,13 +213,13 @@ public class SelectWindowTests : AppTest
         string source = Outside("e.wav");
         string elsewhere = Path.GetDirectoryName(source);
         Start();
-        var fs = OpenSelect();
+        var selectForm = OpenSelect();
         string cwd = Environment.CurrentDirectory;
         try
         {
             Environment.CurrentDirectory = elsewhere;
             Ui.Files.Enqueue(source);
-            Menu(fs, "ImportIToolStripMenuItem");
+            Menu(selectForm, "ImportIToolStripMenuItem");
         }
         finally
         {
@@ -227,11 +227,11 @@ public class SelectWindowTests : AppTest
         }
 
         Assert.True(File.Exists(Path.Combine(Music, "e.wav")));
-        Assert.Equal(new[] { "e.wav" }, Items(fs.ListBox1));
-        Assert.Equal("e.wav", Ui.Run(() => fs.ListBox1.SelectedItem));
+        Assert.Equal(new[] { "e.wav" }, Items(selectForm.ListBox1));
+        Assert.Equal("e.wav", Ui.Run(() => selectForm.ListBox1.SelectedItem));
         Assert.Equal(new[] { "e.wav" }, Directory.GetFiles(elsewhere).Select(Path.GetFileName));
-        Ui.Run(() => fs.TextBox1.Text = "e");
-        Assert.Equal(new[] { "e.wav" }, Items(fs.ListBox1));
+        Ui.Run(() => selectForm.TextBox1.Text = "e");
+        Assert.Equal(new[] { "e.wav" }, Items(selectForm.ListBox1));
         Assert.Empty(Ui.Errors);
     }
 
@@ -245,14 +245,14 @@ public class SelectWindowTests : AppTest
         string dest = Path.Combine(Path.GetTempPath(), "mob-export-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dest);
         Start();
-        var fs = OpenSelect();
-        SelectOnly(fs.ListBox1);
-        Menu(fs, "ExportEToolStripMenuItem");
+        var selectForm = OpenSelect();
+        SelectOnly(selectForm.ListBox1);
+        Menu(selectForm, "ExportEToolStripMenuItem");
         Assert.Equal(new[] { "エクスポートする曲が選択されていません。" }, Ui.Messages);
 
-        SelectOnly(fs.ListBox1, "a.wav", "b.wav");
+        SelectOnly(selectForm.ListBox1, "a.wav", "b.wav");
         Ui.Files.Enqueue(dest);
-        Menu(fs, "ExportEToolStripMenuItem");
+        Menu(selectForm, "ExportEToolStripMenuItem");
 
         Assert.Equal("エクスポート完了：\n成功：2 件\n失敗：0 件", Ui.Messages.Last());
         Assert.Equal(new[] { "a.wav", "b.wav" }, Directory.GetFiles(dest).Select(Path.GetFileName).OrderBy(n => n));
@@ -269,30 +269,30 @@ public class SelectWindowTests : AppTest
         Song("b.wav");
         Start();
         LoadPlaylist("a.wav", "b.wav");
-        var fs = OpenSelect();
-        SelectOnly(fs.ListBox1, "a.wav");
+        var selectForm = OpenSelect();
+        SelectOnly(selectForm.ListBox1, "a.wav");
         Ui.Answers.Enqueue(DialogResult.OK);
 
-        Menu(fs, "DeleteDToolStripMenuItem");
+        Menu(selectForm, "DeleteDToolStripMenuItem");
 
         Assert.Equal(new[] { "a.wav をmusicフォルダから完全に削除しますか?" }, Ui.Messages);
         Assert.False(File.Exists(Path.Combine(Music, "a.wav")));
         Assert.Equal(new[] { "b.wav" }, Items(fm.ListBox_PlayList));
-        Assert.Equal(new[] { "b.wav" }, Items(fs.ListBox1));
+        Assert.Equal(new[] { "b.wav" }, Items(selectForm.ListBox1));
         Assert.Equal("b.wav", Ui.Run(() => fm.Label_PlayMusic.Text));
-        Ui.Run(() => fs.TextBox1.Text = "wav");
-        Assert.Equal(new[] { "b.wav" }, Items(fs.ListBox1));
+        Ui.Run(() => selectForm.TextBox1.Text = "wav");
+        Assert.Equal(new[] { "b.wav" }, Items(selectForm.ListBox1));
 
         foreach (var name in new[] { "c.wav", "d.wav", "e.wav", "f.wav" }) Song(name);
-        Esc(fs);
-        fs = OpenSelect();
-        var order = Items(fs.ListBox1);              // Delete takes the selected songs in this order
+        Esc(selectForm);
+        selectForm = OpenSelect();
+        var order = Items(selectForm.ListBox1);              // Delete takes the selected songs in this order
         LoadPlaylist(order);
         ClickRow(3);
-        SelectOnly(fs.ListBox1, order[1], order[4]);
+        SelectOnly(selectForm.ListBox1, order[1], order[4]);
         Ui.Answers.Enqueue(DialogResult.OK);
 
-        Menu(fs, "DeleteDToolStripMenuItem");
+        Menu(selectForm, "DeleteDToolStripMenuItem");
 
         Assert.Equal(new[] { order[0], order[2], order[3] }, Items(fm.ListBox_PlayList));
         Assert.Equal(order[3], Ui.Run(() => fm.Label_PlayMusic.Text));
@@ -309,14 +309,14 @@ public class SelectWindowTests : AppTest
         LoadPlaylist("a.wav");
         Click(fm, "Button_Play");
         Ui.WaitUntil(() => Get<bool>(fm, "isPlaying"));
-        var fs = OpenSelect();
-        SelectOnly(fs.ListBox1, "a.wav");
+        var selectForm = OpenSelect();
+        SelectOnly(selectForm.ListBox1, "a.wav");
 
-        Menu(fs, "DeleteDToolStripMenuItem");
+        Menu(selectForm, "DeleteDToolStripMenuItem");
 
         Assert.Equal(new[] { "再生中の曲は削除できません。" }, Ui.Messages);
         Assert.True(File.Exists(Path.Combine(Music, "a.wav")));
-        Assert.Equal(new[] { "a.wav" }, Items(fs.ListBox1));
+        Assert.Equal(new[] { "a.wav" }, Items(selectForm.ListBox1));
         Assert.Empty(Ui.Errors);
     }
 
@@ -326,15 +326,15 @@ public class SelectWindowTests : AppTest
     {
         Song("a.wav");
         Start();
-        var fs = OpenSelect();
-        Esc(fs);
-        Assert.False(Ui.Run(() => fs.Visible));
+        var selectForm = OpenSelect();
+        Esc(selectForm);
+        Assert.False(Ui.Run(() => selectForm.Visible));
         Assert.True(Ui.Run(() => fm.TextBox_Fo.Focused));
 
         LoadPlaylist("a.wav");
-        fs = OpenSelect();
-        Esc(fs);
-        Assert.False(Ui.Run(() => fs.Visible));
+        selectForm = OpenSelect();
+        Esc(selectForm);
+        Assert.False(Ui.Run(() => selectForm.Visible));
         Assert.True(Ui.Run(() => fm.ListBox_PlayList.Focused));
         Assert.Empty(Ui.Errors);
     }
@@ -362,10 +362,10 @@ public class SelectWindowTests : AppTest
         Call(list, "OnMouseUp", e);
     });
 
-    private void Esc(Form2 fs) => Ui.Run(() =>
+    private void Esc(Form2 selectForm) => Ui.Run(() =>
     {
         var msg = new Message();
-        Call(fs, "ProcessCmdKey", msg, Keys.Escape);
+        Call(selectForm, "ProcessCmdKey", msg, Keys.Escape);
     });
 
     /// <summary>Puts an Esc key-down in the UI queue, where Mono's drag loop reads it.</summary>

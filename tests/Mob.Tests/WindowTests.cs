@@ -58,14 +58,14 @@ public class WindowTests : AppTest
     {
         Start();
         Click(fm, "Button_Open");
-        var fs = Ui.Run(() => Get<Form2>(fm, "selectForm"));
-        Ui.WaitUntil(() => fs.Visible && fs.TextBox1.Focused);
-        Assert.Equal("Select", Ui.Run(() => fs.Text));
+        var selectForm = Ui.Run(() => Get<Form2>(fm, "selectForm"));
+        Ui.WaitUntil(() => selectForm.Visible && selectForm.TextBox1.Focused);
+        Assert.Equal("Select", Ui.Run(() => selectForm.Text));
 
-        Ui.Run(() => fs.Dispose());
+        Ui.Run(() => selectForm.Dispose());
         Click(fm, "Button_Open");
         var again = Ui.Run(() => Get<Form2>(fm, "selectForm"));
-        Assert.NotSame(fs, again);
+        Assert.NotSame(selectForm, again);
         Assert.True(Ui.Run(() => again.Visible));
         Assert.Empty(Ui.Errors);
     }
@@ -76,12 +76,12 @@ public class WindowTests : AppTest
     {
         Start();
         Menu(fm, "EditEToolStripMenuItem");
-        var fs2 = Ui.Run(() => Get<Form3>(fm, "editForm"));
-        Ui.WaitUntil(() => fs2.Visible);
-        Assert.Equal("Edit", Ui.Run(() => fs2.Text));
+        var editForm = Ui.Run(() => Get<Form3>(fm, "editForm"));
+        Ui.WaitUntil(() => editForm.Visible);
+        Assert.Equal("Edit", Ui.Run(() => editForm.Text));
 
         Menu(fm, "EditEToolStripMenuItem");
-        Assert.Same(fs2, Ui.Run(() => Get<Form3>(fm, "editForm")));
+        Assert.Same(editForm, Ui.Run(() => Get<Form3>(fm, "editForm")));
         Assert.Equal(1, Ui.Run(() => Application.OpenForms.OfType<Form3>().Count(f => f.Visible)));
         Assert.Empty(Ui.Errors);
     }
@@ -93,17 +93,17 @@ public class WindowTests : AppTest
         Start();
         Click(fm, "Button_Open");
         Menu(fm, "EditEToolStripMenuItem");
-        var fs = Ui.Run(() => Get<Form2>(fm, "selectForm"));
-        var fs2 = Ui.Run(() => Get<Form3>(fm, "editForm"));
+        var selectForm = Ui.Run(() => Get<Form2>(fm, "selectForm"));
+        var editForm = Ui.Run(() => Get<Form3>(fm, "editForm"));
         var tab = new KeyEventArgs(Keys.Tab);
 
         Ui.Run(() => Call(fm, "TextBox_Fo_KeyUp", fm.TextBox_Fo, tab));
-        Ui.WaitUntil(() => fs.TextBox1.Focused);
-        Ui.Run(() => Call(fs, "TextBox1_KeyUp", fs.TextBox1, tab));
+        Ui.WaitUntil(() => selectForm.TextBox1.Focused);
+        Ui.Run(() => Call(selectForm, "TextBox1_KeyUp", selectForm.TextBox1, tab));
         Ui.WaitUntil(() => fm.TextBox_Fo.Focused);
         Ui.Run(() => Call(fm, "TextBox_Fo_KeyUp", fm.TextBox_Fo, tab));
-        Ui.WaitUntil(() => fs2.TextBox_search.Focused);
-        Ui.Run(() => Call(fs2, "TextBox_search_KeyUp", fs2.TextBox_search, tab));
+        Ui.WaitUntil(() => editForm.TextBox_search.Focused);
+        Ui.Run(() => Call(editForm, "TextBox_search_KeyUp", editForm.TextBox_search, tab));
         Ui.WaitUntil(() => fm.TextBox_Fo.Focused); // the list is empty, so its Enter hands on to TextBox_Fo
         Assert.Empty(Ui.Errors);
     }
