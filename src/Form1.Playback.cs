@@ -731,6 +731,18 @@ namespace Mob
 
         }
 
+        /// <summary>
+        /// Disposes the preloaded pair and clears it. A pair that is also the current one (after a
+        /// swap next == current) is only cleared.
+        /// </summary>
+        private void ReleasePreload()
+        {
+            if (nextWaveOut != waveOut) { nextWaveOut?.Dispose(); }
+            if (nextAudioFileReader != audioFileReader) { nextAudioFileReader?.Dispose(); }
+            nextAudioFileReader = null;
+            nextWaveOut = null;
+        }
+
         public void PrepareNextTrack()
         {
             // A NextIndex that differs from PlayIndex is a next row the user chose. Otherwise
@@ -741,10 +753,7 @@ namespace Mob
             else if (PlayIndex < ListBox_PlayList.Items.Count - 1) { PreparedNextIndex = PlayIndex + 1; }
             else
             {
-                if (nextWaveOut != waveOut) { nextWaveOut?.Dispose(); }
-                if (nextAudioFileReader != audioFileReader) { nextAudioFileReader?.Dispose(); }
-                nextAudioFileReader = null;
-                nextWaveOut = null;
+                ReleasePreload();
                 return;
             }
 
@@ -779,10 +788,7 @@ namespace Mob
             string fullPath = Path.Combine(appBasePath, "music", filename);
             if (!File.Exists(fullPath))
             {
-                if (nextWaveOut != waveOut) { nextWaveOut?.Dispose(); }
-                if (nextAudioFileReader != audioFileReader) { nextAudioFileReader?.Dispose(); }
-                nextAudioFileReader = null;
-                nextWaveOut = null;  
+                ReleasePreload();
                 return;
             }
 
@@ -1113,8 +1119,7 @@ namespace Mob
             output.Init(aggregator);
 
             // 先読みした次の行は使わない
-            if (nextWaveOut != null && nextWaveOut != waveOut) { nextWaveOut.Dispose(); }
-            if (nextAudioFileReader != null && nextAudioFileReader != audioFileReader) { nextAudioFileReader.Dispose(); }
+            ReleasePreload();
 
             nextAudioFileReader = reader;
             nextWaveOut = output;
