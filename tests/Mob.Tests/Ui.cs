@@ -137,6 +137,12 @@ public static class Ui
                 }
             }
         }
+        catch (Exception ex)
+        {
+            // Mono does not hand a timer's exception to ThreadException: it would unwind the
+            // modal loops below and leave their dialogs open.
+            lock (Errors) Errors.Add(ex);
+        }
         finally
         {
             answering = false;
