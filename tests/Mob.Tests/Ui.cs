@@ -53,7 +53,13 @@ public static class Ui
             timer.Tick += (s, e) => AnswerDialogs();
             timer.Start();
             ready.Set();
-            Application.Run();
+            // Under Mono an app timer's exception leaves Application.Run, and a dialog disposed
+            // while shown ends it: the loop starts again, and the exception fails the test.
+            while (true)
+            {
+                try { Application.Run(); }
+                catch (Exception e) { lock (Errors) Errors.Add(e); }
+            }
         })
         { IsBackground = true };
         thread.SetApartmentState(ApartmentState.STA);
